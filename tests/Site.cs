@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.Security;
+using System.Xml.Linq;
+using MySqlConnector;
+
+namespace Welteno.Tests
+{
+    /// <summary>
+    /// The running site on 127.0.0.1:8080 and its database, as the tests use them.
+    /// </summary>
+    public static class Site
+    {
+        public const string BaseUrl = "http://127.0.0.1:8080/";
+        public static readonly string WebRoot = FindWebRoot();
+        public static readonly string ConnString = XDocument.Load(Path.Combine(WebRoot, "web.config"))
+            .Descendants("add").First(e => (string)e.Attribute("name") == "WELTENO50").Attribute("connectionString").Value;
+
+        static string FindWebRoot()
+        {
+            string dir = Path.GetDirectoryName(typeof(Site).Assembly.Location);
+            while (!Directory.Exists(Path.Combine(dir, "web")))
+                dir = Path.GetDirectoryName(dir);
+            return Path.Combine(dir, "web");
+        }
+
+        /// <summary>Runs the test's own SQL (rows that only the monitoring service or the licence would write).</summary>
+        public static object Sql(string sql, params object[] values)
+        {
+            using (MySqlConnection conn = new MySqlConnection(ConnString))
+            {
+                conn.Open();
+                MySqlCommand cmd = new MySqlCommand(sql, conn);
+                for (int i = 0; i < values.Length; i++)
+                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>The forms-authentication cookie the logon page gives an account once the licence lets it in.</summary>
+        public static Cookie SignInCookie(string account)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "welteno-signin");
+            Directory.CreateDirectory(Path.Combine(dir, "bin"));
+            File.Copy(Path.Combine(WebRoot, "web.config"), Path.Combine(dir, "web.config"), true);
+            string dll = typeof(TicketMaker).Assembly.Location;
+            File.Copy(dll, Path.Combine(dir, "bin", Path.GetFileName(dll)), true);
+            TicketMaker maker = (TicketMaker)ApplicationHost.CreateApplicationHost(typeof(TicketMaker), "/", dir);
+            string[] cookie = maker.Make(account);
+            return new Cookie(cookie[0], cookie[1], "/", "127.0.0.1");
+        }
+    }
+
+    public class TicketMaker : MarshalByRefObject
+    {
+        public string[] Make(string account)
+        {
+            FormsAuthenticationTicket ticket = new FormsAuthenticationTicket(2, account, DateTime.Now, DateTime.Now.AddHours(2), false, "");
+            return new[] { FormsAuthentication.FormsCookieName, FormsAuthentication.Encrypt(ticket) };
+        }
+    }
+
+    /// <summary>
+    /// A browser on the site: keeps cookies, sends Accept-Language, and posts forms back with their
+    /// hidden fields as WebForms expects.
+    /// </summary>
+    public class Browser
+    {
+        public readonly CookieContainer Cookies = new CookieContainer();
+        public string Html = "";
+        public Uri Url;
+
+        public Browser(string account = null)
+        {
+            Cookies.Add(new Cookie("Theme", "BL", "/", "127.0.0.1"));
+            if (account != null)
+                Cookies.Add(Site.SignInCookie(account));
+        }
+
+        public string Get(string path)
+        {
+            return Send(new Uri(new Uri(Site.BaseUrl), path), null);
+        }
+
+        /// <summary>Posts the current page's form with its hidden fields, the given fields and an event target.</summary>
+        public string Post(IDictionary<string, string> fields, string eventTarget = "", string eventArgument = "")
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase))
+            {
+                string name = Attr(m.Value, "name");
+                if (name != null)
+                    form[name] = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
+            }
+            form["__EVENTTARGET"] = eventTarget;
+            form["__EVENTARGUMENT"] = eventArgument;
+            foreach (KeyValuePair<string, string> f in fields)
+                form[f.Key] = f.Value;
+            string body = string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+            Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+            Uri target = action.Success ? new Uri(Url, HttpUtility.HtmlDecode(action.Groups[1].Value)) : Url;
+            return Send(target, body);
+        }
+
+        static string Attr(string tag, string name)
+        {
+            Match m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        string Send(Uri uri, string body)
+        {
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(uri);
+            req.CookieContainer = Cookies;
+            req.Headers["Accept-Language"] = "en-US";
+            req.Timeout = 180000;
+            if (body != null)
+            {
+                req.Method = "POST";
+                req.ContentType = "application/x-www-form-urlencoded";
+                byte[] data = Encoding.UTF8.GetBytes(body);
+                using (Stream s = req.GetRequestStream())
+                    s.Write(data, 0, data.Length);
+            }
+            HttpWebResponse resp;
+            try { resp = (HttpWebResponse)req.GetResponse(); }
+            catch (WebException e) when (e.Response != null) { resp = (HttpWebResponse)e.Response; }
+            using (resp)
+            using (StreamReader r = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
+            {
+                Url = resp.ResponseUri;
+                Html = r.ReadToEnd();
+                if ((int)resp.StatusCode >= 500)
+                    throw new Exception("HTTP " + (int)resp.StatusCode + " at " + Url + "\n" + Html);
+            }
+            return Html;
+        }
+    }
+}
