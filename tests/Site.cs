@@ -1,5 +1,7 @@
+extern alias web;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -8,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Security;
-using System.Xml.Linq;
 using MySqlConnector;
 
 namespace Welteno.Tests
@@ -20,8 +21,7 @@ namespace Welteno.Tests
     {
         public const string BaseUrl = "http://127.0.0.1:8080/";
         public static readonly string WebRoot = FindWebRoot();
-        public static readonly string ConnString = XDocument.Load(Path.Combine(WebRoot, "web.config"))
-            .Descendants("add").First(e => (string)e.Attribute("name") == "WELTENO50").Attribute("connectionString").Value;
+        public static readonly string ConnString = ConfigurationManager.ConnectionStrings["WELTENO50"].ConnectionString;
 
         static string FindWebRoot()
         {
@@ -42,6 +42,23 @@ namespace Welteno.Tests
                     cmd.Parameters.AddWithValue("@p" + i, values[i]);
                 return cmd.ExecuteScalar();
             }
+        }
+
+        /// <summary>A device under the tree's root, as the device licence keeps the pages from adding one.</summary>
+        public static int AddDevice(string name, string host)
+        {
+            int id = Convert.ToInt32(Sql("INSERT INTO DeviceMap (parent_id, display_name, item_type, child_id, next_sib, prev_sib) " +
+                "VALUES (1, @p0, 1, -1, -1, -1); SELECT LAST_INSERT_ID()", name));
+            Sql("INSERT INTO Device (d_id, device_name, device_hostname, wmi_user_name, wmi_user_pwd) VALUES (@p0, @p1, @p2, 'administrator', @p3)",
+                id, name, host, web::TORVINIA.WELTENO.Crypt.CryptPassword.Encrypt("secret"));
+            return id;
+        }
+
+        /// <summary>A sensor of the given plugin on a device.</summary>
+        public static int AddSensor(int deviceId, string plugin, string name)
+        {
+            return Convert.ToInt32(Sql("INSERT INTO Sensor (d_id, ui_plugin_name, svc_plugin_name, sensor_name, ext_config) " +
+                "VALUES (@p0, @p1, @p1, @p2, ''); SELECT LAST_INSERT_ID()", deviceId, plugin, name));
         }
 
         /// <summary>The forms-authentication cookie the logon page gives an account once the licence lets it in.</summary>

@@ -358,7 +358,7 @@ public class Sensor
             sonmconn.Close();
         }
         // Runs even after a rollback, so a failed insert is still notified, with monitor id 0.
-        Sosp.StaNotifyInsert(sonmconn, NotifyCode.MonInsert, monitorId, WebUser.CurrentUser.Account);
+        Sosp.StaNotifyInsert(sonmconn, Sosp.NotifyCode.SensorInsert, monitorId, WebUser.CurrentUser.Account);
         return monitorId;
     }
 

@@ -13,7 +13,6 @@ using System.Data.SqlClient;
 using System.Data;
 using TORVINIA.WELTENO.DataStore;
 using TORVINIA.WELTENO.Crypt;
-using BFCrypt;
 using Telerik.WebControls;
 using System.Configuration;
 

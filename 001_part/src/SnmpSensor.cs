@@ -410,23 +410,23 @@ public class SnmpSensor : Sensor
             conn.Open();
             tran = conn.BeginTransaction();
             Sosp.SnmpGetInsert(conn, tran, sensorId, item_name, item_var, oid,
-                oidText, index, dtype, cmptype, unit, scale, ref newItemId);
+                oidText, index, dtype, cmptype, unit, scale, out newItemId);
             // A non-positive id means no item row was created, so no catalog rows are linked; the
             // empty transaction is still committed.
             if( newItemId > 0 )
             {
                 if( instName == "" )
                 {
-                    Sosp.ItemCatalogInsert(conn, tran, sensorId, groupType, groupName, 0, ref newCatId);
+                    Sosp.ItemCatalogInsert(conn, tran, sensorId, groupType, groupName, 0, out newCatId);
                     Sosp.ItemCatSnmpGetInsert(conn, tran, newCatId, newItemId);
                 }
                 else
                 {
-                    Sosp.ItemCatalogInsert(conn, tran, sensorId, groupType, groupName, 0, ref newCatId);
+                    Sosp.ItemCatalogInsert(conn, tran, sensorId, groupType, groupName, 0, out newCatId);
                     // An instance catalog takes the next type number after the current maximum for
                     // this sensor and group type, read inside the same transaction.
-                    Sosp.ItemCatalogGetMaxType(conn, tran, sensorId, groupType, ref maxType);
-                    Sosp.ItemCatalogInsertInst(conn, tran, sensorId, groupType, maxType + 1, index, int.Parse(item_inst), ref newCatId);
+                    Sosp.ItemCatalogGetMaxType(conn, tran, sensorId, groupType, out maxType);
+                    Sosp.ItemCatalogInsertInst(conn, tran, sensorId, groupType, maxType + 1, index, int.Parse(item_inst), out newCatId);
                     Sosp.ItemCatSnmpGetInsert(conn, tran, newCatId, newItemId);
                 }
             }
@@ -454,7 +454,7 @@ public class SnmpSensor : Sensor
         try
         {
             conn.Open();
-            Sosp.SnmpTrapFilterInsert(conn, null, sensorId, item_name, item_oid, ref newItemId);
+            Sosp.SnmpTrapFilterInsert(conn, null, sensorId, item_name, item_oid, out newItemId);
         }
         finally
         {
