@@ -5,7 +5,8 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
-export MONO_IOMAP=all
+PORT=${PORT:-8080}            # the site
+FCGI_PORT=${FCGI_PORT:-9000}  # fastcgi-mono-server4 behind nginx
 
 PKGS="mono-complete mono-fastcgi-server4 nginx-light mariadb-server snmp snmpd"
 missing=""
@@ -30,20 +31,26 @@ mysql -e "CREATE USER IF NOT EXISTS 'welteno'@'127.0.0.1' IDENTIFIED BY 'welteno
           GRANT ALL ON welteno.* TO 'welteno'@'localhost';"
 
 # snmpd: the SNMP device the console talks to
-cp conf/snmpd.conf /etc/snmp/snmpd.conf
-pkill -x snmpd && sleep 1 || true
-snmpd -Lf /tmp/welteno-snmpd.log 2>/dev/null
+if ! pgrep -x snmpd >/dev/null; then
+    cp conf/snmpd.conf /etc/snmp/snmpd.conf
+    snmpd -Lf /tmp/welteno-snmpd.log 2>/dev/null
+fi
 
 # the site
 dotnet build Welteno.csproj -c Release -nologo -v q
-pkill -f fastcgi-mono-server4 || true
-if [ -f /tmp/welteno-nginx.pid ]; then kill "$(cat /tmp/welteno-nginx.pid)" 2>/dev/null || true; sleep 1; fi
-sed "s|WEBROOT|$ROOT/web|" conf/nginx.conf > /tmp/welteno-nginx.conf
-nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:9000 /loglevels=Standard \
-    > /tmp/welteno-fastcgi.log 2>&1 &
-nginx -c /tmp/welteno-nginx.conf
+RUN=/tmp/welteno-$PORT
+mkdir -p $RUN
+for pidfile in $RUN/fastcgi.pid $RUN/nginx.pid; do
+    if [ -f $pidfile ]; then kill "$(cat $pidfile)" 2>/dev/null || true; fi
+done
+sleep 1
+sed "s|WEBROOT|$ROOT/web|; s|RUN|$RUN|g; s|SITE_PORT|$PORT|; s|FCGI_PORT|$FCGI_PORT|" conf/nginx.conf > $RUN/nginx.conf
+nohup fastcgi-mono-server4 /applications=/:"$ROOT/web" /socket=tcp:127.0.0.1:$FCGI_PORT /loglevels=Standard \
+    > $RUN/fastcgi.log 2>&1 &
+echo $! > $RUN/fastcgi.pid
+nginx -c $RUN/nginx.conf
 for i in $(seq 60); do
-    curl -s -o /dev/null -H 'Accept-Language: en-US' http://127.0.0.1:8080/logon.aspx && break
+    curl -sf -o /dev/null -m 120 -H 'Accept-Language: en-US' http://127.0.0.1:$PORT/logon.aspx && break
     sleep 2
 done
-echo "Web console: http://127.0.0.1:8080/  (account admin, password admin)"
+echo "Web console: http://127.0.0.1:$PORT/  (account admin, password admin)"

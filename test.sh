@@ -3,7 +3,6 @@
 # Ends with the line 'N passed, N failed'.
 set -uo pipefail
 cd "$(dirname "$0")"
-export MONO_IOMAP=all
 ./start.sh || exit 1
 dotnet build tests/Welteno.Tests.csproj -c Release -nologo -v q || exit 1
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)

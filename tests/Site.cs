@@ -19,7 +19,7 @@ namespace Welteno.Tests
     /// </summary>
     public static class Site
     {
-        public const string BaseUrl = "http://127.0.0.1:8080/";
+        public static readonly string BaseUrl = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
         public static readonly string WebRoot = FindWebRoot();
         public static readonly string ConnString = ConfigurationManager.ConnectionStrings["WELTENO50"].ConnectionString;
 

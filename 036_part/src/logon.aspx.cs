@@ -107,7 +107,7 @@ public class Logon : System.Web.UI.Page, System.Web.SessionState.IRequiresSessio
                 string encrPwd = CryptPassword.Encrypt(password);
                 // The procedure compares the encrypted form, so the same Encrypt must be used
                 // wherever passwords are stored.
-                Sosp.WebAdminCheckLogin(conn, user, encrPwd, ref ret);
+                Sosp.WebAdminCheckLogin(conn, user, encrPwd, out ret);
             }
             finally
             {

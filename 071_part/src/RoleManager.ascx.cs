@@ -43,7 +43,7 @@ public partial class Admin_WsUser_RoleManager : System.Web.UI.UserControl
         // CheckOwnDevice, DeviceId and SensorId must be set before Page_Load runs.
         if (_checkOwnDevice)
         {
-            if (adm.AdminType == WebUser.AdminInfo.MonitorType.CareProvider)
+            if (adm.AdminType == WebUser.AdminInfo.MonitorType.Own)
             {
                 // A care provider counts as not owning until a lookup confirms it, so with neither
                 // id above zero the ownership check fails.

@@ -1,15 +1,17 @@
-using System.Web;
+using System.Resources;
 
 namespace Resources
 {
 	/// <summary>
-	/// The site's global resources (App_GlobalResources/Welteno.resx), typed.
+	/// The application's resources (Welteno.resx beside this file, built into the assembly), typed.
 	/// </summary>
 	public class Welteno
 	{
+		private static readonly ResourceManager resources = new ResourceManager("Resources.Welteno", typeof(Welteno).Assembly);
+
 		private static string Get(string key)
 		{
-			return (string)HttpContext.GetGlobalResourceObject("Welteno", key);
+			return resources.GetString(key);
 		}
 
 		public static string ApplicationName

@@ -1,0 +1,1 @@
+<%@ Control Language="C#" Inherits="Admin_WsUser_RoleManager" %>
