@@ -45,7 +45,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
             case WebUser.AdminInfo.MonitorType.All:
                 LoadTreeViewForAll();
                 break;
-            case WebUser.AdminInfo.MonitorType.Owner:
+            case WebUser.AdminInfo.MonitorType.Own:
                 LoadTreeViewForOwner();
                 break;
             }
@@ -209,7 +209,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
 
     private void InitCreateSensorMenu(WebUser.AdminInfo.AdminRole role)
     {
-        if (role == WebUser.AdminInfo.AdminRole.SysAdmin)
+        if (role == WebUser.AdminInfo.AdminRole.Admin)
         {
             int i = 0;
             System.Data.DataView dvwSensor = Sensor.GetSensors();
@@ -257,7 +257,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
     private void InitRootMenu(WebUser.AdminInfo.AdminRole role)
     {
         // ルートは新規を全部削除
-        if (role != WebUser.AdminInfo.AdminRole.SysAdmin)
+        if (role != WebUser.AdminInfo.AdminRole.Admin)
         {
             DeleteMenuItems(RootMenu, new string[]{"NewFolder","NewDevice","Separator1"});
             if (role != WebUser.AdminInfo.AdminRole.Admin)
@@ -270,7 +270,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
     private void InitFolderMenu(WebUser.AdminInfo.AdminRole role)
     {
         // フォルダーは新規とフォルダー削除を削除
-        if (role != WebUser.AdminInfo.AdminRole.SysAdmin)
+        if (role != WebUser.AdminInfo.AdminRole.Admin)
         {
             DeleteMenuItems(FolderMenu, new string[]{"NewFolder","NewDevice","DeleteFolder","Separator1"});
             if (role != WebUser.AdminInfo.AdminRole.Admin)
@@ -283,7 +283,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
     private void InitDeviceMenu(WebUser.AdminInfo.AdminRole role)
     {
         // デバイスはデバイス削除を削除
-        if (role != WebUser.AdminInfo.AdminRole.SysAdmin)
+        if (role != WebUser.AdminInfo.AdminRole.Admin)
         {
             DeleteMenuItems(DeviceMenu, new string[] { "DeleteDevice", "Separator2" });
             if (role != WebUser.AdminInfo.AdminRole.Admin)
@@ -295,7 +295,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
 
     private void InitSensorMenu(WebUser.AdminInfo.AdminRole role)
     {
-        if (role != WebUser.AdminInfo.AdminRole.SysAdmin)
+        if (role != WebUser.AdminInfo.AdminRole.Admin)
         {
             DeleteMenuItems(SensorMenu, new string[] { "Separator1", "DeleteSensor" });
             DeleteMenuItems(WmiSensorMenu, new string[] { "Separator1", "DeleteSensor" });
@@ -304,7 +304,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
 
     private void InitDragAndDrop(WebUser.AdminInfo loginUser)
     {
-        if (loginUser.Role == WebUser.AdminInfo.AdminRole.SysAdmin &&
+        if (loginUser.Role == WebUser.AdminInfo.AdminRole.Admin &&
             loginUser.AdminType == WebUser.AdminInfo.MonitorType.All)
         {
             TreeView.DragAndDrop = true;
@@ -630,7 +630,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
         {
             int node_id = int.Parse(id);
             System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.UpdateMonitorFlag, node_id, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.DeviceModify, node_id, WebUser.CurrentUser.Account);
         }
     }
 

@@ -50,7 +50,7 @@ public class Help_Info : System.Web.UI.Page, IRequiresSessionState
     {
         // Visibility is set only on the first request and then restored from view state on
         // postbacks, so a non-administrator keeps the link and panel hidden.
-        if (!IsPostBack && WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Administrator)
+        if (!IsPostBack && WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin)
         {
             LinkButton1.Visible = false;
             Panel1.Visible = false;

@@ -1,9 +1,9 @@
 <%@ Page Language="C#" AutoEventWireup="true" 
-CodeFile="Default.aspx.cs" Inherits="_Default" Theme="BL"
+Inherits="_Default" Theme="BL"
 %>
 
-<%@ Register TagPrefix="uc" tagname="MainMenu" src="MainMenu.ascx" %>
-<%@ Register TagPrefix="radWC" Namespace="Telerik.WebControls" Assembly="RadSplitter.Net2" %>
+<%@ Register TagPrefix="uc" tagname="MainMenu" src="~/Navigator/MainMenu.ascx" %>
+<%@ Register TagPrefix="radWC" Namespace="Telerik.WebControls" Assembly="Telerik.WebControls" %>
 
 
 <html>
@@ -41,7 +41,7 @@ CodeFile="Default.aspx.cs" Inherits="_Default" Theme="BL"
                 <radWC:RadSplitBar ID="RadSplitBar1" runat="server" CollapseMode="None" 
                     TargetPaneID="TopPane" Height="0px">
                 </radWC:RadSplitBar>
-                <radWC:RadPane ID="LeftPane" runat="server">
+                <radWC:RadPane ID="LeftPane" runat="server" Width="260px" ContentUrl="Navigator/DeviceTree.aspx">
                     &nbsp;
                 </radWC:RadPane>
                 <radWC:RadSplitBar ID="RadSplitBar2" runat="server" CollapseMode="None" 
