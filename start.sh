@@ -21,6 +21,7 @@ if ! mysqladmin ping >/dev/null 2>&1; then
     service mariadb start >/dev/null || (mysqld_safe >/dev/null 2>&1 &)
     for i in $(seq 30); do mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done
 fi
+if [ -n "${WELTENO_FRESH_DB:-}" ]; then mysql -e 'DROP DATABASE IF EXISTS welteno'; fi
 if ! mysql -e 'USE welteno' >/dev/null 2>&1; then
     mysql -e 'CREATE DATABASE welteno CHARACTER SET utf8mb4'
     for f in db/*.sql; do mysql welteno < "$f"; done
