@@ -41,7 +41,7 @@ Inherits="_Default" Theme="BL"
                 <radWC:RadSplitBar ID="RadSplitBar1" runat="server" CollapseMode="None" 
                     TargetPaneID="TopPane" Height="0px">
                 </radWC:RadSplitBar>
-                <radWC:RadPane ID="LeftPane" runat="server" Width="260px" ContentUrl="Navigator/DeviceTree.aspx">
+                <radWC:RadPane ID="LeftPane" runat="server" Height="200px" ContentUrl="Navigator/DeviceTree.aspx">
                     &nbsp;
                 </radWC:RadPane>
                 <radWC:RadSplitBar ID="RadSplitBar2" runat="server" CollapseMode="None" 

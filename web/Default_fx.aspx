@@ -19,7 +19,7 @@
                 </table>
             </radWC:RadPane>
             <radWC:RadSplitBar ID="RadSplitBar1" runat="server" CollapseMode="None" TargetPaneID="TopPane" Height="0px" />
-            <radWC:RadPane ID="LeftPane" runat="server" Width="260px" ContentUrl="Navigator/DeviceTree.aspx" />
+            <radWC:RadPane ID="LeftPane" runat="server" Height="200px" ContentUrl="Navigator/DeviceTree.aspx" />
             <radWC:RadSplitBar ID="RadSplitBar2" runat="server" CollapseMode="None" TargetPaneID="RightPane" />
             <radWC:RadPane ID="RightPane" runat="server">
                 <radWC:RadSplitter ID="InnerSplitter" runat="server">

@@ -44,6 +44,16 @@ namespace Telerik.WebControls
             writer.AddAttribute(HtmlTextWriterAttribute.Cellspacing, "0");
         }
 
+        protected override void Render(HtmlTextWriter writer)
+        {
+            // A height in percent fills the window only when the page itself has a height.
+            if (Height.Type == UnitType.Percentage)
+            {
+                writer.Write("<style type=\"text/css\">html,body,form{height:100%;margin:0}</style>");
+            }
+            base.Render(writer);
+        }
+
         protected override void RenderContents(HtmlTextWriter writer)
         {
             bool stacked = Orientation == Orientation.Horizontal;
@@ -92,6 +102,10 @@ namespace Telerik.WebControls
         {
             base.AddAttributesToRender(writer);
             writer.AddStyleAttribute(HtmlTextWriterStyle.Overflow, Scrolling == SplitterPaneScrolling.None ? "hidden" : "auto");
+            if (Height.IsEmpty)
+            {
+                writer.AddStyleAttribute(HtmlTextWriterStyle.Height, "100%");
+            }
         }
 
         protected override void RenderContents(HtmlTextWriter writer)
