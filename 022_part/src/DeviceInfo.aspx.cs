@@ -49,8 +49,8 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
     {
         RoleManager1.DeviceId = _deviceId;
 
-        if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.AdminPrj &&
-            WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.User)
+        if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin &&
+            WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Manager)
         {
             ApplyButton.Enabled     = false;
         }
@@ -233,7 +233,7 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
         {
             Sosp.StaNotifyInsert(
                 conn,
-                Sosp.NotifyCode.INFO_210,
+                Sosp.NotifyCode.DeviceInsert,
                 hwId,
                 WebUser.CurrentUser.Account);
         }
@@ -295,7 +295,7 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
 
         Sosp.StaNotifyInsert(
             conn,
-            Sosp.NotifyCode.INFO_230,
+            Sosp.NotifyCode.DeviceModify,
             _deviceId,
             WebUser.CurrentUser.Account);
     }

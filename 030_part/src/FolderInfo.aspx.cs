@@ -80,7 +80,7 @@ public class Device_FolderInfo : System.Web.UI.Page, System.Web.SessionState.IRe
 
     private void InitUiByRole()
     {
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Guest)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             this.ApplyButton.Enabled = false;
         }
@@ -133,8 +133,8 @@ public class Device_FolderInfo : System.Web.UI.Page, System.Web.SessionState.IRe
                 , -1 //parendId
                 , _parentId //folderId
                 , this.FolderTextBox.Text //name
-                , (int)Sosp.DeviceMapType.Group
-                , ref newId);
+                , (int)Sosp.DeviceType.Folder
+                , out newId);
 
             this.FolderTextBox.Text = "";
             this._onloadFunction = "PostProcessForCreate(" + _parentId.ToString() + ")";

@@ -130,8 +130,8 @@ public class Sensor_SensorInfo : System.Web.UI.Page, IRequiresSessionState
         RoleManager1.DeviceId = deviceId;
 
         // If collaborator, disable apply button
-        if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Administrator
-            && WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.AuthorisedUser)
+        if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin
+            && WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Manager)
         {
             ApplyButton.Enabled = false;
         }
@@ -354,7 +354,7 @@ public class Sensor_SensorInfo : System.Web.UI.Page, IRequiresSessionState
         }
 
         // Record Notify
-        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SENSOR_UPDATE, _sensorId, WebUser.CurrentUser.Account);
+        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
     }
 
     protected void WeekButtonList_SelectedIndexChanged(object sender, EventArgs e)
