@@ -12,7 +12,6 @@ using System.Xml;
 using Telerik.WebControls;
 
 using TORVINIA.WELTENO.DataStore;
-using TORVINIA.WELTENO.DataStore.Sosp;
 
 public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
 {
@@ -77,7 +76,7 @@ public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
         {
             SqlConnection sqlConn = new SqlConnection(GlobalConfig.ConnString);
             // The change notification is recorded only when adding items reports success.
-            Sosp.StaNotifyInsert(sqlConn, Sosp.NotifyCode.STA_MULTI_COUNTER_ADD, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(sqlConn, Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
         }
 
         // The redirect always happens, whether or not anything was added; passing true ends the

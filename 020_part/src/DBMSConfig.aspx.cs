@@ -54,7 +54,7 @@ public partial class Sensor_InetPro_DBMSConfig : System.Web.UI.Page
     private void InitUiByRole()
     {
         RoleManager1.SensorId = _sensorId;
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.User)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             ApplyButton.Enabled = false;
         }
@@ -75,7 +75,7 @@ public partial class Sensor_InetPro_DBMSConfig : System.Web.UI.Page
         // start notify
         System.Data.SqlClient.SqlConnection conn =
             new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
-        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ProtocolConfigUpdate, _sensorId, WebUser.CurrentUser.Account);
+        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
 
         // redirect monitoring info
         Response.Redirect("MonitoringInfo.aspx?id=" + _sensorId + "&name=" + _sensorName, true);

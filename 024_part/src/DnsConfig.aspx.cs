@@ -10,6 +10,7 @@ using System.Xml;
 using Telerik.WebControls;
 
 using TORVINIA.WELTENO;
+using DataStore = TORVINIA.WELTENO.DataStore;
 
 public partial class Sensor_InetPro_DnsConfig : System.Web.UI.Page
 {
@@ -56,7 +57,7 @@ public partial class Sensor_InetPro_DnsConfig : System.Web.UI.Page
 	{
 		RoleManager1.SensorId = _sensorId;
 
-		if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.SUPERVISOR)
+		if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
 		{
 			ApplyButton.Enabled = false;
 		}
@@ -74,7 +75,7 @@ public partial class Sensor_InetPro_DnsConfig : System.Web.UI.Page
 		}
 
 		System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);           
-		DataStore.Sosp.StaNotifyInsert(conn,DataStore.Sosp.NotifyCode.DnsConfig,_sensorId,WebUser.CurrentUser.Account);
+		DataStore.Sosp.StaNotifyInsert(conn,DataStore.Sosp.NotifyCode.SensorModify,_sensorId,WebUser.CurrentUser.Account);
 
 		Response.Redirect("MonitoringInfo.aspx?id="+_sensorId+"&name="+_sensorName,true);
     }

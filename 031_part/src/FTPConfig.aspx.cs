@@ -48,7 +48,7 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
     private void InitUiByRole()
     {
         RoleManager1.SensorId = _sensorId;
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.MONITOR_NOTIFY)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             ApplyButton.Enabled = false;
         }
@@ -61,7 +61,7 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
         else
             UpdateConfig();
         SqlConnection cnn = new SqlConnection(GlobalConfig.ConnString);
-        int alrtyp = (int)Sosp.NotifyCode.SensorConfigureModify;
+        int alrtyp = (int)Sosp.NotifyCode.SensorModify;
         Sosp.StaNotifyInsert(cnn, (Sosp.NotifyCode)alrtyp, _sensorId, WebUser.CurrentUser.Account);
         Response.Redirect("MonitoringInfo.aspx?id=" + _sensorId + "&name=" + Server.UrlEncode(_sensorName),true);
     }

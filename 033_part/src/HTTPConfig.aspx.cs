@@ -131,7 +131,7 @@ public partial class Sensor_InetPro_HTTPConfig : System.Web.UI.Page, System.Web.
 			UpdateConfig();
 			
 		SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
-        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.HTTPSAaveSucc, _sensorId, WebUser.CurrentUser.Account);
+        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
 		
         Response.Redirect("MonitoringInfo.aspx?id=" + _sensorId + "&name=" + Server.UrlEncode(_sensorName), true);
 	}

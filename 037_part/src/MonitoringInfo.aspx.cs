@@ -89,7 +89,7 @@ public class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.SessionS
         this.RoleManager1.SensorId = this._sensorId;
         // Only the AuthUser role is restricted here; every other role keeps the buttons as
         // rendered.
-        if(WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.AuthUser)
+        if(WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             AddButton.Enabled = false;
             DelButton.Enabled = false;

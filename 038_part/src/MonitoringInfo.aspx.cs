@@ -77,7 +77,7 @@ public partial class Sensor_InetPro_MonitoringInfo : System.Web.UI.Page
 
         // Read-only users cannot add checks, and the delete column is hidden rather than disabled
         // so no delete link is rendered.
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.ReadOnly)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             AddButton.Enabled = false;
             Telerik.WebControls.GridColumn column = ItemGrid.MasterTableView.Columns.FindByUniqueName("DeleteColumn");
@@ -106,6 +106,26 @@ public partial class Sensor_InetPro_MonitoringInfo : System.Web.UI.Page
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.InternetProtocolSelectBySensor(conn, _sensorId);
         ItemGrid.DataSource = ds;
+    }
+
+    protected void ItemGrid_DeleteCommand(object source, Telerik.WebControls.GridCommandEventArgs e)
+    {
+        // The delete column is hidden from viewers; a posted delete from one is ignored too.
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
+            return;
+
+        int ipId = Convert.ToInt32(ItemGrid.MasterTableView.DataKeyValues[e.Item.ItemIndex]["ip_id"]);
+        SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
+        try
+        {
+            conn.Open();
+            TORVINIA.WELTENO.DataStore.Sosp.InternetProtocolDelete(conn, null, ipId);
+        }
+        finally
+        {
+            conn.Close();
+        }
+        TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
     }
 
     protected string GetEditPage(string ipName)

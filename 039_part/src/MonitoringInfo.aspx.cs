@@ -11,7 +11,7 @@ using System.Drawing;
 
 using TORVINIA.WELTENO.DataStore;
 
-public partial class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
 	protected int _sensorId;
 	protected string _sensorName;

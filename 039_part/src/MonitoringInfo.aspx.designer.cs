@@ -1,4 +1,4 @@
-public partial class Sensor_Wmi_MonitoringInfo
+public partial class Sensor_Snmp_MonitoringInfo
 {
 	protected Admin_WsUser_RoleManager RoleManager1;
 	protected System.Web.UI.WebControls.Image SensorImage;

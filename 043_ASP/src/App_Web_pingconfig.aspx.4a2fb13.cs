@@ -8,7 +8,6 @@ namespace ASP {
     using System.Drawing;
     using System.Web;
     using System.Web.Caching;
-    using System.Web.DynamicData;
     using System.Web.SessionState;
     using System.Web.Security;
     using System.Web.Profile;
@@ -200,7 +199,7 @@ namespace ASP {
             #line hidden
             
             #line 43 "..\..\Sensor\InetPro\PINGConfig.aspx"
-            if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.InsufficientPrivilege) {
+            if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) {
                 
             #line default
             #line hidden
@@ -256,7 +255,7 @@ namespace ASP {
             #line hidden
             
             #line 54 "..\..\Sensor\InetPro\PINGConfig.aspx"
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.KeepUpdated, _sensorId, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
             
             #line default
             #line hidden

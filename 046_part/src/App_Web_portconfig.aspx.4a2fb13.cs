@@ -121,7 +121,7 @@ public class Sensor_InetPro_PORTConfig : System.Web.UI.Page, IRequiresSessionSta
         {
             RoleManager1.SensorId = _sensorId;
 
-            if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Read)
+            if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
             {
                 ApplyButton.Enabled = false;
             }
@@ -131,7 +131,7 @@ public class Sensor_InetPro_PORTConfig : System.Web.UI.Page, IRequiresSessionSta
     {
         // Read-only users can still post back even though InitUiByRole disables the button, so the
         // role is checked again here before anything is written.
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Read)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             return;
         }
@@ -151,7 +151,7 @@ public class Sensor_InetPro_PORTConfig : System.Web.UI.Page, IRequiresSessionSta
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         // The change notice is recorded only after the create or update call has returned, so it
         // follows the saved configuration.
-        TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.InetProtocolModify, _sensorId, WebUser.CurrentUser.Account);
+        TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
 
         // Passing true ends the response after the redirect, so nothing after this line runs. The
         // name is URL-encoded because it is free text from the query string.

@@ -10,7 +10,6 @@ using System.Xml;
 using System.Data.SqlClient;
 
 using TORVINIA.WELTENO.DataStore;
-using PowerLibrary.Common.DataPackage;
 
 public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
@@ -101,7 +100,7 @@ public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionS
     {
         RoleManager1.SensorId = _sensorId;
 
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Monitor)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             ApplyButton.Enabled = false;
         }
@@ -120,7 +119,7 @@ public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionS
 
         // Logging sensor notification...
         SqlConnection Conn = new SqlConnection(GlobalConfig.ConnString);
-        Sosp.StaNotifyInsert(Conn, Sosp.NotifyCode.CHANGE_NETPRO,
+        Sosp.StaNotifyInsert(Conn, Sosp.NotifyCode.SensorModify,
             _sensorId, WebUser.CurrentUser.Account);
 
         // Go back to the main config page.
