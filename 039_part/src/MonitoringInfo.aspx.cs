@@ -76,6 +76,7 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 		License license = new License();
 		if (!license.IsValidSensorLicense(sensorName))	// 如License不允许，则禁止对指标的动态添加删除操作
 		{
+			LicenseErrorLabel.Visible = true;
 			AddButton.Enabled = false;
 			DelButton.Enabled = false;
 		}
