@@ -87,7 +87,7 @@ public class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.SessionS
     private void InitUiByRole()
     {
         this.RoleManager1.SensorId = this._sensorId;
-        // Only the AuthUser role is restricted here; every other role keeps the buttons as
+        // Only the Viewer role is restricted here; every other role keeps the buttons as
         // rendered.
         if(WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
