@@ -11,7 +11,7 @@ using System.Drawing;
 
 using TORVINIA.WELTENO.DataStore;
 
-public partial class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
+public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
 	protected int _sensorId;
 	protected string _sensorName;
@@ -76,6 +76,7 @@ public partial class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.
 		License license = new License();
 		if (!license.IsValidSensorLicense(sensorName))	// 如License不允许，则禁止对指标的动态添加删除操作
 		{
+			LicenseErrorLabel.Visible = true;
 			AddButton.Enabled = false;
 			DelButton.Enabled = false;
 		}
