@@ -21,12 +21,11 @@ FROM ActionLog a
 JOIN Sensor s ON s.s_id = a.s_id
 JOIN Device d ON d.d_id = s.d_id;
 
--- action_result_msg repeats event_desc: the event list filters on that name (Events page).
 CREATE VIEW WmiEventValueList AS
 SELECT w.evtv_id, w.evt_id, w.event_datetime, w.event_source, w.event_category, w.event_type,
        w.event_user, w.event_computer, w.event_desc, w.collect_time,
        e.evt_name, e.evt_var, e.evt_logfile, e.s_id, s.d_id, s.sensor_name, s.ui_plugin_name,
-       d.device_name, w.event_desc AS action_result_msg
+       d.device_name
 FROM WmiEventValue w
 JOIN WmiEvent e ON e.evt_id = w.evt_id
 JOIN Sensor s ON s.s_id = e.s_id

@@ -77,7 +77,7 @@ public class View_ActionLog_ActionLogs : System.Web.UI.Page, System.Web.SessionS
                 break;
             default:
                 WebUser.AdminInfo admin = WebUser.CurrentUser;
-                if (admin.AdminType == WebUser.AdminInfo.MonitorType.Admin)
+                if (admin.AdminType == WebUser.AdminInfo.MonitorType.All)
                 {
                     ds = Sosp.ActionLogSelectAll2(conn, days);
                 }
@@ -276,7 +276,7 @@ public class View_ActionLog_ActionLogs : System.Web.UI.Page, System.Web.SessionS
             default:
                 LabelTitle.Text = (string)GetLocalResourceObject("TitleAllAction");
                 WebUser.AdminInfo admin = WebUser.CurrentUser;
-                if (admin.AdminType == WebUser.AdminInfo.MonitorType.Admin)
+                if (admin.AdminType == WebUser.AdminInfo.MonitorType.All)
                 {
                     ds = Sosp.DeviceSelectAll(conn);
                 }

@@ -84,7 +84,7 @@ public partial class View_Event_Events : System.Web.UI.Page
             default:
 
                 WebUser.AdminInfo user = WebUser.CurrentUser;
-                if (user.AdminType == WebUser.AdminInfo.MonitorType.AdminMonitor)
+                if (user.AdminType == WebUser.AdminInfo.MonitorType.All)
                     ds = TORVINIA.WELTENO.DataStore.Sosp.WmiEventValueSelectAll(conn, recentDay);
                 else
                     ds = TORVINIA.WELTENO.DataStore.Sosp.WmiEventValueSelectByWebAdmin(conn, user.ID, recentDay);
@@ -127,7 +127,7 @@ public partial class View_Event_Events : System.Web.UI.Page
         if (desc == "")
             descriptionFilter = "";
         else
-            descriptionFilter = String.Format("action_result_msg LIKE '%{0}%'", EscapeLikeValue(desc));
+            descriptionFilter = String.Format("event_desc LIKE '%{0}%'", EscapeLikeValue(desc));
 
         string sortedFilter = "";
         if (logFilter.Length > 0)
@@ -259,7 +259,7 @@ public partial class View_Event_Events : System.Web.UI.Page
                 LabelTitle.Text = (string)this.GetLocalResourceObject("TitleAllEvent");
 
                 WebUser.AdminInfo user = WebUser.CurrentUser;
-                if (user.AdminType == WebUser.AdminInfo.MonitorType.AdminMonitor)
+                if (user.AdminType == WebUser.AdminInfo.MonitorType.All)
                     ds = TORVINIA.WELTENO.DataStore.Sosp.DeviceSelectAll(sc);
                 else
                     ds = TORVINIA.WELTENO.DataStore.Sosp.DeviceSelectByWebAdmin(sc, user.ID);

@@ -71,7 +71,7 @@ public partial class View_Problem_Problems : System.Web.UI.Page
                 break;
             default:
                 WebUser.AdminInfo adminUser = WebUser.CurrentUser;
-                if (adminUser.AdminType == WebUser.AdminInfo.MonitorType.Administrator)
+                if (adminUser.AdminType == WebUser.AdminInfo.MonitorType.All)
                     data = Sosp.ProblemSelectAll2(conn, recentDays);
                 else
                     data = Sosp.ProblemSelectByWebAdmin(conn, adminUser.ID, recentDays);
@@ -312,7 +312,7 @@ public partial class View_Problem_Problems : System.Web.UI.Page
                 default:
                     TitleLabel.Text = (string)GetLocalResourceObject("TitleText3");
                     WebUser.AdminInfo adminUser = WebUser.CurrentUser;
-                    if (adminUser.AdminType == WebUser.AdminInfo.MonitorType.Administrator)
+                    if (adminUser.AdminType == WebUser.AdminInfo.MonitorType.All)
                         data = Sosp.DeviceSelectAll(conn);
                     else
                         data = Sosp.DeviceSelectByWebAdmin(conn, adminUser.ID);
