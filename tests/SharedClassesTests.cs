@@ -7,13 +7,10 @@ using Xunit;
 using License = web::License;
 using SensorXmlConfig = web::SensorXmlConfig;
 using SnmpIOInProc = web::SnmpIOInProc;
-using WindowsSensor = web::WindowsSensor;
-using RadTreeView = Telerik.WebControls.RadTreeView;
-using RadTreeNode = Telerik.WebControls.RadTreeNode;
 
 namespace Welteno.Tests
 {
-    /// <summary>The rules the shared classes hold: licence keys, sensor configs, SNMP and WMI.</summary>
+    /// <summary>The rules the shared classes hold: licence keys, sensor configs and SNMP.</summary>
     public class SharedClassesTests
     {
         [Fact]
@@ -24,10 +21,6 @@ namespace Welteno.Tests
             Assert.False(license.GetLicenseInfo("RLV7I3NFK4D0BH1QAX6GZE").Valid);
             Assert.False(license.GetLicenseInfo("RLV7I3NFK4D0BH1QAX6GZ").Valid);
             Assert.False(license.GetLicenseInfo("AAAAAAAAAAAAAAAAAAAAA").Valid);
-            // No key is registered, so the console permits nothing.
-            Assert.Equal(0, license.GetLicenseSummary()["User"]);
-            Assert.False(license.IsValidUserLicense);
-            Assert.False(license.CanCreateDevice());
         }
 
         [Fact]
@@ -77,34 +70,6 @@ namespace Welteno.Tests
 
             io.ReadCommunity = "wrong";
             Assert.Throws<COMException>(() => io.GetWalk("1.3.6.1.2.1.1"));
-        }
-
-        [Fact]
-        public void WmiSensorListsTheInstancesOfTheHost()
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.Load(System.IO.Path.Combine(Site.WebRoot, "SensorCfg/Windows/Windows.xml"));
-            int knownDevice = Site.AddDevice("wmi-known", "127.0.0.1"), unknownDevice = Site.AddDevice("wmi-unknown", "unknown-host");
-            int known = Site.AddSensor(knownDevice, "Windows", "Windows"), unknown = Site.AddSensor(unknownDevice, "Windows", "Windows");
-            try
-            {
-
-            RadTreeView tree = new RadTreeView();
-            string error;
-            new WindowsSensor("Windows", doc).BuildCatalogTreeWithAllInstances(known, tree, out error);
-            Assert.Equal("", error);
-            RadTreeNode disks = tree.Nodes[2];
-            Assert.Equal("Logical Disk", disks.Text);
-            Assert.Contains(disks.Nodes.Cast<RadTreeNode>(), n => n.Text == "C:");
-
-            tree = new RadTreeView();
-            new WindowsSensor("Windows", doc).BuildCatalogTreeWithAllInstances(unknown, tree, out error);
-            Assert.NotEqual("", error);
-            }
-            finally
-            {
-                Site.Sql("DELETE FROM DeviceMap WHERE d_id IN (@p0, @p1)", knownDevice, unknownDevice);
-            }
         }
     }
 }

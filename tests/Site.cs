@@ -1,13 +1,13 @@
 extern alias web;
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web.Hosting;
+using System.Xml.Linq;
 using System.Web.Security;
 using MySqlConnector;
 
@@ -20,7 +20,8 @@ namespace Welteno.Tests
     {
         public static readonly string BaseUrl = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "8080") + "/";
         public static readonly string WebRoot = FindWebRoot();
-        public static readonly string ConnString = ConfigurationManager.ConnectionStrings["WELTENO50"].ConnectionString;
+        public static readonly string ConnString = XDocument.Load(Path.Combine(WebRoot, "web.config"))
+            .Descendants("add").First(e => (string)e.Attribute("name") == "WELTENO50").Attribute("connectionString").Value;
 
         static string FindWebRoot()
         {
