@@ -89,9 +89,9 @@ public class View_Graph_AddToList : System.Web.UI.Page
             conn.Open();
             trans = conn.BeginTransaction();
 
-            // listId is filled by this call through ref; it stays 0 if the insert throws, and the
+            // listId is filled by this call through out; it stays 0 if the insert throws, and the
             // counters below are then written against graph id 0.
-            Sosp.CounterGraphInsert(conn, trans, listName, listDesc, ref listId);
+            Sosp.CounterGraphInsert(conn, trans, listName, listDesc, out listId);
             Sosp.WebAdminGraphInsert(conn, trans, WebUser.CurrentUser.ID, listId);
             trans.Commit();
         }

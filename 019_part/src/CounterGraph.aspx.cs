@@ -11,7 +11,6 @@ using System.Web.SessionState;
 using System.Web.Profile;
 using System.Drawing;
 using Telerik.WebControls;
-using TORVINIA.WELTENO.VO;
 using TORVINIA.WELTENO.DataStore;
 
 

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using TORVINIA.WELTENO.DataStore;
-using TORVINIA.WELTENO.Tools;
 
 public class View_Graph_RegGraph : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {

@@ -88,14 +88,14 @@ public partial class View_Graph_RegGraphList : System.Web.UI.Page
             connection.Open();
             t = connection.BeginTransaction();
 
-            // gp_id goes in as 0 and comes back through ref as the new graph's id; the link insert
+            // gp_id goes in as 0 and comes back through out as the new graph's id; the link insert
             // below depends on that value.
             Sosp.CounterGraphInsert(
                 connection,
                 t,
                 Name,
                 Desc,
-                ref gp_id);
+                out gp_id);
 
             // Runs on the same connection and transaction as the graph insert, so the graph and
             // its link to the administrator commit or roll back together.
@@ -111,6 +111,23 @@ public partial class View_Graph_RegGraphList : System.Web.UI.Page
         {
             if (t != null)
                 t.Rollback();
+        }
+        finally
+        {
+            connection.Close();
+        }
+    }
+
+    protected void GraphGrid_DeleteCommand(object source, GridCommandEventArgs e)
+    {
+        // The grid lists only the current user's graphs, so the key is one of theirs.
+        int gp_id = (int)GraphGrid.MasterTableView.DataKeyValues[e.Item.ItemIndex]["gp_id"];
+
+        SqlConnection connection = new SqlConnection(GlobalConfig.ConnString);
+        try
+        {
+            connection.Open();
+            Sosp.CounterGraphDelete(connection, null, gp_id);
         }
         finally
         {

@@ -74,7 +74,7 @@ public class Common_SelectSensorCounterControl : System.Web.UI.UserControl
         WebUser.AdminInfo curUser = WebUser.CurrentUser;
         // Only administrators get the full folder tree; every other user sees just their assigned
         // devices.
-        if (curUser.AdminType == WebUser.AdminInfo.MonitorType.admin)
+        if (curUser.AdminType == WebUser.AdminInfo.MonitorType.All)
             LoadTreeViewForAll();
         else
             LoadTreeViewForOwner();

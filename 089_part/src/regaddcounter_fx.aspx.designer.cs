@@ -1,0 +1,4 @@
+public partial class View_Graph_RegAddCounter_fx
+{
+    protected global::Common_SelectSensorCounterControl SelectSensorCounter;
+}
