@@ -56,6 +56,9 @@ public class View_Graph_SensorGraph : System.Web.UI.Page
 		}
 
 		_sensorId = WebParam.GetIntParamValue("id");
+		// The counter picker does not keep its sensor across postbacks; the counters it hands on
+		// carry it.
+		SelectCounter.SensorID = _sensorId;
 
 		// The title, filters and first chart are built only on the first request; postbacks keep
 		// the state of the controls.

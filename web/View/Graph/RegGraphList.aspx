@@ -12,15 +12,15 @@
    <Columns>
     <rad:GridBoundColumn DataField="gp_id" UniqueName="gp_id" Visible="false" />
     <rad:GridTemplateColumn UniqueName="gp_name" HeaderText="Name"><ItemTemplate>
-     <a href='RegGraph.aspx?id=<%# Eval("gp_id") %>'><%# Server.HtmlEncode((string)Eval("gp_name")) %></a>
+     <a href='RegGraph.aspx?id=<%# Eval("gp_id") %>'><%# Server.HtmlEncode(Convert.ToString(Eval("gp_name"))) %></a>
     </ItemTemplate></rad:GridTemplateColumn>
     <rad:GridBoundColumn DataField="gp_desc" UniqueName="gp_desc" HeaderText="Description" />
     <rad:GridEditCommandColumn />
     <rad:GridButtonColumn UniqueName="DeleteColumn" CommandName="Delete" ButtonType="LinkButton" Text="Delete" ConfirmText="Delete this graph?" />
    </Columns>
    <EditFormSettings EditFormType="Template"><FormTemplate>
-    Name <asp:TextBox ID="NameTextBox" runat="server" MaxLength="64" Text='<%# Bind("gp_name") %>' />
-    Description <asp:TextBox ID="DescTextBox" runat="server" MaxLength="255" Text='<%# Bind("gp_desc") %>' />
+    Name <asp:TextBox ID="NameTextBox" runat="server" MaxLength="64" Text='<%# Convert.ToString(Eval("gp_name")) %>' />
+    Description <asp:TextBox ID="DescTextBox" runat="server" MaxLength="255" Text='<%# Convert.ToString(Eval("gp_desc")) %>' />
     <asp:Button ID="OkButton" runat="server" Text="OK" CommandName='<%# (Container as Telerik.WebControls.GridItem).ItemIndex < 0 ? "PerformInsert" : "Update" %>' />
     <asp:Button ID="CancelButton" runat="server" Text="Cancel" CommandName="Cancel" CausesValidation="false" />
    </FormTemplate></EditFormSettings>
