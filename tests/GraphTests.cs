@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using System.Web;
+using System.Net;
 using Xunit;
 
 namespace Welteno.Tests
@@ -57,7 +57,7 @@ namespace Welteno.Tests
             Match m = Regex.Match(html, "<input[^>]*name=\"" + Regex.Escape(name) + "\"[^>]*>");
             Assert.True(m.Success, "no input " + name);
             Match v = Regex.Match(m.Value, "value=\"([^\"]*)\"");
-            return v.Success ? HttpUtility.HtmlDecode(v.Groups[1].Value) : "";
+            return v.Success ? WebUtility.HtmlDecode(v.Groups[1].Value) : "";
         }
 
         /// <summary>Tree state that checks the nodes whose values start with the given prefixes.</summary>
