@@ -8,7 +8,7 @@ dotnet build tests/Welteno.Tests.csproj -c Release -nologo -v q || exit 1
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 mono "$RUNNER" tests/bin/Welteno.Tests.dll -parallel none -noshadow "$@" | tee /tmp/welteno-tests-${PORT:-8080}.log
 status=${PIPESTATUS[0]}
-summary=$(grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' /tmp/welteno-tests-${PORT:-8080}.log | tail -1)
+summary=$(grep -aE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' /tmp/welteno-tests-${PORT:-8080}.log | tail -1)
 total=$(echo "$summary" | sed -E 's/.*Total: ([0-9]+).*/\1/')
 errors=$(echo "$summary" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
 failed=$(echo "$summary" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
