@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Web;
 using System.Web.Hosting;
 using System.Web.Security;
 using MySqlConnector;
@@ -114,15 +113,15 @@ namespace Welteno.Tests
             {
                 string name = Attr(m.Value, "name");
                 if (name != null)
-                    form[name] = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
+                    form[name] = WebUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
             }
             form["__EVENTTARGET"] = eventTarget;
             form["__EVENTARGUMENT"] = eventArgument;
             foreach (KeyValuePair<string, string> f in fields)
                 form[f.Key] = f.Value;
-            string body = string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+            string body = string.Join("&", form.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
             Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase);
-            Uri target = action.Success ? new Uri(Url, HttpUtility.HtmlDecode(action.Groups[1].Value)) : Url;
+            Uri target = action.Success ? new Uri(Url, WebUtility.HtmlDecode(action.Groups[1].Value)) : Url;
             return Send(target, body);
         }
 

@@ -121,6 +121,8 @@ namespace Telerik.WebControls
         public string DataMember { get; set; }
         public string DataTextField { get; set; }
         public string DataValueField { get; set; }
+        /// <summary>A data source control of the page (e.g. an XmlDataSource) whose rows become the items.</summary>
+        public string DataSourceID { get; set; }
         public event RadComboBoxSelectedIndexChangedEventHandler SelectedIndexChanged;
 
         public int SelectedIndex
@@ -218,6 +220,23 @@ namespace Telerik.WebControls
                 }
             }
             return -1;
+        }
+
+        /// <summary>Items from DataSourceID are there before the page's Load reads or selects them.</summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            if (string.IsNullOrEmpty(DataSourceID) || Items.Count > 0)
+            {
+                return;
+            }
+            IDataSource source = (IDataSource)NamingContainer.FindControl(DataSourceID);
+            source.GetView("").Select(DataSourceSelectArguments.Empty, delegate(IEnumerable rows)
+            {
+                _dataSource = rows;
+                OnDataBinding(EventArgs.Empty);
+                _dataSource = null;
+            });
         }
 
         protected override void OnDataBinding(EventArgs e)
