@@ -47,7 +47,7 @@ public partial class Admin_Option_ActionTemplates : System.Web.UI.Page
 
 	void InitUiByRole()
 	{
-		if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.ADMIN)
+		if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin)
 		{
 			this.AddButton.Enabled = false;
 			

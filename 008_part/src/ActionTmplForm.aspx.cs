@@ -44,12 +44,12 @@ public partial class Admin_Option_ActionTmplForm : System.Web.UI.Page
                         case Sosp.AlertTemplate.Sms:
                             Image2.ImageUrl = "~/Images/Admin/sms_32.gif";
                             break;
-                        case Sosp.AlertTemplate.Popup:
+                        case Sosp.AlertTemplate.WinPopup:
                             Image2.ImageUrl = "~/Images/Admin/winpopup_32.gif";
                             break;
                         default:
                             // allow super admin to edit default action
-                            if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.SuperAdmin)
+                            if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Admin)
                             {
                                 OkButton.Enabled = true;
                             }
@@ -71,7 +71,7 @@ public partial class Admin_Option_ActionTmplForm : System.Web.UI.Page
 
     private void InitUiByRole()
     {
-        if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.SuperAdmin || _action == "modify")
+        if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin || _action == "modify")
         {
             // if support/guest user or modify mode
             OkButton.Enabled = false;

@@ -91,11 +91,11 @@ public partial class Admin_Option_AlertForm : System.Web.UI.Page
                         AlertImage.ImageUrl = "~/Images/Admin/email_32.gif";
                         break;
 
-                    case Sosp.AlertTemplate.SMS:
+                    case Sosp.AlertTemplate.Sms:
                         AlertImage.ImageUrl = "~/Images/Admin/sms_32.gif";
                         break;
 
-                    case Sosp.AlertTemplate.Popup:
+                    case Sosp.AlertTemplate.WinPopup:
                         AlertImage.ImageUrl = "~/Images/Admin/winpopup_32.gif";
                         break;
 

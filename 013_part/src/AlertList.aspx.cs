@@ -69,7 +69,7 @@ public class Admin_Option_AlertList : System.Web.UI.Page, System.Web.SessionStat
 	{
 		// Any role other than business administrator loses adding and deleting; the column is
 		// found by its unique name, so renaming it in markup breaks this.
-		if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.BusinessAdmin)
+		if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin)
 		{
 			AddButton.Enabled = false;
 
@@ -83,7 +83,7 @@ public class Admin_Option_AlertList : System.Web.UI.Page, System.Web.SessionStat
 	{
 		
 		System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
-		System.Data.DataSet alertTmpDs = DataStore.Sosp.AlertTmplateSelectAll(conn);
+		System.Data.DataSet alertTmpDs = TORVINIA.WELTENO.DataStore.Sosp.AlertTmplateSelectAll(conn);
 
 		RadMenuItem menuItem;
 		// One menu entry per stored template; the template id becomes the item value so the chosen
@@ -101,7 +101,7 @@ public class Admin_Option_AlertList : System.Web.UI.Page, System.Web.SessionStat
 	{
 		System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
 
-		System.Data.DataSet ds = DataStore.Sosp.AlertSelectAll(conn);
+		System.Data.DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.AlertSelectAll(conn);
 
 		RadGrid1.DataSource = ds.Tables["Alert"];
 	}
@@ -114,7 +114,7 @@ public class Admin_Option_AlertList : System.Web.UI.Page, System.Web.SessionStat
 	{
 		string ret = "";
 
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.BusinessAdmin)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Admin)
         {
             ret = string.Format("<a href='AlertForm.aspx?id={0}&atid={1}&action=modify&page='>{2}</a>", alertId, atId, HttpUtility.HtmlEncode(alertName));
         }
@@ -125,6 +125,21 @@ public class Admin_Option_AlertList : System.Web.UI.Page, System.Web.SessionStat
 
 
 		return ret;
+	}
+
+	protected void RadGrid1_DeleteCommand(object source, Telerik.WebControls.GridCommandEventArgs e)
+	{
+		string alertId = (e.Item as Telerik.WebControls.GridDataItem)["alert_id"].Text;
+		System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
+		try
+		{
+			conn.Open();
+			TORVINIA.WELTENO.DataStore.Sosp.AlertDeleteById(conn, int.Parse(alertId));
+		}
+		finally
+		{
+			conn.Close();
+		}
 	}
 
 }

@@ -74,6 +74,35 @@ public class Admin_Option_License : System.Web.UI.Page, System.Web.SessionState.
             key.Substring(7, 7), key.Substring(14));
     }
 
+    /// <summary>
+    /// Adds the key typed in the grid's insert form: it must decode as one of this product's keys
+    /// and be activated by the licence server before it is stored; otherwise the toolbar shows why.
+    /// </summary>
+    protected void LicenseGrid_InsertCommand(object source, GridCommandEventArgs e)
+    {
+        string licKey = (e.Item.FindControl("KeyTextBox") as TextBox).Text.Replace("-", "").Trim().ToUpper();
+        License license = new License();
+        License.LicenseInfo info = license.GetLicenseInfo(licKey);
+        if (!info.Valid)
+        {
+            _licenseError = true;
+            _licenseErrorMsg = (string)GetLocalResourceObject("InvalidKeyMessage");
+            return;
+        }
+        if (license.Activation(licKey) != 0)
+        {
+            _licenseError = true;
+            _licenseErrorMsg = (string)GetLocalResourceObject("ActivationFailedMessage");
+            return;
+        }
+        InsertLicenseInfo(licKey, info.SensorName, info.PermitCount);
+    }
+
+    protected void LicenseGrid_DeleteCommand(object source, GridCommandEventArgs e)
+    {
+        DeleteLicenseInfo(int.Parse((e.Item as GridDataItem)["lic_id"].Text));
+    }
+
     private void InsertLicenseInfo(string licKey, string licType, int licCount)
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);

@@ -240,6 +240,6 @@ public class Option_PoEmail : System.Web.UI.UserControl {
         }
         config["email_subject"] = Subject.Text;
         // 記錄操作記錄	
-        TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.GlobalConfigChanged, 0, WebUser.CurrentUser.Account);
+        TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.OptionChanged, 0, WebUser.CurrentUser.Account);
     }
 }

@@ -9,7 +9,6 @@ using System.Data.SqlClient;
 using TORVINIA;
 using TORVINIA.WELTENO;
 using TORVINIA.WELTENO.DataStore;
-using TORVINIA.WELTENO.Logic;
 #endregion
 
 public class Option_PoSchedule : System.Web.UI.UserControl
@@ -123,4 +122,19 @@ public class Option_PoSchedule : System.Web.UI.UserControl
         // Rebind raises NeedDataSource again, so the list is reloaded from the database.
         CheckupGrid.Rebind();
     }
+    protected void CheckupGrid_DeleteCommand(object source, Telerik.WebControls.GridCommandEventArgs e)
+    {
+        string checkupId = (e.Item as Telerik.WebControls.GridDataItem)["checkup_id"].Text;
+        SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
+        try
+        {
+            conn.Open();
+            Sosp.CheckUpDeleteById(conn, int.Parse(checkupId));
+        }
+        finally
+        {
+            conn.Close();
+        }
+    }
+
 }

@@ -195,7 +195,7 @@ namespace ASP {
 
             // Runs after the connection has been closed in the finally block, so StaNotifyInsert
             // gets a closed connection. It is reached only if the insert did not throw.
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.GaLoginLog, 0, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.OptionChanged, 0, WebUser.CurrentUser.Account);
         }
 
         private void UpdateCheckup()
@@ -217,7 +217,7 @@ namespace ASP {
             }
 
             // Like the create path, this runs after Close, and only when the update succeeded.
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.GaLoginLog, 0, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.OptionChanged, 0, WebUser.CurrentUser.Account);
         }
 
         /// <summary>

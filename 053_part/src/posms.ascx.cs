@@ -77,7 +77,7 @@ public class Option_PoSms : System.Web.UI.UserControl
         config["sms_phone3"] = SenderPhone3.Text;
         // Written after the five settings, so the notification follows the save, tagged with the
         // current user's account.
-        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.PoCollapse,
+        Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.OptionChanged,
             0, WebUser.CurrentUser.Account);
     }
 }

@@ -85,4 +85,19 @@ public class Option_PoUnitChange : System.Web.UI.UserControl
     }
 
 
+    protected void UnitGrid_DeleteCommand(object source, Telerik.WebControls.GridCommandEventArgs e)
+    {
+        string ucId = (e.Item as Telerik.WebControls.GridDataItem)["uc_id"].Text;
+        SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
+        try
+        {
+            conn.Open();
+            Sosp.UnitChangeDeleteById(conn, null, int.Parse(ucId));
+        }
+        finally
+        {
+            conn.Close();
+        }
+    }
+
 }

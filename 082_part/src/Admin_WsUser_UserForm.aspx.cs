@@ -292,7 +292,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
     {
         ErrorLabel.Visible = false;
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
-        // waId starts as the query id and is replaced through the ref argument of WebAdminInsert,
+        // waId starts as the query id and is replaced through the out argument of WebAdminInsert,
         // so the device rows below attach to the newly created user.
         int waId = _waId;
         int retValue;
@@ -319,7 +319,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
                 // disables the button and the limit may have been reached since then.
                 License license = new License();
                 if (license.CanCreateUser)
-                    Sosp.WebAdminInsert(conn, TextBoxAccount.Text, passwd, TextBoxName.Text, roleId, typeId, ref waId);
+                    Sosp.WebAdminInsert(conn, TextBoxAccount.Text, passwd, TextBoxName.Text, roleId, typeId, out waId);
                 else
                 {
                     ErrorLabel.Visible = true;
@@ -340,7 +340,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
             // are no longer restricted, so switching a user to full view drops their stored device
             // list.
             conn.Open();
-            retValue = Sosp.WebAdminDeviceDelete(conn, waId);
+            Sosp.WebAdminDeviceDelete(conn, waId);
             int roleId = Int32.Parse(RadComboBoxRole.SelectedValue);
             int typeId = Int32.Parse(RadComboBoxUserType.SelectedValue);
 
@@ -354,7 +354,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
                     // DeviceAddButton_Click skips nodes whose value is empty and LoadUserDevice
                     // stores d_id.
                     int deviceId = Int32.Parse(node.Value);
-                    retValue = Sosp.WebAdminDeviceInsert(conn, waId, deviceId);
+                    Sosp.WebAdminDeviceInsert(conn, waId, deviceId);
                 }
             }
         }

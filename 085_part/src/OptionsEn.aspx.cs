@@ -42,7 +42,7 @@ public partial class Option_OptionsEn : System.Web.UI.Page
 	private void InitUiByRole ()
 	{
 		// 如果不是超级管理员 (super) 则做屏蔽操作
-		if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.super) {
+		if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin) {
 			PoEmail1.ApplyDisabled = true;
 			PoArchive1.ApplyDisabled = true;
 			PoSchedule1.ApplyDisabled = true;
