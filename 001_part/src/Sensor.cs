@@ -47,7 +47,7 @@ public class Sensor
             string configFile = (string)rows[0]["Config"];
 
             HttpContext current = HttpContext.Current;
-            string filePath = string.Format("{0}\\{1}\\", current.Request.MapPath("~/SensorCfg"), pluginName);
+            string filePath = string.Format("{0}/{1}/", current.Request.MapPath("~/SensorCfg"), pluginName);
 
             // Tries a language-specific file first, e.g. configFile "Disk" with language "en-us"
             // gives "Disk.en-us.xml". UserLanguages is null when the request sends no
@@ -229,7 +229,7 @@ public class Sensor
 
     public virtual string Path
     {
-        get { return string.Format("{0}\\{1}", HttpContext.Current.Request.MapPath("~/SensorCfg"), _name); }
+        get { return string.Format("{0}/{1}", HttpContext.Current.Request.MapPath("~/SensorCfg"), _name); }
     }
 
     protected string GetExtConfig(int sensorId)
