@@ -52,13 +52,13 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
     {
         RoleManager1.SensorId = _sensorId;
 
-        if(WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.OPERATOR)
+        if(WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
             ApplyButton.Enabled = false;
     }
 
     protected void ApplyButton_Click(object sender, EventArgs e)
     {
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.OPERATOR)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
             return;
 
         if (_new)
@@ -119,8 +119,8 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
             }
             else
             {
-                ActionCondition.RecentResult = (int)row["action_recentfail"];
-                ActionCondition.RecentFail = (int)row["action_recentresult"];
+                ActionCondition.RecentResult = (int)row["action_recentresult"];
+                ActionCondition.RecentFail = (int)row["action_recentfail"];
             }
             ActionCondition.FailSeq = (int)row["action_failseq"];
             ActionCondition.Interval = (int)row["action_interval"];
@@ -138,19 +138,19 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
 
             if (CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "ko")
             {
-                Sosp.ActionInsert(conn, null, _ruleId, title, DescTextBox.Text, (int)TORVINIA.WELTENO.DataStore.Sosp.ActionType.SMS, alertId, "", "",
+                Sosp.ActionInsert(conn, null, _ruleId, title, DescTextBox.Text, (int)TORVINIA.WELTENO.DataStore.Sosp.ActionType.Alert, alertId, "", "",
                     ActionCondition.Flag, ActionCondition.FailSeq, ActionCondition.RecentFail, ActionCondition.RecentResult, ActionCondition.Interval, new DateTime(1900, 1, 1));
             }
             else
             {
-                Sosp.ActionInsert(conn, null, _ruleId, title, DescTextBox.Text, (int)TORVINIA.WELTENO.DataStore.Sosp.ActionType.SMS, alertId, "", "",
-                    ActionCondition.Flag, ActionCondition.FailSeq, ActionCondition.RecentResult, ActionCondition.RecentFail, ActionCondition.Interval, new DateTime(1900, 1, 1));
+                Sosp.ActionInsert(conn, null, _ruleId, title, DescTextBox.Text, (int)TORVINIA.WELTENO.DataStore.Sosp.ActionType.Alert, alertId, "", "",
+                    ActionCondition.Flag, ActionCondition.FailSeq, ActionCondition.RecentFail, ActionCondition.RecentResult, ActionCondition.Interval, new DateTime(1900, 1, 1));
             }
         }
         finally
         {
             conn.Close();
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.S_ACTION, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
     }
 
@@ -166,19 +166,19 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
 
             if (CultureInfo.CurrentCulture.TwoLetterISOLanguageName == "ko")
             {
-                Sosp.ActionUpdate(conn, null, _actionId, title, DescTextBox.Text, (int)Sosp.ActionType.SMS, alertId, "", new SqlString(""),
+                Sosp.ActionUpdate(conn, null, _actionId, title, DescTextBox.Text, (int)Sosp.ActionType.Alert, alertId, "", new SqlString(""),
                     ActionCondition.Flag, ActionCondition.FailSeq, ActionCondition.RecentFail, ActionCondition.RecentResult, ActionCondition.Interval);
             }
             else
             {
-                Sosp.ActionUpdate(conn, null, _actionId, title, DescTextBox.Text, (int)Sosp.ActionType.SMS, alertId, "", new SqlString(""),
-                    ActionCondition.Flag, ActionCondition.FailSeq,  ActionCondition.RecentResult, ActionCondition.RecentFail, ActionCondition.Interval);
+                Sosp.ActionUpdate(conn, null, _actionId, title, DescTextBox.Text, (int)Sosp.ActionType.Alert, alertId, "", new SqlString(""),
+                    ActionCondition.Flag, ActionCondition.FailSeq, ActionCondition.RecentFail, ActionCondition.RecentResult, ActionCondition.Interval);
             }
         }
         finally
         {
             conn.Close();
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.S_ACTION, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
     }
 

@@ -124,7 +124,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
     {
         RoleManager1.SensorId = _sensorId;
 
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.UserGuest) {
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) {
             ApplyButton.Enabled = false;
         }
     }
@@ -228,7 +228,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
         finally
         {
             _conn.Close();
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(_conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.RULE_TIEMPO1_MODIFY, _sensorId, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(_conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
     }
 
@@ -261,7 +261,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
         finally
         {
             _conn.Close();
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(_conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.RULE_TIEMPO1_MODIFY, _sensorId, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(_conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
     }
 
@@ -352,10 +352,10 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
     {
         // /sensor/actions/action@file=xxx, xxx.xml
         Sensor sensor = Sensor.Create(sensorName);
-        string basePath = System.IO.Path.GetFullPath(sensor.Path + "\\");
+        string basePath = System.IO.Path.GetFullPath(sensor.Path + "/");
         if (!basePath.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
             basePath = basePath + System.IO.Path.DirectorySeparatorChar;
-        actionFile = System.IO.Path.GetFullPath(string.Format("{0}\\{1}", sensor.Path, actionFile));
+        actionFile = System.IO.Path.GetFullPath(string.Format("{0}/{1}", sensor.Path, actionFile));
         if (!actionFile.StartsWith(basePath, System.StringComparison.OrdinalIgnoreCase))
             throw new System.ArgumentException("Invalid action file.", "actionFile");
 

@@ -116,7 +116,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
 
         if (sensor.XmlConfig.FindFirstChildNode("actions") == null)
         {
-            DeleteMenuItems(AddActionMenu, new Sosp.ActionType[] { Sosp.ActionType.Action_Predefined });
+            DeleteMenuItems(AddActionMenu, new Sosp.ActionType[] { Sosp.ActionType.Predefined });
         }
     }
     
@@ -133,10 +133,10 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
         {
             DataRow dr = ds.Tables[0].Rows[0];
             Sosp.RuleType ruleType = (Sosp.RuleType)dr["rule_type"];
-            if (ruleType != Sosp.RuleType.FanModeChanged &&
-                ruleType != Sosp.RuleType.DnsConnectionFailed &&
-                ruleType != Sosp.RuleType.DoorOpenAlarm &&
-                ruleType != Sosp.RuleType.SystemLocked)
+            if (ruleType != Sosp.RuleType.UserScript &&
+                ruleType != Sosp.RuleType.Threshold &&
+                ruleType != Sosp.RuleType.NetError &&
+                ruleType != Sosp.RuleType.InetError)
             {
                 Action2Panel.Visible = false;
             }
@@ -171,11 +171,11 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
     {
         switch ((Sosp.ActionType)actionType)
         {
-            case Sosp.ActionType.Action_UserDefined:
+            case Sosp.ActionType.UserDefined:
                 return (string)GetLocalResourceObject("ActionUserDefined");
-            case Sosp.ActionType.Action_Alert:
+            case Sosp.ActionType.Alert:
                 return (string)GetLocalResourceObject("ActionAlert");
-            case Sosp.ActionType.Action_Predefined:
+            case Sosp.ActionType.Predefined:
                 return (string)GetLocalResourceObject("ActionPredefined");
             default:
                 return "";
@@ -204,17 +204,17 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
 
                 switch (action2)
                 {
-                    case Sosp.ActionType.Action_UserDefined:
+                    case Sosp.ActionType.UserDefined:
                         Response.Redirect(String.Format("ActionUserDefinedInfo.aspx?sid={0}&rid={1}&aid={2}&sname={3}",
                             _sensorId, _ruleId, actionId, _sensorName), true);
                         break;
 
-                    case Sosp.ActionType.Action_Alert:
+                    case Sosp.ActionType.Alert:
                         Response.Redirect(String.Format("ActionAlertInfo.aspx?sid={0}&rid={1}&aid={2}&sname={3}",
                             _sensorId, _ruleId, actionId, _sensorName), true);
                         break;
 
-                    case Sosp.ActionType.Action_Predefined:
+                    case Sosp.ActionType.Predefined:
                         Response.Redirect(String.Format("ActionPredefinedInfo.aspx?sid={0}&rid={1}&aid={2}&sname={3}",
                             _sensorId, _ruleId, actionId, _sensorName), true);
                         break;
@@ -237,7 +237,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
                 finally
                 {
                     conn.Close();
-                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ChildGroupRulesUpdated, _sensorId, WebUser.CurrentUser.Account);
+                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
                 }
 
                 ActionGrid.Rebind();
@@ -259,7 +259,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
                 finally
                 {
                     conn.Close();
-                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ChildGroupRulesUpdated, _sensorId, WebUser.CurrentUser.Account);
+                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
                 }
 
                 ActionGrid.Rebind();
@@ -278,7 +278,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
             conn.Open();
             Sosp.ActionDeleteByIdAndReorder(conn, null, actionId);
             conn.Close();
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ChildGroupRulesUpdated, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
         finally
         {
@@ -313,7 +313,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
 
                 switch (action2)
                 {
-                    case Sosp.ActionType.Action_Alert:
+                    case Sosp.ActionType.Alert:
                         Response.Redirect(String.Format("Action2AlertInfo.aspx?sid={0}&rid={1}&aid={2}&sname={3}",
                             _sensorId, _ruleId, actionId, _sensorName), true);
                         break;
@@ -336,7 +336,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
                 finally
                 {
                     conn.Close();
-                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ChildGroupRulesUpdated, _sensorId, WebUser.CurrentUser.Account);
+                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
                 }
 
                 Action2Grid.Rebind();
@@ -358,7 +358,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
                 finally
                 {
                     conn.Close();
-                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ChildGroupRulesUpdated, _sensorId, WebUser.CurrentUser.Account);
+                    Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
                 }
 
                 Action2Grid.Rebind();
@@ -380,7 +380,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
             conn.Open();
             Sosp.Action2DeleteByIdAndReorder(conn, null, actionId);
             conn.Close();
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.ChildGroupRulesUpdated, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
         finally
         {

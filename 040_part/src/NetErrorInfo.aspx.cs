@@ -51,7 +51,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
     private void InitUiByRole()
     {
         RoleManager1.SensorId = _sensorId;
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Observer)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
             ApplyButton.Enabled = false;
     }
 
@@ -97,7 +97,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
                 _sensorId, NameTextBox.Text, 5, "", "", ApplyCheckBox.Checked ? 1 : 0,
                 SqlString.Null, SqlInt32.Null);
             conn.Close();
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.A350_NetMgmt_NetError_Add, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
         finally { conn.Close(); }
     }
@@ -110,7 +110,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
             Sosp.RuleUpdate(conn, null,
                 _ruleId, NameTextBox.Text, 5, "", "", ApplyCheckBox.Checked ? 1 : 0, 0);
             conn.Close();
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.A350_NetMgmt_NetError_Add, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
         finally { conn.Close(); }
     }

@@ -385,7 +385,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
     
     private void InitUiByRole() {
         RoleManager1.SensorId = _sensorId;
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Guest) {
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) {
             ApplyButton.Enabled = false;
         }
     }
@@ -458,7 +458,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
             conn.Open();
             TORVINIA.WELTENO.DataStore.Sosp.RuleInsert(conn, null, _sensorId, NameTextBox.Text, 6, MakeRuleConfig(conn), "", ApplyCheckBox.Checked ? 1 : 0, "event", nodeInfo.Id);
             conn.Close();
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.RuleChanged, _sensorId, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         } finally {
             conn.Close();
         }
@@ -471,7 +471,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
             conn.Open();
             TORVINIA.WELTENO.DataStore.Sosp.RuleUpdate(conn, null, _ruleId, NameTextBox.Text, 6, MakeRuleConfig(conn), "", ApplyCheckBox.Checked ? 1 : 0, nodeInfo.Id);
             conn.Close();
-            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.RuleChanged, _sensorId, WebUser.CurrentUser.Account);
+            TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         } finally {
             conn.Close();
         }

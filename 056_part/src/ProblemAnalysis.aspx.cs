@@ -83,7 +83,7 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
     {
         RoleManager1.SensorId = _sensorId;
 
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.UserRole)
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             AddRuleButton.Enabled = false;
 
@@ -98,11 +98,11 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
         if (sensor is InetproSensor)
         {
             DeleteMenuItems(AddRuleMenu, new DataStore.Sosp.RuleType[] {
-                                DataStore.Sosp.RuleType.file,
-                                DataStore.Sosp.RuleType.traps,
-                                DataStore.Sosp.RuleType.syslog,
-                                DataStore.Sosp.RuleType.ntEventLog,
-                                DataStore.Sosp.RuleType.netError
+                                DataStore.Sosp.RuleType.UserScript,
+                                DataStore.Sosp.RuleType.Trap,
+                                DataStore.Sosp.RuleType.Syslog,
+                                DataStore.Sosp.RuleType.NTEvent,
+                                DataStore.Sosp.RuleType.NetError
                                 });
             return;
         }
@@ -111,26 +111,26 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
             "group", "name", "Traps") == null)
         {
             DeleteMenuItems(AddRuleMenu, new DataStore.Sosp.RuleType[] {
-                                DataStore.Sosp.RuleType.traps });
+                                DataStore.Sosp.RuleType.Trap });
         }
 
         if (sensor.XmlConfig.FindFirstChildNode(
             "group", "name", "Syslog") == null)
         {
             DeleteMenuItems(AddRuleMenu, new DataStore.Sosp.RuleType[] {
-                                DataStore.Sosp.RuleType.syslog });
+                                DataStore.Sosp.RuleType.Syslog });
         }
 
         if (sensor.XmlConfig.FindFirstChildNode(
             "group", "name", "NTEvent") == null)
         {
             DeleteMenuItems(AddRuleMenu, new DataStore.Sosp.RuleType[] {
-                                DataStore.Sosp.RuleType.ntEventLog });
+                                DataStore.Sosp.RuleType.NTEvent });
         }
 
 
         DeleteMenuItems(AddRuleMenu, new DataStore.Sosp.RuleType[] {
-                            DataStore.Sosp.RuleType.file });
+                            DataStore.Sosp.RuleType.UserScript });
     }
 
     private void DeleteMenuItems(RadMenu menu,
@@ -165,27 +165,27 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
 
         switch ((DataStore.Sosp.RuleType)ruleType)
         {
-            case DataStore.Sosp.RuleType.file:
+            case DataStore.Sosp.RuleType.UserScript:
                 ret = (string)GetLocalResourceObject("RadMenuItemResource2.Text");
                 break;
 
-            case DataStore.Sosp.RuleType.traps:
+            case DataStore.Sosp.RuleType.Trap:
                 ret = (string)GetLocalResourceObject("RadMenuItemResource3.Text");
                 break;
 
-            case DataStore.Sosp.RuleType.syslog:
+            case DataStore.Sosp.RuleType.Syslog:
                 ret = (string)GetLocalResourceObject("RadMenuItemResource4.Text");
                 break;
 
-            case DataStore.Sosp.RuleType.netInflow:
+            case DataStore.Sosp.RuleType.Threshold:
                 ret = (string)GetLocalResourceObject("RadMenuItemResource1.Text");
                 break;
 
-            case DataStore.Sosp.RuleType.netError:
+            case DataStore.Sosp.RuleType.NetError:
                 ret = (string)GetLocalResourceObject("RadMenuItemResource6.Text");
                 break;
 
-            case DataStore.Sosp.RuleType.ntEventLog:
+            case DataStore.Sosp.RuleType.NTEvent:
                 ret = (string)GetLocalResourceObject("RadMenuItemResource5.Text");
                 break;
 
@@ -214,7 +214,7 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
         GridDataItem item = e.Item as GridDataItem;
         int ruleType = int.Parse(item["rule_type"].Text);
 
-        if (ruleType == (int)DataStore.Sosp.RuleType.key)
+        if (ruleType == (int)DataStore.Sosp.RuleType.InetError)
         {
             LinkButton nameLink =
                 item["rule_name"].Controls[0] as LinkButton;
@@ -250,17 +250,17 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
 
             switch ((TORVINIA.WELTENO.DataStore.Sosp.RuleType)(ruleType))
             {
-                case TORVINIA.WELTENO.DataStore.Sosp.RuleType.netInflow:
+                case TORVINIA.WELTENO.DataStore.Sosp.RuleType.Threshold:
                     Response.Redirect(string.Format("ThresholdInfo.aspx?sid={0}&rid={1}&sname={2}",
                                                             _sensorId, ruleId, _sensorName), true);
                     break;
 
-                case TORVINIA.WELTENO.DataStore.Sosp.RuleType.netError:
+                case TORVINIA.WELTENO.DataStore.Sosp.RuleType.NetError:
                     Response.Redirect(string.Format("NetErrorInfo.aspx?sid={0}&rid={1}&sname={2}",
                                                             _sensorId, ruleId, _sensorName), true);
                     break;
 
-                case TORVINIA.WELTENO.DataStore.Sosp.RuleType.ntEventLog:
+                case TORVINIA.WELTENO.DataStore.Sosp.RuleType.NTEvent:
                     Response.Redirect(string.Format("NTEventInfo.aspx?sid={0}&rid={1}&sname={2}",
                                                             _sensorId, ruleId, _sensorName), true);
                     break;
@@ -286,7 +286,7 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
             conn.Close();
 
             DataStore.Sosp.StaNotifyInsert(conn,
-                                       DataStore.Sosp.NotifyCode.sensorRuleChange,
+                                       DataStore.Sosp.NotifyCode.SensorRuleModify,
                                        _sensorId,
                                        WebUser.CurrentUser.Account);
         }

@@ -60,7 +60,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
     private void InitUiByRole()
     {
         RoleManager1.SensorId = _sensorId;
-        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.OpManager) ApplyButton.Enabled = false;
+        if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) ApplyButton.Enabled = false;
     }
 
     protected void ApplyButton_Click(object sender, EventArgs e)
@@ -154,7 +154,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
                 counterType, counterId);
             conn.Close();
 
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.服务器配置变更, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
         finally
         {
@@ -180,7 +180,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
                 ApplyCheckBox.Checked ? 1 : 0, counterId);
             conn.Close();
 
-            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.服务器配置变更, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
         finally
         {

@@ -49,7 +49,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
     {
         RoleManager1.SensorId = _sensorId;
 
-        if ((WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.User))
+        if ((WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer))
         {
             ApplyButton.Enabled = false;
         }
@@ -87,7 +87,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
 
     private void InitActionInfo()
     {
-        ActionCondition.Flag = (int)Sosp.SospActionFlag.EveryResult;
+        ActionCondition.Flag = 1;
         ActionCondition.Interval = 0;
     }
 
@@ -124,7 +124,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
                 _ruleId,
                 NameTextBox.Text,
                 DescTextBox.Text,
-                (int)Sosp.SospActionType.Userdefined,
+                (int)Sosp.ActionType.UserDefined,
                 0,
                 "",
                 ScriptTextBox.Text,
@@ -140,7 +140,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
         {
             sc.Close();
 
-            Sosp.StaNotifyInsert(sc, Sosp.NotifyCode.SpyRuleActionApplyChanged, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(sc, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
     }
 
@@ -158,7 +158,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
                 _actionId,
                 NameTextBox.Text,
                 DescTextBox.Text,
-                (int)Sosp.SospActionType.Userdefined,
+                (int)Sosp.ActionType.UserDefined,
                 0,
                 "",
                 (System.Data.SqlTypes.SqlString)ScriptTextBox.Text,
@@ -172,7 +172,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
         {
             sc.Close();
 
-            Sosp.StaNotifyInsert(sc, Sosp.NotifyCode.SpyRuleActionApplyChanged, _sensorId, WebUser.CurrentUser.Account);
+            Sosp.StaNotifyInsert(sc, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
     }
     #endregion
