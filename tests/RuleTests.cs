@@ -95,7 +95,7 @@ namespace Welteno.Tests
         [Fact]
         public void RulesListAndDeleteOne()
         {
-            AddRule(_sid, "keep", 5);
+            int keep = AddRule(_sid, "keep", 5);
             int gone = AddRule(_sid, "gone", 4);
             AddRule(_sid, "auto", 7);
             _b.Get("Sensor/Rule/ProblemAnalysis.aspx?id=" + _sid + "&name=sWindows");
@@ -109,6 +109,10 @@ namespace Welteno.Tests
             Assert.DoesNotContain(">gone<", _b.Html);
             Assert.Contains(">keep<", _b.Html);
             Assert.Equal(2L, Site.Sql("SELECT COUNT(*) FROM Rule WHERE s_id = @p0", _sid));
+
+            _b.Post(new Dictionary<string, string>(), Link(_b.Html, "keep", "Actions"));
+            Assert.Contains("Actions.aspx?sid=" + _sid + "&sname=sWindows&rid=" + keep, _b.Url.ToString());
+            Assert.Contains("keep - " + _tag, _b.Html);
         }
 
         [Fact]
