@@ -1487,11 +1487,24 @@ BEGIN
   DELETE FROM Report WHERE rp_id = ReportId;
 END$$
 
+-- A schedule's URL names its sensor or counter list by rp_id (sensorlist=/counterlist=), and the
+-- report pages read that list from WebTemp: keep a WebTemp row per schedule, dated far ahead so
+-- that WebTempDeleteOld leaves it while the schedule exists.
+CREATE TRIGGER ReportToWebTempInsert AFTER INSERT ON Report FOR EACH ROW
+  REPLACE INTO WebTemp (wt_id, wt_value, wt_time) VALUES (NEW.rp_id, NEW.rp_value, '9999-12-31')$$
+
+CREATE TRIGGER ReportToWebTempUpdate AFTER UPDATE ON Report FOR EACH ROW
+  REPLACE INTO WebTemp (wt_id, wt_value, wt_time) VALUES (NEW.rp_id, NEW.rp_value, '9999-12-31')$$
+
+CREATE TRIGGER ReportToWebTempDelete AFTER DELETE ON Report FOR EACH ROW
+  DELETE FROM WebTemp WHERE wt_id = OLD.rp_id$$
+
 -- ===================== Report counters =====================
--- One row per counter of the sensor whose var starts with the family's prefix
+-- One row per counter of the sensor whose var is the item variable of web/SensorCfg/*/*.xml
 -- (type, id, instance, unit, name, var; min/max/average for the chart to fill):
---   proc_cpu, proc_mem, net_in_octets, net_out_octets, net_in_errors, net_out_errors,
---   load_avg, proc_count; status reports use cpu, mem, disk.
+--   Windows proc_cpu, proc_ws, net_in, net_out; Linux and switches load, proc_count,
+--   if_in_octets, if_out_octets, if_in_errors, if_out_errors; status reports use the cpu, mem,
+--   disk groups (Linux storage: hr_).
 -- The *Status procedures also give Total = samples of those counters in [BeginDate, EndDate),
 -- Poor = problems of the sensor in that range, Good = Total - Poor (not below 0).
 CREATE PROCEDURE ReportWinProcCpuCounter(IN SensorId INT)
@@ -1503,25 +1516,25 @@ END$$
 CREATE PROCEDURE ReportWinProcMemCounter(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'proc\_mem%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'proc\_ws%' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportWinNetworkInCounter(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'net\_in\_octets%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var = 'net_in' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportWinNetworkOutCounter(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'net\_out\_octets%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var = 'net_out' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportUnixLoadAverage(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'load\_avg%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'load%' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportUnixProcCntCounter(IN SensorId INT)
@@ -1533,25 +1546,25 @@ END$$
 CREATE PROCEDURE ReportUnixNetworkInCounter(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'net\_in\_octets%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'if\_in\_octets%' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportUnixNetworkOutCounter(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'net\_out\_octets%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'if\_out\_octets%' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportUnixNetworkInError(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'net\_in\_errors%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'if\_in\_errors%' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportUnixNetworkOutError(IN SensorId INT)
 BEGIN
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'net\_out\_errors%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'if\_out\_errors%' ORDER BY c.type, c.id;
 END$$
 
 CREATE PROCEDURE ReportWinCpuStatus(IN SensorId INT, IN BeginDate DATETIME, IN EndDate DATETIME,
@@ -1659,16 +1672,16 @@ CREATE PROCEDURE ReportUnixDiskStatus(IN SensorId INT, IN BeginDate DATETIME, IN
 BEGIN
   DECLARE t, p INT DEFAULT 0;
   SELECT c.type, c.id, c.instance, c.unit, c.name, c.var, 0e0 AS min, 0e0 AS max, 0e0 AS average
-  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'disk%' ORDER BY c.type, c.id;
+  FROM SensorCounter c WHERE c.s_id = SensorId AND c.var LIKE 'hr\_%' ORDER BY c.type, c.id;
   SELECT COUNT(*) INTO t FROM (
     SELECT v.collect_time FROM SensorCounter c JOIN WmiHighPerfValue v ON c.type = 'highperf' AND v.hp_id = c.id
-    WHERE c.s_id = SensorId AND c.var LIKE 'disk%' AND v.collect_time >= BeginDate AND v.collect_time < EndDate
+    WHERE c.s_id = SensorId AND c.var LIKE 'hr\_%' AND v.collect_time >= BeginDate AND v.collect_time < EndDate
     UNION ALL
     SELECT v.collect_time FROM SensorCounter c JOIN WmiPropertyValue v ON c.type = 'property' AND v.prop_id = c.id
-    WHERE c.s_id = SensorId AND c.var LIKE 'disk%' AND v.collect_time >= BeginDate AND v.collect_time < EndDate
+    WHERE c.s_id = SensorId AND c.var LIKE 'hr\_%' AND v.collect_time >= BeginDate AND v.collect_time < EndDate
     UNION ALL
     SELECT v.collect_time FROM SensorCounter c JOIN SnmpGetValue v ON c.type = 'snmpget' AND v.sg_id = c.id
-    WHERE c.s_id = SensorId AND c.var LIKE 'disk%' AND v.collect_time >= BeginDate AND v.collect_time < EndDate) x;
+    WHERE c.s_id = SensorId AND c.var LIKE 'hr\_%' AND v.collect_time >= BeginDate AND v.collect_time < EndDate) x;
   SELECT COUNT(*) INTO p FROM Problem pr
   WHERE pr.s_id = SensorId AND pr.occur_time >= BeginDate AND pr.occur_time < EndDate;
   SET Total = t, Poor = p, Good = GREATEST(t - p, 0);

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.IO;
 using TORVINIA.WELTENO.DataStore;
-using SelriNia.WebHelper;
 
 public partial class Report_Common_ProblemReport : System.Web.UI.Page
 {

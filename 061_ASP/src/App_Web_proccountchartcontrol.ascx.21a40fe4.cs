@@ -103,7 +103,7 @@ namespace ASP {
         private void GenProcCountReport(int sensorId, DateTime beginDate, DateTime endDate) {
             RadChartProc.Titles[0].Text = (string)GetLocalResourceObject("RadChartProcTitle");
 
-            SqlConnection connect = new SqlConnection(TORVINIA.WELTENO.GlobalConfig.ConnString);
+            SqlConnection connect = new SqlConnection(global::GlobalConfig.ConnString);
             try {
                 connect.Open();
                 // This connection is closed in the finally block even when building the chart
@@ -191,7 +191,7 @@ namespace ASP {
             Chart.YAxis.AutoScale = true;
 
             // This connection is passed to the data calls unopened and is never closed here.
-            SqlConnection connect = new SqlConnection(TORVINIA.WELTENO.GlobalConfig.ConnString);            
+            SqlConnection connect = new SqlConnection(global::GlobalConfig.ConnString);            
             foreach (DataRow dr in counter.Rows) {
                 DataSet dsCounterValue = null;
 

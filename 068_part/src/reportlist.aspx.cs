@@ -36,6 +36,7 @@ public partial class Report_ReportList : System.Web.UI.Page
         DataTable dt = ds.Tables[0];
 
         RadGridInetPro.DataSource = dt;
+        RadGridInetPro.DataBind();
     }
     protected void LoadWindowsReports()
     {
@@ -46,6 +47,7 @@ public partial class Report_ReportList : System.Web.UI.Page
         DataTable dt = ds.Tables[0];
 
         RadGridWindows.DataSource = dt;
+        RadGridWindows.DataBind();
     }
 
     protected void LoadLinuxReports()
@@ -57,6 +59,7 @@ public partial class Report_ReportList : System.Web.UI.Page
         DataTable dt = ds.Tables[0];
 
         RadGridLinux.DataSource = dt;
+        RadGridLinux.DataBind();
     }
 
     protected void LoadManagedSwitch()
@@ -68,6 +71,7 @@ public partial class Report_ReportList : System.Web.UI.Page
         DataTable dt = ds.Tables[0];
 
         RadGridManagedSwitch.DataSource = dt;
+        RadGridManagedSwitch.DataBind();
     }
 
 }

@@ -50,6 +50,24 @@ public class Report_ReportSchList : System.Web.UI.Page
         RadGrid1.DataSource = ds.Tables["Reports"];
     }
 
+    /// <summary>
+    /// The grid's delete column: removes the schedule whose rp_id key the row carries.
+    /// </summary>
+    protected void RadGrid1_DeleteCommand(object source, Telerik.WebControls.GridCommandEventArgs e)
+    {
+        Guid rpId = new Guid(RadGrid1.MasterTableView.DataKeyValues[e.Item.ItemIndex]["rp_id"].ToString());
+        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
+        try
+        {
+            conn.Open();
+            TORVINIA.WELTENO.DataStore.Sosp.ReportDeleteById(conn, rpId);
+        }
+        finally
+        {
+            conn.Close();
+        }
+    }
+
     protected String GetReportType(int reportType)
     {
         // Codes outside 1 to 3 fall back to the ReportType1 label.

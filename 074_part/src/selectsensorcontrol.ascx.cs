@@ -27,14 +27,14 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
     }
 
     /// <summary>
-    /// Users with MonitorType.ALL see the full folder map; others only devices tied to their admin
+    /// Users with MonitorType.All see the full folder map; others only devices tied to their admin
     /// id.
     /// </summary>
     private bool IsMonitorAll
     {
         get
         {
-            return WebUser.CurrentUser.AdminType == WebUser.AdminInfo.MonitorType.ALL;
+            return WebUser.CurrentUser.AdminType == WebUser.AdminInfo.MonitorType.All;
         }
     }
 

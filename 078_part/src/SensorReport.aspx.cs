@@ -9,6 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Telerik.WebControls;
 using TORVINIA.WELTENO;
+using DataStore = TORVINIA.WELTENO.DataStore;
 
 public partial class Report_SensorReport : System.Web.UI.Page
 {
@@ -59,6 +60,7 @@ public partial class Report_SensorReport : System.Web.UI.Page
         // Only the first table read from the XML is shown in the grid.
         DataTable dt = reportDataSet.Tables[0];
         this.RadGridReport.DataSource = dt;
+        this.RadGridReport.DataBind();
         this.RadGridReport.Visible = true;
     }
 

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
-using TORVINIA.WELTENO.GUI;
 using SM = TORVINIA.WELTENO.DataStore;
 
 public partial class Report_InetPro_RttReport : System.Web.UI.Page

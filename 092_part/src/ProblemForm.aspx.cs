@@ -13,7 +13,6 @@ using System.Globalization;
 using Telerik.WebControls;
 
 using System.Xml.Serialization;
-using GlobalConfig;
 
 public partial class Report_Common_ProblemForm : System.Web.UI.Page
 {
@@ -104,7 +103,7 @@ public partial class Report_Common_ProblemForm : System.Web.UI.Page
         root.Tables.Add(dtSensor);
 
         string xml = root.GetXml();
-        SqlConnection conn = new SqlConnection(GlobalConfig.GlobalConfig.ConnString);
+        SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
         // The connection is closed even when the insert fails.
         try

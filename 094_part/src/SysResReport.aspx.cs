@@ -10,7 +10,6 @@ using System.Data.SqlClient;
 using System.Xml;
 using TORVINIA.WELTENO;
 using TORVINIA.WELTENO.DataStore;
-using TORVINIA.WELTENO.WebCommon;
 
 public partial class Report_Windows_SysResReport : System.Web.UI.Page
 {

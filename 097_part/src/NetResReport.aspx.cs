@@ -10,6 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Xml;
 using TORVINIA.WELTENO;
+using DataStore = TORVINIA.WELTENO.DataStore;
 
 public partial class Report_Windows_NetResReport : System.Web.UI.Page
 {

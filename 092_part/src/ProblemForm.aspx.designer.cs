@@ -1,0 +1,9 @@
+public partial class Report_Common_ProblemForm
+{
+    protected global::Telerik.WebControls.RadDatePicker BeginDate;
+    protected global::System.Web.UI.WebControls.CheckBox PcCheckBox;
+    protected global::System.Web.UI.WebControls.RadioButton ReportTypeButton1;
+    protected global::System.Web.UI.WebControls.RadioButton ReportTypeButton2;
+    protected global::System.Web.UI.WebControls.RadioButton ReportTypeButton3;
+    protected global::Common_SelectSensorControl SelectSensorControl1;
+}
