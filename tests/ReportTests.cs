@@ -12,7 +12,7 @@ namespace Welteno.Tests
     public class ReportData : IDisposable
     {
         public readonly string Tag = "rpt" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        public readonly int DeviceId, Windows, Linux, InetPro, AlertId;
+        public readonly int DeviceId, Windows, Linux, InetPro, Ping, AlertId;
 
         public ReportData()
         {
@@ -32,8 +32,9 @@ namespace Welteno.Tests
             Snmp("Processes", "proc_count", "", 90, 95);
             Snmp("In Octets", "if_in_octets", "eth1", 1e6, 2e6);
             Snmp("Out Octets", "if_out_octets", "eth1", 3e6, 4e6);
-            int ip = Id(Site.Sql("INSERT INTO InternetProtocol (s_id, ip_name, ip_var, ip_config, ip_unit) VALUES (@p0, 'PING', 'ping', '', 'ms'); SELECT LAST_INSERT_ID()", InetPro));
-            Values("InternetProtocolValue", "ip_id", ip, 12, 48);
+            Ping = Id(Site.Sql("INSERT INTO InternetProtocol (s_id, ip_name, ip_var, ip_config, ip_unit) VALUES (@p0, 'PING', 'ping', '', 'ms'); SELECT LAST_INSERT_ID()", InetPro));
+            Values("InternetProtocolValue", "ip_id", Ping, 12, 48);
+            Values("InternetProtocolValue", "ip_id", Id(Site.Sql("INSERT INTO InternetProtocol (s_id, ip_name, ip_var, ip_config, ip_unit) VALUES (@p0, 'HTTP', 'http', '', 'ms'); SELECT LAST_INSERT_ID()", InetPro)), 70, 90);
             Site.Sql("INSERT INTO Problem (s_id, d_id, occur_time, problem_var, problem_desc) VALUES (@p0, @p1, CURDATE() + INTERVAL 3 HOUR, 'cpu_time', @p2)", Windows, DeviceId, Tag + " processor too busy");
             int evt = Id(Site.Sql("INSERT INTO WmiEvent (s_id, evt_name, evt_var, evt_logfile) VALUES (@p0, 'System Log', 'evt_system', 'System'); SELECT LAST_INSERT_ID()", Windows));
             Event(evt, 1, Tag + " disk failed");
@@ -83,19 +84,19 @@ namespace Welteno.Tests
         }
 
         /// <summary>Ticks the sensor in the page's sensor tree: the tree's state field posts "selected|expanded|checked" node indexes.</summary>
-        static Dictionary<string, string> Tick(Browser b, int sensorId, string treeName = "SelectSensorControl1$SensorTree")
+        static Dictionary<string, string> Tick(Browser b, int sensorId, string treeName = "SelectSensorControl1$SensorTree", string value = null)
         {
-            Match node = Regex.Match(b.Html, "data-i=\"(\\d+)\" data-v=\"" + sensorId + "\\|");
+            Match node = Regex.Match(b.Html, "data-i=\"(\\d+)\" data-v=\"" + (value ?? sensorId + "\\|"));
             Assert.True(node.Success, "sensor " + sensorId + " not in the tree");
             return new Dictionary<string, string> { { treeName, "||" + node.Groups[1].Value } };
         }
 
         /// <summary>Opens a report form, ticks the sensor, asks for today's daily report and returns the viewer's page.</summary>
-        string Report(string form, int sensorId, Dictionary<string, string> extra = null)
+        string Report(string form, int sensorId, Dictionary<string, string> extra = null, string counter = null)
         {
             Browser b = new Browser("admin");
             b.Get("Report/" + form);
-            Dictionary<string, string> fields = Tick(b, sensorId);
+            Dictionary<string, string> fields = counter == null ? Tick(b, sensorId) : Tick(b, sensorId, "SelectCounterControl1$CounterTree", counter);
             fields["ReportType"] = "ReportTypeButton1";
             fields["BeginDate"] = DateTime.Today.ToString("yyyy-MM-dd");
             fields["OkButton"] = "Show report";
@@ -133,6 +134,12 @@ namespace Welteno.Tests
             Assert.Contains(data.Tag + "-inet / PING", rtt);
             Assert.Contains("48.00", rtt);
             Assert.Contains("30.00", rtt);    // the average of 12 and 48
+            Assert.Contains(data.Tag + "-inet / HTTP", rtt);
+
+            // From the sensor's own report list: the counters ticked in its counter tree.
+            string one = Report("InetPro/RttForm.aspx?sensormask=InetPro&id=" + data.InetPro, data.InetPro, counter: "counter\\|" + data.Ping + "\\|");
+            Assert.Contains(data.Tag + "-inet / PING", one);
+            Assert.DoesNotContain(data.Tag + "-inet / HTTP", one);
         }
 
         [Fact]
