@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Net;
-using System.Reflection;
 using Xunit;
 
 namespace Welteno.Tests
@@ -20,17 +19,8 @@ namespace Welteno.Tests
             _sid = NewSensor("Windows");
         }
 
-        /// <summary>
-        /// Under Mono, System.Web's HttpUtility (Browser.Post uses it) swaps this domain's
-        /// configuration system for the web one, which does not read the tests' App.config, and
-        /// later tests that read the connection string through GlobalConfig fail. Put it back.
-        /// </summary>
-        static readonly FieldInfo ConfigSystemField = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-        static readonly object ConfigSystem = ConfigSystemField.GetValue(null);
-
         public void Dispose()
         {
-            ConfigSystemField.SetValue(null, ConfigSystem);
             foreach (int dev in _devices)
             {
                 Site.Sql("DELETE FROM Sensor WHERE d_id = @p0", dev);
