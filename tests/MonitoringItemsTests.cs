@@ -1,5 +1,6 @@
 extern alias web;
 using System;
+using System.Net;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -18,7 +19,7 @@ namespace Welteno.Tests
             foreach (Match m in Regex.Matches(html, "<li data-i=\"(\\d+)\"[^>]*>(?:(?!<li ).)*?<a [^>]*>([^<]*)</a>", RegexOptions.Singleline))
             {
                 int i = int.Parse(m.Groups[1].Value);
-                if (i > after && System.Web.HttpUtility.HtmlDecode(m.Groups[2].Value) == text)
+                if (i > after && WebUtility.HtmlDecode(m.Groups[2].Value) == text)
                     return i;
             }
             throw new Exception("no node " + text + " after " + after);

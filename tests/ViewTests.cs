@@ -86,14 +86,13 @@ namespace Welteno.Tests
         }
 
         /// <summary>
-        /// Posts the form as a browser does: hidden fields, every text box and enabled select with its
-        /// current value, then the changes. (Not Browser.Post: System.Web.HttpUtility in the test
-        /// process makes Mono's ConfigurationManager lose the tests' connection string.)
+        /// Posts the form as a browser does: every text box and enabled select with its current
+        /// value (Browser.Post adds the hidden fields), then the changes.
         /// </summary>
         static string Submit(Browser b, string button, Dictionary<string, string> changes = null, string eventTarget = "", string eventArgument = "")
         {
             Dictionary<string, string> fields = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(b.Html, "<input[^>]*type=\"(?:hidden|text)\"[^>]*>"))
+            foreach (Match m in Regex.Matches(b.Html, "<input[^>]*type=\"text\"[^>]*>"))
             {
                 Match value = Regex.Match(m.Value, "value=\"([^\"]*)\"");
                 fields[Attr(m.Value, "name")] = value.Success ? WebUtility.HtmlDecode(value.Groups[1].Value) : "";
@@ -105,34 +104,11 @@ namespace Welteno.Tests
                 Match selected = Regex.Match(m.Groups[2].Value, "<option value=\"(\\d+)\"[^>]*selected");
                 fields[Attr(m.Groups[1].Value, "name")] = selected.Success ? selected.Groups[1].Value : "0";
             }
-            fields["__EVENTTARGET"] = eventTarget;
-            fields["__EVENTARGUMENT"] = eventArgument;
             if (button != null)
                 fields[button] = "x";
             foreach (KeyValuePair<string, string> c in changes ?? new Dictionary<string, string>())
                 fields[c.Key] = c.Value;
-
-            string action = WebUtility.HtmlDecode(Regex.Match(b.Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(b.Url, action));
-            req.CookieContainer = b.Cookies;
-            req.Headers["Accept-Language"] = "en-US";
-            req.Method = "POST";
-            req.ContentType = "application/x-www-form-urlencoded";
-            byte[] body = Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value))));
-            using (Stream s = req.GetRequestStream())
-                s.Write(body, 0, body.Length);
-            HttpWebResponse resp;
-            try { resp = (HttpWebResponse)req.GetResponse(); }
-            catch (WebException e) when (e.Response != null) { resp = (HttpWebResponse)e.Response; }
-            using (resp)
-            using (StreamReader r = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
-            {
-                b.Url = resp.ResponseUri;
-                b.Html = r.ReadToEnd();
-                if ((int)resp.StatusCode >= 500)
-                    throw new Exception("HTTP " + (int)resp.StatusCode + " at " + b.Url + "\n" + b.Html);
-            }
-            return b.Html;
+            return b.Post(fields, eventTarget, eventArgument);
         }
 
         static string Attr(string tag, string name)
