@@ -72,9 +72,11 @@ namespace Telerik.WebControls
                 {
                     writer.Write("<tr>");
                 }
+                // Stacked panes without a height share what the sized ones leave.
+                string height = !part.Height.IsEmpty ? part.Height.ToString() : stacked && part is RadPane ? "100%" : "";
                 writer.Write("<td style=\"vertical-align:top;{0}{1}\"{2}>",
                     part.Width.IsEmpty ? "" : "width:" + part.Width + ";",
-                    part.Height.IsEmpty ? "" : "height:" + part.Height + ";",
+                    height == "" ? "" : "height:" + height + ";",
                     part is RadSplitBar ? " class=\"rspBar\"" : "");
                 part.RenderControl(writer);
                 writer.Write("</td>");
@@ -101,7 +103,7 @@ namespace Telerik.WebControls
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             base.AddAttributesToRender(writer);
-            writer.AddStyleAttribute(HtmlTextWriterStyle.Overflow, Scrolling == SplitterPaneScrolling.None ? "hidden" : "auto");
+            writer.AddStyleAttribute(HtmlTextWriterStyle.Overflow, Scrolling == SplitterPaneScrolling.None ? "visible" : "auto");
             if (Height.IsEmpty)
             {
                 writer.AddStyleAttribute(HtmlTextWriterStyle.Height, "100%");
