@@ -80,8 +80,8 @@ public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
         }
 
         // The redirect always happens, whether or not anything was added; passing true ends the
-        // response here.
-        Response.Redirect("MonitoringInfo.aspx?id=" + _sensorId.ToString() +
+        // response here. Sensor/MonitoringInfo.aspx sends each sensor kind to its own catalogue.
+        Response.Redirect("../MonitoringInfo.aspx?id=" + _sensorId.ToString() +
             "&name=" + _sensorName, true);
     }
 
