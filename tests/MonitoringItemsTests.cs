@@ -100,6 +100,7 @@ namespace Welteno.Tests
                 int load = Node(tree, "Load", Node(tree, "Load Average"));
                 int trap = Node(tree, "Cold Start");
                 b.Post(F("CatalogTreeView", "||" + uptime + "," + load + "," + trap, "OKButton", "OK"));
+                Assert.Equal("/Sensor/Snmp/MonitoringInfo.aspx", b.Url.AbsolutePath);
                 Assert.Equal(2L, Count("SELECT COUNT(*) FROM SnmpGet WHERE s_id = @p0", sid));
                 Assert.Equal(1L, Count("SELECT COUNT(*) FROM SnmpTrapFilter WHERE s_id = @p0", sid));
 
