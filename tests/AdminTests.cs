@@ -121,16 +121,18 @@ namespace Welteno.Tests
             {
                 Browser b = new Browser(account);
                 b.Get("Admin/WsUser/ChangePwd.aspx");
-                b.Post(Fields("TextBoxPwd", "new1", "TextBoxPwdConfirm", "other", "OkButton", "OK"));
+                b.Post(Fields("TextBoxPwd", "correct-horse-battery", "TextBoxPwdConfirm", "other", "OkButton", "OK"));
                 Assert.Contains("onload=\"\"", b.Html);
-                b.Post(Fields("TextBoxPwd", "new1", "TextBoxPwdConfirm", "new1", "OkButton", "OK"));
+                b.Post(Fields("TextBoxPwd", "correct-horse-battery", "TextBoxPwdConfirm", "correct-horse-battery", "OkButton", "OK"));
                 Assert.Contains("onload=\"PostProcessForUpdate()\"", b.Html);
 
                 Browser anon = new Browser();
                 anon.Get("logon.aspx");
                 anon.Post(Fields("UserTextbox", account, "PwdTextbox", "old", "LogonButton", "Sign in"));
                 Assert.Contains("The password is not correct.", anon.Html);
-                anon.Post(Fields("UserTextbox", account, "PwdTextbox", "new1", "LogonButton", "Sign in"));
+                anon.Post(Fields("UserTextbox", account, "PwdTextbox", "correct-horse-baNOPE", "LogonButton", "Sign in"));
+                Assert.Contains("The password is not correct.", anon.Html);
+                anon.Post(Fields("UserTextbox", account, "PwdTextbox", "correct-horse-battery", "LogonButton", "Sign in"));
                 Assert.Contains("The user licence does not allow this sign-in.", anon.Html);
             }
             finally

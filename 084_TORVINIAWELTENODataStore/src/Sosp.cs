@@ -659,7 +659,7 @@ namespace TORVINIA.WELTENO.DataStore
 		public static void WebAdminCheckLogin(
 			[NonCommandParameter] SqlConnection connection,
 			[SqlParameter(15)]			string account /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
-			[SqlParameter(15)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
+			[SqlParameter(255)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
 			out int retVal)	
 		{
 			retVal = 0;
@@ -730,7 +730,7 @@ namespace TORVINIA.WELTENO.DataStore
 			[NonCommandParameter] SqlConnection connection,
 			int id,
 			[SqlParameter(15)]			string account /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
-			[SqlParameter(15)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
+			[SqlParameter(255)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
 			[SqlParameter(50)]			string name /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
 			int roleId,
 			int userType)
@@ -745,7 +745,7 @@ namespace TORVINIA.WELTENO.DataStore
 		public static void WebAdminUpdatePassword(	
 			[NonCommandParameter] SqlConnection connection,
 			int id,
-			[SqlParameter(15)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */)
+			[SqlParameter(255)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */)
 		{
 			SqlCommand cmd = SqlCommandGenerator.GenerateCommand(connection, null, 
 				id, password);
@@ -757,7 +757,7 @@ namespace TORVINIA.WELTENO.DataStore
 		public static void WebAdminInsert(	
 			[NonCommandParameter] SqlConnection connection,
 			[SqlParameter(15)]			string account /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
-			[SqlParameter(15)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
+			[SqlParameter(255)]			string password /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
 			[SqlParameter(50)]			string name /*SA* Special care should be taken with parameters of this type / size.  Often, it is necessary to specify the size explicitly (in line with the data in your database) */,
 			int roleId,
 			int userType,
