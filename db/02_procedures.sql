@@ -1295,6 +1295,7 @@ END$$
 
 CREATE PROCEDURE InternetProtocolDelete(IN IpId INT)
 BEGIN
+  DELETE FROM Rule WHERE counter_type = 'internet' AND counter_id = IpId;
   DELETE FROM InternetProtocol WHERE ip_id = IpId;
 END$$
 

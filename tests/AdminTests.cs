@@ -236,8 +236,8 @@ namespace Welteno.Tests
                 Assert.DoesNotMatch("<td>[123]</td>(?:(?!</tr>).)*type=\"image\"", b.Html);
 
                 b.Get("Admin/Option/ActionTmplForm.aspx?atid=" + atId + "&action=modify");
-                b.Post(Fields("TextBoxName", name, "TextBoxDesc", "d", "TextBoxScript", "echo 2", "OkButton", "OK"));
-                Assert.Equal("echo 2", Site.Sql("SELECT at_script FROM AlertTmplate WHERE at_id = @p0", atId));
+                b.Post(Fields("TextBoxName", name, "TextBoxDesc", "d", "TextBoxScript", "<b>%MSG%</b><br>", "OkButton", "OK"));
+                Assert.Equal("<b>%MSG%</b><br>", Site.Sql("SELECT at_script FROM AlertTmplate WHERE at_id = @p0", atId));
 
                 ClickRowImage(b, "<td>" + atId + "</td>");
                 Assert.Null(Site.Sql("SELECT at_id FROM AlertTmplate WHERE at_id = @p0", atId));

@@ -48,6 +48,7 @@ namespace Welteno.Tests
             public void Dispose()
             {
                 Site.Sql("DELETE g FROM CounterGraph g WHERE g.gp_name LIKE @p0", Tag + "%");
+                Site.Sql("DELETE FROM WebAdmin WHERE wa_account = @p0", Tag);
                 Site.Sql("DELETE FROM DeviceMap WHERE d_id = @p0", Device);
             }
         }
@@ -116,6 +117,16 @@ namespace Welteno.Tests
                     "CounterChart$ScaleMenu", "8");
                 Assert.Equal(10.0, Convert.ToDouble(Site.Sql("SELECT ip_scale FROM InternetProtocol WHERE ip_id = @p0", d.Ping)));
                 Assert.Contains(">10.0<", b.Html);
+
+                // A manager of monitor type Own draws its own device's sensor.
+                Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES (@p0, @p0, 2, 2)", d.Tag);
+                Site.Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", d.Tag, d.Device);
+                Browser own = new Browser(d.Tag);
+                own.Get("View/Graph/SensorGraph.aspx?id=" + d.Sensor);
+                own.Post(new Dictionary<string, string> {
+                    { "SelectCounter$CounterTree", Checked(own.Html, "counter|" + d.Ping + "|") },
+                    { "BeginDatePicker", Today }, { "EndDatePicker", Today }, { "DrawButton", "Draw" } });
+                Assert.Contains("<svg", own.Html);
             }
         }
         [Fact]

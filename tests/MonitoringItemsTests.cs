@@ -52,6 +52,8 @@ namespace Welteno.Tests
                 int cpu = Node(tree, "% Processor Time", Node(tree, "_Total"));
                 int free = Node(tree, "Free Space", Node(tree, "C:"));
                 int log = Node(tree, "System Log");
+                // A counter under an instance shows its properties beside the tree.
+                Assert.Contains("Share of time the processor runs non-idle threads", b.Post(F(), "CatalogTreeView", "c:" + cpu));
                 string page = b.Post(F("CatalogTreeView", "||" + cpu + "," + free + "," + log, "OKButton", "OK"));
 
                 // Back on the catalogue: the three items, each of its kind, stored for the sensor.
@@ -108,6 +110,10 @@ namespace Welteno.Tests
                 int sw = Site.AddSensor(dev, "ManagedSwitch", "sw");
                 b.Get("Sensor/Wmi/AddCounters.aspx?id=" + sw + "&name=sw");
                 Assert.Contains(">lo (1)</a>", b.Post(F(), "RadAjaxManager1", "LoadCatalog"));
+                // Cancel, as OK, returns through Sensor/MonitoringInfo.aspx to the SNMP catalogue.
+                string cancel = Regex.Match(b.Html, "location.href='([^']*)' \\+ location.search").Groups[1].Value;
+                b.Get("Sensor/Wmi/" + cancel + "?id=" + sw + "&name=sw");
+                Assert.Equal("/Sensor/Snmp/MonitoringInfo.aspx", b.Url.AbsolutePath);
 
                 string page = b.Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=lin");
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Uptime"));
@@ -195,6 +201,12 @@ namespace Welteno.Tests
                 b.Post(F("DataSizeTextBox", "128", "ApplyButton", "Apply"));
                 Assert.Contains("size=\"128\"", config("p1"));
                 Assert.Equal(7L, Count("SELECT COUNT(*) FROM Rule WHERE s_id = @p0", sid));
+                // An emptied connection string keeps the stored one.
+                int dbms = Convert.ToInt32(Site.Sql("SELECT ip_id FROM InternetProtocol WHERE s_id = @p0 AND ip_name = 'DBMS'", sid));
+                string connStr = Regex.Match(config("db"), "str=\"[^\"]+\"").Value;
+                b.Get("Sensor/InetPro/DBMSConfig.aspx?id=" + dbms + "&sensor=" + sid + "&name=ip");
+                b.Post(F("ConnStrTextBox", "", "ApplyButton", "Apply"));
+                Assert.Contains(connStr, config("db"));
 
                 // Delete from the list.
                 Match del = Regex.Match(b.Html, "__doPostBack\\(&#39;(ItemGrid\\$[^&]*)&#39;");
@@ -202,6 +214,7 @@ namespace Welteno.Tests
                 b.Post(F(), del.Groups[1].Value);
                 Assert.Equal(0L, Count("SELECT COUNT(*) FROM InternetProtocol WHERE ip_id = @p0", ping));
                 Assert.Equal(6L, Count("SELECT COUNT(*) FROM InternetProtocol WHERE s_id = @p0", sid));
+                Assert.Equal(6L, Count("SELECT COUNT(*) FROM Rule WHERE s_id = @p0", sid));
                 Assert.DoesNotContain(">PING(p1)</a>", b.Html);
             }
             finally

@@ -10,6 +10,7 @@ namespace Welteno.Tests
     public class RuleTests : IDisposable
     {
         readonly string _tag = "r7" + DateTime.Now.Ticks;
+        readonly string _own = "own" + DateTime.Now.Ticks % 100000000;
         readonly List<int> _devices = new List<int>();
         readonly int _sid;
         readonly Browser _b = new Browser("admin");
@@ -28,6 +29,7 @@ namespace Welteno.Tests
                 Site.Sql("DELETE FROM DeviceMap WHERE d_id = @p0", dev);
             }
             Site.Sql("DELETE FROM Alert WHERE alert_name = @p0", _tag);
+            Site.Sql("DELETE FROM WebAdmin WHERE wa_account = @p0", _own);
         }
 
         int NewSensor(string plugin)
@@ -172,6 +174,16 @@ namespace Welteno.Tests
             Assert.Contains("checked=\"checked\"", _b.Html);
             _b.Post(new Dictionary<string, string> { { "NameTextBox", "down" }, { "ApplyButton", "Apply" } });
             Assert.Equal("down|0", Str(Site.Sql("SELECT CONCAT_WS('|', rule_name, rule_apply) FROM Rule WHERE ar_id = @p0", rid)));
+
+            // A manager of monitor type Own is refused another's sensor and saves rules on its own.
+            Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES (@p0, @p0, 2, 2)", _own);
+            Site.Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", _own, _devices[0]);
+            Browser own = new Browser(_own);
+            own.Get("Sensor/Rule/NetErrorInfo.aspx?sid=" + NewSensor("Linux") + "&rid=0&sname=sLinux");
+            Assert.EndsWith("RoleError.aspx", own.Url.AbsolutePath);
+            own.Get("Sensor/Rule/NetErrorInfo.aspx?sid=" + _sid + "&rid=0&sname=sWindows");
+            own.Post(new Dictionary<string, string> { { "NameTextBox", "mine" }, { "ApplyButton", "Apply" } });
+            Assert.Contains(">mine<", own.Html);
         }
 
         [Fact]

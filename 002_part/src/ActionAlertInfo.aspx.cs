@@ -34,6 +34,7 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
 
         _new = (_actionId == 0);
 
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             if (_new)
@@ -50,8 +51,6 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
-
         if(WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
             ApplyButton.Enabled = false;
     }

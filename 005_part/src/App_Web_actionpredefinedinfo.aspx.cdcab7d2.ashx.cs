@@ -105,6 +105,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
         _VarPanelArray[3] = VarPanel4;
         _VarPanelArray[4] = VarPanel5;
 
+        RoleManager1.SensorId = _sensorId;
         if (!this.IsPostBack)
         {
             if (_new)
@@ -122,8 +123,6 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
-
         if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) {
             ApplyButton.Enabled = false;
         }

@@ -66,6 +66,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
         _sensorName = WebParam.GetStrParamValue("sname", "");
         _ruleId = WebParam.GetIntParamValue("rid", 0);
         
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             InitUiByRole();
@@ -77,8 +78,6 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
-        
         if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             AddActionButton.Enabled = false;

@@ -111,7 +111,7 @@ public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
             Sensor sensor = Sensor.Create(_sensorId);
             NodeInfo info = new NodeInfo(counterNode.Value);
 
-            if (info.Type == "counter")
+            if (info.Type == "counter" || counterNode.Value == "counter")
             {
                 // Can be null when the group or item is not in the sensor's XML config.
                 XmlNode itemConfig = GetXmlItemNode(sensor, counterNode);
@@ -150,7 +150,7 @@ public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
         // group, so the group name is taken from the parent or the grandparent.
         NodeInfo info = new NodeInfo(counterNode.Parent.Value);
 
-        if (info.Type == "instance")
+        if (info.Type == "instance" || counterNode.Parent.Value == "instance")
         {
             RadTreeNode instanceNode = counterNode.Parent;
             groupName = instanceNode.Parent.Text;

@@ -110,6 +110,7 @@ public partial class Sensor_InetPro_DBMSConfig : System.Web.UI.Page
                 if (conn_node != null)
                 {
                     ConnStrTextBox.Text = CryptPassword.Decrypt(xmlCfg.GetAttrValue(conn_node, "str"));
+                    ViewState["connstr"] = ConnStrTextBox.Text;
                 }
 
                 // 2. get & set query

@@ -35,6 +35,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
         String deviceName = sensor.GetDeviceDisplayName(_sensorId);
         Localize1.Text = String.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), deviceName, _sensorName);
 
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             if (_new)
@@ -50,7 +51,6 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
         if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
             ApplyButton.Enabled = false;
     }

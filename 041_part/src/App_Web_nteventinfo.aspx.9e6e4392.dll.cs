@@ -372,6 +372,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
         Sensor sensor = new Sensor();
         string deviceName = sensor.GetDeviceDisplayName(_sensorId);
         Localize1.Text = string.Format("{0} ({1}/{2})", (string)this.GetLocalResourceObject("Localize1Resource1.Text"), deviceName, _sensorName);
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack) {
             if (_new) {
                 InitEventInfo();
@@ -384,7 +385,6 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
     }
     
     private void InitUiByRole() {
-        RoleManager1.SensorId = _sensorId;
         if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) {
             ApplyButton.Enabled = false;
         }

@@ -56,6 +56,7 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
         _sensorId = WebParam.GetIntParamValue("id", 0);
         _sensorName = WebParam.GetStrParamValue("name", "");
 
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             Sensor sensor;
@@ -81,8 +82,6 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
-
         if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
         {
             AddRuleButton.Enabled = false;

@@ -60,6 +60,8 @@ public class View_Graph_SensorGraph : System.Web.UI.Page
 		// carry it.
 		SelectCounter.SensorID = _sensorId;
 
+		RoleManager1.SensorId = _sensorId;
+
 		// The title, filters and first chart are built only on the first request; postbacks keep
 		// the state of the controls.
 		if (!IsPostBack)
@@ -71,8 +73,6 @@ public class View_Graph_SensorGraph : System.Web.UI.Page
 			InitFilterUI();
 
 			InitChartContrl();
-
-			RoleManager1.SensorId = _sensorId;
 		}
 	}
 

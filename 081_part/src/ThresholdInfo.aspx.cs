@@ -40,6 +40,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
             GetLocalResourceObject("Localize1Resource1.Text"),
             deviceDisplayName, _sensorName);
 
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             if (_new)
@@ -59,7 +60,6 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
         if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer) ApplyButton.Enabled = false;
     }
 

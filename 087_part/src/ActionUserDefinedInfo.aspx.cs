@@ -33,6 +33,7 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
 
         _new = (_actionId == 0) ? true : false;
 
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             if (_new) InitActionInfo();
@@ -47,8 +48,6 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
 
     private void InitUiByRole()
     {
-        RoleManager1.SensorId = _sensorId;
-
         if ((WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer))
         {
             ApplyButton.Enabled = false;

@@ -38,13 +38,13 @@ public class Sensor_Rule_Action2AlertInfo : System.Web.UI.Page
         _actionId = WebParam.GetIntParamValue("aid", 0);
         _new = (_actionId == 0);
 
+        RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)
         {
             LoadAlert();
             if (!_new)
                 LoadActionInfo();
 
-            RoleManager1.SensorId = _sensorId;
             if (WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Viewer)
                 ApplyButton.Enabled = false;
 

@@ -23,7 +23,7 @@
             </tr>
         </table>
         <asp:Button ID="OKButton" runat="server" Text="OK" Enabled="false" OnClick="OKButton_Click" />
-        <input type="button" value="Cancel" onclick="location.href='MonitoringInfo.aspx' + location.search;" />
+        <input type="button" value="Cancel" onclick="location.href='../MonitoringInfo.aspx' + location.search;" />
         <script type="text/javascript">
             // The live instances are read from the device once the page has shown.
             if (!document.getElementById('CatalogTreeView_s') || document.getElementById('CatalogTreeView_s').parentNode.getElementsByTagName('LI').length == 0)
