@@ -119,8 +119,7 @@ namespace Welteno.Tests
                 Assert.Contains(">10.0<", b.Html);
 
                 // A manager of monitor type Own draws its own device's sensor.
-                Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES (@p0, @p0, 2, 2)", d.Tag);
-                Site.Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", d.Tag, d.Device);
+                Site.AddOwnAccount(d.Tag, 2, d.Device);
                 Browser own = new Browser(d.Tag);
                 own.Get("View/Graph/SensorGraph.aspx?id=" + d.Sensor);
                 own.Post(new Dictionary<string, string> {

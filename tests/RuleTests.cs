@@ -176,8 +176,7 @@ namespace Welteno.Tests
             Assert.Equal("down|0", Str(Site.Sql("SELECT CONCAT_WS('|', rule_name, rule_apply) FROM Rule WHERE ar_id = @p0", rid)));
 
             // A manager of monitor type Own is refused another's sensor and saves rules on its own.
-            Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES (@p0, @p0, 2, 2)", _own);
-            Site.Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", _own, _devices[0]);
+            Site.AddOwnAccount(_own, 2, _devices[0]);
             Browser own = new Browser(_own);
             own.Get("Sensor/Rule/NetErrorInfo.aspx?sid=" + NewSensor("Linux") + "&rid=0&sname=sLinux");
             Assert.EndsWith("RoleError.aspx", own.Url.AbsolutePath);

@@ -61,6 +61,13 @@ namespace Welteno.Tests
                 "VALUES (@p0, @p1, @p1, @p2, ''); SELECT LAST_INSERT_ID()", deviceId, plugin, name));
         }
 
+        /// <summary>An account of the given role with monitor type Own (wt_id 2), owning one device.</summary>
+        public static void AddOwnAccount(string account, int role, int deviceId)
+        {
+            Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES (@p0, @p0, @p1, 2)", account, role);
+            Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", account, deviceId);
+        }
+
         /// <summary>The forms-authentication cookie the logon page gives an account once the licence lets it in.</summary>
         public static Cookie SignInCookie(string account)
         {

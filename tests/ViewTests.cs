@@ -70,9 +70,8 @@ namespace Welteno.Tests
             public string OwnAccount()
             {
                 string account = Tag + "own";
-                Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES (@p0, @p0, 3, 2)", account);
+                Site.AddOwnAccount(account, 3, Device);
                 _accounts.Add(account);
-                Site.Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", account, Device);
                 return account;
             }
 
