@@ -45,6 +45,19 @@ namespace Welteno.Tests
             b.Post(new Dictionary<string, string> { { "TreeView", NodeIndex(b, selectedValue) + "||" } }, "RadAjaxManager1", argument);
         }
 
+        /// <summary>
+        /// Opens, in another browser, the page that a context menu's item opens on a node: the item must be in
+        /// that menu, and its address is joined as Menu_Click joins it.
+        /// </summary>
+        static string OpenFromMenu(Browser tree, string menu, string item, string type, int id, string text)
+        {
+            Assert.Matches("id=\"" + menu + "\"(?:(?!</div>)[\\s\\S])*data-v=\"" + item + "\"", tree.Html);
+            string url = "";
+            foreach (string part in Regex.Match(tree.Html, "v == '" + item + "'\\) OpenPage\\((.*?)\\);").Groups[1].Value.Split(new[] { " + " }, StringSplitOptions.None))
+                url += part == "n.id" ? id.ToString() : part == "n.type" ? type : part == "encodeURIComponent(n.text)" ? Uri.EscapeDataString(text) : part.Trim('\'');
+            return new Browser("admin").Get("Navigator/" + url);
+        }
+
         [Fact]
         public void TreeListsAddsMovesSwitchesAndDeletes()
         {
@@ -63,6 +76,9 @@ namespace Welteno.Tests
                 int sensor = Convert.ToInt32(Site.Sql("SELECT s_id FROM Sensor WHERE d_id = @p0 AND ui_plugin_name = 'Linux'", device));
                 Assert.Contains("value=\"" + sensor + "\"", Regex.Match(b.Html, "<input[^>]*id=\"CallbackParam\"[^>]*>").Value);
                 Assert.Contains("data-v=\"sensor|" + sensor + "|Linux\"", b.Html);
+                string sensorName = (string)Site.Sql("SELECT sensor_name FROM Sensor WHERE s_id = @p0", sensor);
+                Assert.Contains("Reports of tree-device / " + sensorName, OpenFromMenu(b, "SensorMenu", "Reports", "sensor", sensor, sensorName));
+                Assert.Contains("Problems of tree-device", OpenFromMenu(b, "DeviceMenu", "Problems", "device", device, "tree-device"));
 
                 Ajax(b, "device|" + device + "|", "UpdateMonitorFlagOff|device|" + device);
                 Assert.Equal(0, Convert.ToInt32(Site.Sql("SELECT monitoring FROM Sensor WHERE s_id = @p0", sensor)));

@@ -39,6 +39,10 @@
             else if (v == 'AddCounters') OpenPage('../Sensor/Wmi/AddCounters.aspx?id=' + n.id + '&name=' + encodeURIComponent(n.text));
             else if (v == 'Rules') OpenPage('../Sensor/Rule/ProblemAnalysis.aspx?id=' + n.id + '&name=' + encodeURIComponent(n.text));
             else if (v == 'Graph') OpenPage('../View/Graph/SensorGraph.aspx?id=' + n.id);
+            else if (v == 'Reports') OpenPage('../Report/SensorReport.aspx?id=' + n.id + '&sensor=' + encodeURIComponent(n.text));
+            else if (v == 'Problems') OpenPage('../View/Problem/Problems.aspx?type=' + n.type + '&id=' + n.id);
+            else if (v == 'Events') OpenPage('../View/Event/Events.aspx?type=' + n.type + '&id=' + n.id);
+            else if (v == 'ActionLog') OpenPage('../View/ActionLog/ActionLogs.aspx?type=' + n.type + '&id=' + n.id);
             return false;
         }
 
@@ -82,6 +86,9 @@
                         <radT:RadMenuItem Text="Off" Value="MonitoringOff" />
                     </Items>
                 </radT:RadMenuItem>
+                <radT:RadMenuItem Text="Problems" Value="Problems" />
+                <radT:RadMenuItem Text="Events" Value="Events" />
+                <radT:RadMenuItem Text="Action log" Value="ActionLog" />
                 <radT:RadMenuItem Text="Delete folder" Value="DeleteFolder" />
             </Items>
         </radT:RadMenu>
@@ -95,6 +102,9 @@
                     </Items>
                 </radT:RadMenuItem>
                 <radT:RadMenuItem Value="Separator2" IsSeparator="true" />
+                <radT:RadMenuItem Text="Problems" Value="Problems" />
+                <radT:RadMenuItem Text="Events" Value="Events" />
+                <radT:RadMenuItem Text="Action log" Value="ActionLog" />
                 <radT:RadMenuItem Text="Delete device" Value="DeleteDevice" />
             </Items>
         </radT:RadMenu>
@@ -104,6 +114,10 @@
                 <radT:RadMenuItem Text="Monitoring items" Value="Items" />
                 <radT:RadMenuItem Text="Rules" Value="Rules" />
                 <radT:RadMenuItem Text="Graph" Value="Graph" />
+                <radT:RadMenuItem Text="Reports" Value="Reports" />
+                <radT:RadMenuItem Text="Problems" Value="Problems" />
+                <radT:RadMenuItem Text="Events" Value="Events" />
+                <radT:RadMenuItem Text="Action log" Value="ActionLog" />
                 <radT:RadMenuItem Value="Separator1" IsSeparator="true" />
                 <radT:RadMenuItem Text="Delete sensor" Value="DeleteSensor" />
             </Items>
@@ -115,6 +129,10 @@
                 <radT:RadMenuItem Text="Add counters" Value="AddCounters" />
                 <radT:RadMenuItem Text="Rules" Value="Rules" />
                 <radT:RadMenuItem Text="Graph" Value="Graph" />
+                <radT:RadMenuItem Text="Reports" Value="Reports" />
+                <radT:RadMenuItem Text="Problems" Value="Problems" />
+                <radT:RadMenuItem Text="Events" Value="Events" />
+                <radT:RadMenuItem Text="Action log" Value="ActionLog" />
                 <radT:RadMenuItem Value="Separator1" IsSeparator="true" />
                 <radT:RadMenuItem Text="Delete sensor" Value="DeleteSensor" />
             </Items>
