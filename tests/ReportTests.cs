@@ -12,14 +12,16 @@ namespace Welteno.Tests
     public class ReportData : IDisposable
     {
         public readonly string Tag = "rpt" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        public readonly int DeviceId, Windows, Linux, InetPro, Ping, AlertId;
+        public readonly int DeviceId, Narrow, Windows, Linux, InetPro, Ping, AlertId;
 
         public ReportData()
         {
             DeviceId = Site.AddDevice(Tag, "127.0.0.1");
-            Windows = Site.AddSensor(DeviceId, "Windows", Tag + "-win");
+            Narrow = Site.AddSensor(DeviceId, "Windows", Tag + "-narrow");
             Linux = Site.AddSensor(DeviceId, "Linux", Tag + "-linux");
             InetPro = Site.AddSensor(DeviceId, "InetPro", Tag + "-inet");
+            // The reported Windows sensor's id holds the other one's, as 401 holds 40.
+            Windows = Site.AddSensor(DeviceId, "Windows", Tag + "-win", Narrow * 10 + 1);
             Perf("% Processor Time", "cpu_time", "_Total", 10, 30);
             Perf("% Processor Time", "proc_cpu", "sqlservr", 5, 7);
             Perf("Working Set", "proc_ws", "sqlservr", 1000, 2000);
@@ -71,6 +73,8 @@ namespace Welteno.Tests
             Site.Sql("DELETE FROM Report WHERE rp_name LIKE @p0", Tag + "%");
             Site.Sql("DELETE FROM Alert WHERE alert_id = @p0", AlertId);
             Site.Sql("DELETE FROM DeviceMap WHERE d_id = @p0", DeviceId);
+            // The next sensor takes the id after InetPro's, not after Windows': no id is used twice and ids don't grow tenfold a run.
+            Site.Sql("ALTER TABLE Sensor AUTO_INCREMENT = " + (InetPro + 1));
         }
     }
 
@@ -221,6 +225,9 @@ namespace Welteno.Tests
             Assert.Contains("value=\"nightly\"", b.Html);
             b.Post(new Dictionary<string, string> { { "TextBoxDesc", "weekly digest" }, { "ButtonSubmit", "Finish" } });
             Assert.Equal("weekly digest", Site.Sql("SELECT rp_desc FROM Report WHERE rp_id = @p0", id));
+            string sensors = (string)Site.Sql("SELECT rp_value FROM Report WHERE rp_id = @p0", id);
+            Assert.Contains("<s_id>" + data.Windows + "</s_id>", sensors);
+            Assert.DoesNotContain("<s_id>" + data.Narrow + "</s_id>", sensors);
             Assert.Contains("weekly digest", b.Html);
 
             Match delete = Regex.Match(b.Html, name + "(?:(?!</tr>).)*?__doPostBack\\((?:'|&#39;)([^'&]+)", RegexOptions.Singleline);

@@ -54,11 +54,11 @@ namespace Welteno.Tests
             return id;
         }
 
-        /// <summary>A sensor of the given plugin on a device.</summary>
-        public static int AddSensor(int deviceId, string plugin, string name)
+        /// <summary>A sensor of the given plugin on a device, with the given id or, when it is 0, the next one.</summary>
+        public static int AddSensor(int deviceId, string plugin, string name, int id = 0)
         {
-            return Convert.ToInt32(Sql("INSERT INTO Sensor (d_id, ui_plugin_name, svc_plugin_name, sensor_name, ext_config) " +
-                "VALUES (@p0, @p1, @p1, @p2, ''); SELECT LAST_INSERT_ID()", deviceId, plugin, name));
+            return Convert.ToInt32(Sql("INSERT INTO Sensor (s_id, d_id, ui_plugin_name, svc_plugin_name, sensor_name, ext_config) " +
+                "VALUES (@p3, @p0, @p1, @p1, @p2, ''); SELECT IF(@p3 = 0, LAST_INSERT_ID(), @p3)", deviceId, plugin, name, id));
         }
 
         /// <summary>An account of the given role with monitor type Own (wt_id 2), owning one device.</summary>

@@ -168,9 +168,8 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
             if (node.Value != "")
             {
                 string[] values = node.Value.Split('|');
-                // This is a substring test on the whole string, not a match on separate ids: with
-                // "12,30" sensor 1, 2, 3 and 30 are all checked.
-                if (sensorIds.Contains(values[0]))
+                // sensorIds is the caller's ';'-separated list ("5;7;"): only ids in it are checked.
+                if (System.Array.IndexOf(sensorIds.Split(';'), values[0]) >= 0)
                 {
                     node.Checked = true;
                     ExpandParentNode(node);
