@@ -303,6 +303,15 @@ namespace Welteno.Tests
                 Browser b = new Browser("admin");
                 b.Get("View/Graph/RegGraph.aspx?id=" + graph);
                 Assert.Contains("RoleError.aspx", b.Url.ToString());
+
+                // Its own graph opens without the theme cookie; a postback to the other's address is refused too.
+                int own = Convert.ToInt32(Site.Sql("INSERT INTO CounterGraph (gp_name) VALUES (@p0); SELECT LAST_INSERT_ID()", d.Tag + "-mine"));
+                Site.Sql("INSERT INTO WebAdminGraph (wa_id, gp_id) SELECT wa_id, @p0 FROM WebAdmin WHERE wa_account = 'admin'", own);
+                b = new Browser("admin", null);
+                Assert.Contains(d.Tag + "-mine", b.Get("View/Graph/RegGraph.aspx?id=" + own));
+                b.Html = b.Html.Replace("RegGraph.aspx?id=" + own, "RegGraph.aspx?id=" + graph);
+                b.Post(new Dictionary<string, string> { { "ApplyButton", "Apply" } });
+                Assert.Contains("RoleError.aspx", b.Url.ToString());
             }
         }
     }

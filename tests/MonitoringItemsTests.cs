@@ -116,6 +116,8 @@ namespace Welteno.Tests
                 Assert.Equal("/Sensor/Snmp/MonitoringInfo.aspx", b.Url.AbsolutePath);
 
                 string page = b.Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=lin");
+                // Without the theme cookie the catalogue opens too, and a name with markup shows as text.
+                Assert.Contains("/l&lt;in&gt;</span>", new Browser("admin", null).Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=l%3Cin%3E"));
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Uptime"));
                 Assert.Contains(">sysUpTime<", page);
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Cold Start"));
@@ -143,7 +145,8 @@ namespace Welteno.Tests
         [Fact]
         public void InetProChecksAreAddedEditedAndDeleted()
         {
-            int dev = Site.AddDevice("inet-" + Guid.NewGuid().ToString("N").Substring(0, 8), "127.0.0.1");
+            string devName = "inet<" + Guid.NewGuid().ToString("N").Substring(0, 8) + ">";
+            int dev = Site.AddDevice(devName, "127.0.0.1");
             try
             {
                 int sid = Site.AddSensor(dev, "InetPro", "ip");
@@ -168,6 +171,7 @@ namespace Welteno.Tests
                 add("PORTConfig.aspx", "smtp25", F("PortTextBox", "25", "GreetingCheckBox", "on", "GreetingTextBox", "220"));
                 b.Get("Sensor/InetPro/HTTPConfig.aspx" + q);
                 b.Post(F("CookieTextBox", "lang=en", "AddCookieButton", "Add"));
+                b.Post(F("CookieTextBox", "sid=YWJj=", "AddCookieButton", "Add"));
                 b.Post(F("CommonConfig1$NameTextBox", "web", "CommonConfig1$IpTextBox", "127.0.0.1", "CommonConfig1$ScaleComboBox", "7",
                     "UrlTextBox", "/index.html", "PortTextBox", "80", "ReContainList", "yes", "ApplyButton", "Apply"));
                 add("FTPConfig.aspx", "ftp", F("SiteTextBox", "ftp.example.org", "PortTextBox", "21", "UserTextBox", "anon", "PwdTextBox", "pw1"));
@@ -176,6 +180,10 @@ namespace Welteno.Tests
                 b.Post(F("ATextBox", "www.example.org", "AAddButton", "Add"));
                 b.Post(F("CommonConfig1$NameTextBox", "dns", "CommonConfig1$IpTextBox", "127.0.0.1", "CommonConfig1$ScaleComboBox", "7", "ApplyButton", "Apply"));
                 add("DBMSConfig.aspx", "db", F("ConnStrTextBox", "DSN=mon", "SqlCheckBox", "on", "SqlTextBox", "SELECT 1", "CompareTextBox", "1"));
+                // Each check page opens without the theme cookie and shows the device and sensor names as text.
+                foreach (string page in new[] { "HTTPConfig.aspx", "FTPConfig.aspx", "SMTPConfig.aspx", "DBMSConfig.aspx" })
+                    Assert.Contains("(" + WebUtility.HtmlEncode(devName) + "/i&lt;p&gt;)",
+                        new Browser("admin", null).Get("Sensor/InetPro/" + page + "?new=true&sensor=" + sid + "&name=i%3Cp%3E"));
 
                 // Back on the list, which shows each check; each has its config and its type-7 rule.
                 Assert.Contains("MonitoringInfo.aspx", b.Url.AbsolutePath);
@@ -187,6 +195,7 @@ namespace Welteno.Tests
                 Assert.Contains("size=\"64\"", config("p1"));
                 Assert.Contains("<greeting use=\"yes\" text=\"220\"", config("smtp25"));
                 Assert.Contains("<cookie name=\"lang\" value=\"en\"", config("web"));
+                Assert.Contains("<cookie name=\"sid\" value=\"YWJj=\"", config("web"));
                 Assert.Contains("site=\"ftp.example.org\"", config("ftp"));
                 Assert.DoesNotContain("pw1", config("ftp"));
                 Assert.Contains("mailfrom=\"a@example.org\"", config("mail"));

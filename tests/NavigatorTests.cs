@@ -80,6 +80,17 @@ namespace Welteno.Tests
                 Assert.Contains("Reports of tree-device / " + sensorName, OpenFromMenu(b, "SensorMenu", "Reports", "sensor", sensor, sensorName));
                 Assert.Contains("Problems of tree-device", OpenFromMenu(b, "DeviceMenu", "Problems", "device", device, "tree-device"));
 
+                // A manager of all devices, whose tree offers none of these, changes nothing by sending them.
+                Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES ('treemanager', 'Manager', 2, 1)");
+                Browser m = new Browser("treemanager", null);
+                m.Get("Navigator/DeviceTree.aspx");
+                Ajax(m, "device|" + device + "|", "Linux");
+                Ajax(m, "device|" + device + "|", "UpdateMonitorFlagOff|device|" + device);
+                m.Post(new Dictionary<string, string>(), "TreeView", "d:" + Uri.EscapeDataString("device|" + device + "|") + ":" + Uri.EscapeDataString("folder|" + folder + "|"));
+                Ajax(m, "sensor|" + sensor + "|Linux", "DeleteSensor");
+                Ajax(m, "device|" + device + "|", "DeleteDevice");
+                Assert.Equal("1|1|1", Site.Sql("SELECT CONCAT_WS('|', COUNT(*), MIN(s.monitoring), MIN(m.parent_id)) FROM DeviceMap m JOIN Sensor s ON s.d_id = m.d_id WHERE m.d_id = @p0", device));
+
                 Ajax(b, "device|" + device + "|", "UpdateMonitorFlagOff|device|" + device);
                 Assert.Equal(0, Convert.ToInt32(Site.Sql("SELECT monitoring FROM Sensor WHERE s_id = @p0", sensor)));
 
@@ -94,6 +105,7 @@ namespace Welteno.Tests
             finally
             {
                 Site.Sql("DELETE FROM DeviceMap WHERE d_id IN (@p0, @p1)", device, folder);
+                Site.Sql("DELETE FROM WebAdmin WHERE wa_account = 'treemanager'");
             }
         }
 

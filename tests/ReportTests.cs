@@ -17,7 +17,7 @@ namespace Welteno.Tests
         public ReportData()
         {
             DeviceId = Site.AddDevice(Tag, "127.0.0.1");
-            Narrow = Site.AddSensor(DeviceId, "Windows", Tag + "-narrow");
+            Narrow = Site.AddSensor(DeviceId, "Windows", Tag + "-<narrow>");
             Linux = Site.AddSensor(DeviceId, "Linux", Tag + "-linux");
             InetPro = Site.AddSensor(DeviceId, "InetPro", Tag + "-inet");
             // The reported Windows sensor's id holds the other one's, as 401 holds 40.
@@ -180,6 +180,8 @@ namespace Welteno.Tests
             string problems = Report("Common/ProblemForm.aspx?sensormask=Windows", data.Windows, extra: new Dictionary<string, string> { { "PcCheckBox", "on" } });
             Assert.Contains("Problems by hour", problems);
             Assert.Contains(data.Tag + " processor too busy", problems);
+            // A sensor named with markup is shown as text.
+            Assert.Contains(data.Tag + " / " + data.Tag + "-&lt;narrow&gt;", Report("Common/ProblemForm.aspx?sensormask=Windows", data.Narrow));
 
             string events = Report("Windows/EventForm.aspx?sensormask=Windows", data.Windows, extra: new Dictionary<string, string> { { "PcCheckBox", "on" } });
             Assert.Contains(data.Tag + " disk failed", events);

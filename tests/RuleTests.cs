@@ -84,6 +84,15 @@ namespace Welteno.Tests
             return WebUtility.HtmlDecode(Regex.Match(tag, " value=\"([^\"]*)\"").Groups[1].Value);
         }
 
+        /// <summary>
+        /// Opens a page of the sensor, named with markup, in a browser without the theme cookie: the
+        /// page opens and shows the name as text.
+        /// </summary>
+        static void ShowsNameAsText(string page)
+        {
+            Assert.Contains("/s&lt;b&gt;)", new Browser("admin", null).Get("Sensor/Rule/" + page + "&sname=s%3Cb%3E"));
+        }
+
         [Fact]
         public void RulesListAndDeleteOne()
         {
@@ -138,6 +147,7 @@ namespace Welteno.Tests
             int hp = Convert.ToInt32(Site.Sql("INSERT INTO WmiHighPerf (s_id, perf_name, perf_var, perf_unit) VALUES (@p0, 'Available MBytes', 'mem_avail', 'MB'); SELECT LAST_INSERT_ID()", _sid));
             Site.Sql("INSERT INTO ItemCatWmiPerf (cat_id, hp_id) VALUES (@p0, @p1)", cat, hp);
 
+            ShowsNameAsText("ThresholdInfo.aspx?sid=" + _sid + "&rid=0");
             _b.Get("Sensor/Rule/ThresholdInfo.aspx?sid=" + _sid + "&rid=0&sname=sWindows");
             Assert.Contains("Available MBytes", _b.Html);
             _b.Post(new Dictionary<string, string> {
@@ -164,6 +174,7 @@ namespace Welteno.Tests
         [Fact]
         public void NetworkErrorRuleCreateAndEdit()
         {
+            ShowsNameAsText("NetErrorInfo.aspx?sid=" + _sid + "&rid=0");
             _b.Get("Sensor/Rule/NetErrorInfo.aspx?sid=" + _sid + "&rid=0&sname=sWindows");
             _b.Post(new Dictionary<string, string> { { "NameTextBox", "unreachable" }, { "ApplyCheckBox", "on" }, { "ApplyButton", "Apply" } });
             Assert.Contains(">unreachable<", _b.Html);
@@ -189,6 +200,7 @@ namespace Welteno.Tests
         public void EventLogRuleCreateAndEdit()
         {
             int evt = Convert.ToInt32(Site.Sql("INSERT INTO WmiEvent (s_id, evt_name, evt_var, evt_logfile) VALUES (@p0, 'System Log', 'evt_system', 'System'); SELECT LAST_INSERT_ID()", _sid));
+            ShowsNameAsText("NTEventInfo.aspx?sid=" + _sid + "&rid=0");
             _b.Get("Sensor/Rule/NTEventInfo.aspx?sid=" + _sid + "&rid=0&sname=sWindows");
             _b.Post(new Dictionary<string, string> {
                 { "NameTextBox", "disk errors" }, { "ApplyCheckBox", "on" }, { "EventComboBox", "0" },
@@ -251,6 +263,7 @@ namespace Welteno.Tests
         {
             int alert = AddAlert();
             int rid = AddRule(_sid, "cpu", 4);
+            ShowsNameAsText("ActionAlertInfo.aspx?sid=" + _sid + "&rid=" + rid + "&aid=0");
             _b.Get("Sensor/Rule/ActionAlertInfo.aspx?sid=" + _sid + "&rid=" + rid + "&aid=0&sname=sWindows");
             Assert.Matches("id=\"ActionCondition_Radio1\"[^>]*checked|checked=\"checked\"[^>]*id=\"ActionCondition_Radio1\"", _b.Html);
             _b.Post(new Dictionary<string, string> {
@@ -326,6 +339,7 @@ namespace Welteno.Tests
         public void PredefinedActionWithParameters()
         {
             int rid = AddRule(_sid, "cpu", 4);
+            ShowsNameAsText("ActionPredefinedInfo.aspx?sid=" + _sid + "&rid=" + rid + "&aid=0");
             _b.Get("Sensor/Rule/ActionPredefinedInfo.aspx?sid=" + _sid + "&rid=" + rid + "&aid=0&sname=sWindows");
             _b.Post(new Dictionary<string, string> { { "ActionComboBox", "1" } }, "ActionComboBox");
             Assert.Contains(">file</span>", _b.Html);

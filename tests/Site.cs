@@ -101,9 +101,11 @@ namespace Welteno.Tests
         public string Html = "";
         public Uri Url;
 
-        public Browser(string account = null)
+        /// <param name="theme">The theme cookie the logon page leaves, or null for a browser without it.</param>
+        public Browser(string account = null, string theme = "BL")
         {
-            Cookies.Add(new Cookie("Theme", "BL", "/", "127.0.0.1"));
+            if (theme != null)
+                Cookies.Add(new Cookie("Theme", theme, "/", "127.0.0.1"));
             if (account != null)
                 Cookies.Add(Site.SignInCookie(account));
         }

@@ -293,7 +293,8 @@ namespace Welteno.Tests
                 r.Action(r.Sensor, r.Device, r.Tag + " act mine");
                 r.Action(r.Sensor2, r.Device2, r.Tag + " act theirs");
 
-                Browser b = new Browser(r.OwnAccount());
+                string account = r.OwnAccount();
+                Browser b = new Browser(account);
                 b.Get("View/Problem/Problems.aspx");
                 string html = Submit(b, "ApplyButton", new Dictionary<string, string> { { "DescTextBox", r.Tag } });
                 Assert.Contains(r.Tag + " mine", html);
@@ -308,6 +309,14 @@ namespace Welteno.Tests
                 html = Submit(b, "ApplyButton", new Dictionary<string, string> { { "DescTextBox", r.Tag } });
                 Assert.Contains(r.Tag + " act mine", html);
                 Assert.DoesNotContain(r.Tag + " act theirs", html);
+                // Each view refuses the other device and its sensor by address; its own device's opens without the theme cookie.
+                foreach (string view in new[] { "Problem/Problems", "Event/Events", "ActionLog/ActionLogs" })
+                    foreach (string scope in new[] { "device&id=" + r.Device2, "sensor&id=" + r.Sensor2 })
+                    {
+                        b.Get("View/" + view + ".aspx?type=" + scope);
+                        Assert.EndsWith("RoleError.aspx", b.Url.AbsolutePath);
+                    }
+                Assert.Contains(r.Tag + " act mine", new Browser(account, null).Get("View/ActionLog/ActionLogs.aspx?type=device&id=" + r.Device));
 
                 // The administrator (monitor type All) sees both.
                 Browser admin = new Browser("admin");

@@ -22,7 +22,9 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, System.EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -77,7 +79,7 @@ public partial class Sensor_Rule_ActionAlertInfo : System.Web.UI.Page
             DataRow row = ds.Tables[0].Rows[0];
             Sensor dev = new Sensor();
             String deviceDispName = dev.GetDeviceDisplayName(_sensorId);
-            Localize1.Text = string.Format("{0} ({1} - {2}/{3})", (string)GetLocalResourceObject("Localize1Resource1.Text"), (string)row["rule_name"], deviceDispName, _sensorName);
+            Localize1.Text = string.Format("{0} ({1} - {2}/{3})", (string)GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode((string)row["rule_name"]), HttpUtility.HtmlEncode(deviceDispName), HttpUtility.HtmlEncode(_sensorName));
         }
     }
 

@@ -37,6 +37,7 @@ public class View_ActionLog_ActionLogs : System.Web.UI.Page, System.Web.SessionS
     protected Help_HelpButtonControl HelpButtonControl1;
     protected LinkButton RefreshButton;
     protected HtmlForm form1;
+    protected Admin_WsUser_RoleManager RoleManager1;
 
     protected string _type;
     protected int _id;
@@ -44,13 +45,21 @@ public class View_ActionLog_ActionLogs : System.Web.UI.Page, System.Web.SessionS
     protected ASP.global_asax ApplicationInstance { get { return (ASP.global_asax)this.Context.ApplicationInstance; } }
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+        {
+            this.Page.Theme = themeCookie.Value;
+        }
 
     }
     protected void Page_Load(object sender, EventArgs e)
     {
         _type = WebParam.GetStrParamValue("type");
         _id = WebParam.GetIntParamValue("id", 0);
+        // An Own account may open only its own device or sensor; it has no folders
+        RoleManager1.CheckOwnDevice = _type == "folder" || _type == "device" || _type == "sensor";
+        RoleManager1.DeviceId = _type == "device" ? _id : 0;
+        RoleManager1.SensorId = _type == "sensor" ? _id : 0;
 
         if (!this.IsPostBack)
         {

@@ -73,7 +73,9 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
 
     protected void Page_PreInit(object sender, System.EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, System.EventArgs e)
@@ -142,7 +144,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
 
             // 告警設定: Source (Name) - Sensor (Display)(Name)
             Localize1.Text = string.Format("{0} ({1} - {2}/{3})",
-                (string)GetLocalResourceObject("Localize1Resource1.Text"), (string)dataRow["rule_name"], sensorDisplayName, _sensorName);
+                (string)GetLocalResourceObject("Localize1Resource1.Text"), System.Web.HttpUtility.HtmlEncode((string)dataRow["rule_name"]), System.Web.HttpUtility.HtmlEncode(sensorDisplayName), System.Web.HttpUtility.HtmlEncode(_sensorName));
         }
     }
 

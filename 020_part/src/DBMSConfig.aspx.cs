@@ -20,7 +20,11 @@ public partial class Sensor_InetPro_DBMSConfig : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+        {
+            Page.Theme = themeCookie.Value;
+        }
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -34,8 +38,8 @@ public partial class Sensor_InetPro_DBMSConfig : System.Web.UI.Page
         string fullSensorId = snsr.GetDeviceDisplayName(_sensorId);
         Localize1.Text = string.Format("{0} ({1}/{2})",
             (string)GetLocalResourceObject("Localize1Resource1.Text"),
-            fullSensorId,
-            _sensorName);
+            HttpUtility.HtmlEncode(fullSensorId),
+            HttpUtility.HtmlEncode(_sensorName));
 
         if (!IsPostBack)
         {

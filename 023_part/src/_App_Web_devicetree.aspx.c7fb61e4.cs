@@ -32,7 +32,11 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+        {
+            this.Page.Theme = themeCookie.Value;
+        }
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -674,6 +678,8 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
     protected void RadAjaxManager1_AjaxRequest(object sender, Telerik.WebControls.AjaxRequestEventArgs e)
     {
         string[] param = e.Argument.Split(new char[] { '|' });
+        // Adding, deleting and switching monitoring are the Admin role's, as the menus offer them
+        bool isAdmin = WebUser.CurrentUser.Role == WebUser.AdminInfo.AdminRole.Admin;
         switch (param[0])
         {
         case "RefreshAll":
@@ -692,10 +698,16 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
             RefreshDeviceWithChild(int.Parse(param[1]));
             break;
         case "DeleteDevice":
-            DeleteDevice();
+            if (isAdmin)
+            {
+                DeleteDevice();
+            }
             break;
         case "DeleteSensor":
-            DeleteSensor();
+            if (isAdmin)
+            {
+                DeleteSensor();
+            }
             break;
         case "RefreshSensor":
             RefreshSensor(int.Parse(param[1]));
@@ -704,13 +716,22 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
         case "Windows":
         case "Linux":
         case "ManagedSwitch":
-            CreateNewSensor(e.Argument);
+            if (isAdmin)
+            {
+                CreateNewSensor(e.Argument);
+            }
             break;
         case "UpdateMonitorFlagOn":
-            UpdateMonitorFlag(param[1], int.Parse(param[2]), 1);
+            if (isAdmin)
+            {
+                UpdateMonitorFlag(param[1], int.Parse(param[2]), 1);
+            }
             break;
         case "UpdateMonitorFlagOff":
-            UpdateMonitorFlag(param[1], int.Parse(param[2]), 0);
+            if (isAdmin)
+            {
+                UpdateMonitorFlag(param[1], int.Parse(param[2]), 0);
+            }
             break;
         }
     }
@@ -721,8 +742,12 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
         Telerik.WebControls.RadTreeNode destNode   = e.DestDragNode;
         NodeInfo sourceInfo = new NodeInfo(sourceNode.Value);
         NodeInfo destInfo = new NodeInfo(destNode.Value);
+        WebUser.AdminInfo loginUser = WebUser.CurrentUser;
         
-        if(CanBeDropped(sourceNode, destNode))
+        // Only an Admin of all devices may drag, as InitDragAndDrop allows
+        if(loginUser.Role == WebUser.AdminInfo.AdminRole.Admin &&
+           loginUser.AdminType == WebUser.AdminInfo.MonitorType.All &&
+           CanBeDropped(sourceNode, destNode))
         {
             if(destInfo.Type == "root" || destInfo.Type == "folder")
             {

@@ -38,6 +38,7 @@ public partial class View_Event_Events : System.Web.UI.Page
     protected Help_HelpButtonControl HelpButtonControl1;
     protected LinkButton RefreshButton;
     protected HtmlForm form1;
+    protected Admin_WsUser_RoleManager RoleManager1;
 
     protected string _type;
     protected int _id;
@@ -53,6 +54,10 @@ public partial class View_Event_Events : System.Web.UI.Page
         _type = WebParam.GetStrParamValue("type", "");
         _id = WebParam.GetIntParamValue("id", 0);
         _recent = WebParam.GetIntParamValue("recent", 7);
+        // An Own account may open only its own device or sensor; it has no folders
+        RoleManager1.CheckOwnDevice = _type == "folder" || _type == "device" || _type == "sensor";
+        RoleManager1.DeviceId = _type == "device" ? _id : 0;
+        RoleManager1.SensorId = _type == "sensor" ? _id : 0;
 
         if (!IsPostBack)
         {

@@ -22,7 +22,9 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value; ;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -34,7 +36,7 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
         Sensor objSensor = new Sensor(); 
         string afrmdtyp = objSensor.GetDeviceDisplayName(_sensorId);
 
-        Localize1.Text = string.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), afrmdtyp,_sensorName);
+        Localize1.Text = string.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(afrmdtyp), HttpUtility.HtmlEncode(_sensorName));
         if(!IsPostBack)
         {
             if (_new)

@@ -98,7 +98,7 @@ public partial class Sensor_InetPro_HTTPConfig : System.Web.UI.Page, System.Web.
 		
 		Sensor sensor = new Sensor();
 		string sensorDisplayName = sensor.GetDeviceDisplayName(_sensorId);
-		Localize1.Text = string.Format("{0} ({1}/{2})", (string)GetLocalResourceObject("Localize1Resource1.Text"),sensorDisplayName, _sensorName);
+		Localize1.Text = string.Format("{0} ({1}/{2})", (string)GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(sensorDisplayName), HttpUtility.HtmlEncode(_sensorName));
 		
 		if(!IsPostBack)
 		{
@@ -234,7 +234,7 @@ public partial class Sensor_InetPro_HTTPConfig : System.Web.UI.Page, System.Web.
 			System.Xml.XmlNode cookies = config.FindFirstChildNode(request, "cookies");
 			foreach(RadTreeNode treeNode in CookieTree.GetAllNodes())
 			{
-				string[] strs = treeNode.Text.Split('=');
+				string[] strs = treeNode.Text.Split(new char[] { '=' }, 2);
 				if(strs.GetLength(0) == 2)
 				{
 					System.Xml.XmlNode cookie = xd.CreateElement("cookie");

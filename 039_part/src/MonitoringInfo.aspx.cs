@@ -29,7 +29,9 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 	protected void Page_PreInit(object sender, System.EventArgs e)
 	{
 		// set theme
-		this.Page.Theme = Request.Cookies["Theme"].Value;
+		HttpCookie themeCookie = Request.Cookies["Theme"];
+		if (themeCookie != null)
+			this.Page.Theme = themeCookie.Value;
 
 	}
 
@@ -47,7 +49,7 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 			// sensor title
 			SensorImage.ImageUrl = "~/Images/Sensor/" + sensor.Image;
 			string devName = sensor.GetDeviceDisplayName(_sensorId);
-			SensorLabel.Text = string.Format("{0}/{1}", devName, _sensorName);
+			SensorLabel.Text = HttpUtility.HtmlEncode(string.Format("{0}/{1}", devName, _sensorName));
 
 			// build catalog tree
 			sensor.BuildCatalogTree(_sensorId, CatalogTreeView);

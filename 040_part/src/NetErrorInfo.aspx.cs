@@ -21,7 +21,9 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -33,7 +35,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
 
         Sensor sensor = new Sensor();
         String deviceName = sensor.GetDeviceDisplayName(_sensorId);
-        Localize1.Text = String.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), deviceName, _sensorName);
+        Localize1.Text = String.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(deviceName), HttpUtility.HtmlEncode(_sensorName));
 
         RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)

@@ -371,7 +371,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
         _new = _ruleId == 0;
         Sensor sensor = new Sensor();
         string deviceName = sensor.GetDeviceDisplayName(_sensorId);
-        Localize1.Text = string.Format("{0} ({1}/{2})", (string)this.GetLocalResourceObject("Localize1Resource1.Text"), deviceName, _sensorName);
+        Localize1.Text = string.Format("{0} ({1}/{2})", (string)this.GetLocalResourceObject("Localize1Resource1.Text"), global::System.Web.HttpUtility.HtmlEncode(deviceName), global::System.Web.HttpUtility.HtmlEncode(_sensorName));
         RoleManager1.SensorId = _sensorId;
         if (!IsPostBack) {
             if (_new) {

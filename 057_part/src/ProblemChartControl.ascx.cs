@@ -141,7 +141,7 @@ public class Report_Common_ProblemChartControl : System.Web.UI.UserControl
     {
         // Set on every request, so the label follows the properties assigned by the page that
         // hosts this control.
-        LabelSensor.Text = String.Format("{0} / {1}", _deviceName, _sensorName);
+        LabelSensor.Text = String.Format("{0} / {1}", System.Web.HttpUtility.HtmlEncode(_deviceName), System.Web.HttpUtility.HtmlEncode(_sensorName));
 
         // Data is loaded only on the first request. On postback the charts and grid depend on the
         // controls restoring their own state.

@@ -33,6 +33,10 @@ public partial class View_Problem_Problems : System.Web.UI.Page
         _reviewed = WebParam.GetStrParamValue("reviewed", WebParam.GetSessionStrValue("reviewed_problem", "all"));
         _recent = WebParam.GetIntParamValue("recent", WebParam.GetSessionIntValue("recent_problem", 7));
         _pageSize = WebParam.GetIntParamValue("psize", WebParam.GetSessionIntValue("psize_problem", 20));
+        // An Own account may open only its own device or sensor; it has no folders
+        RoleManager1.CheckOwnDevice = _type == "folder" || _type == "device" || _type == "sensor";
+        RoleManager1.DeviceId = _type == "device" ? _id : 0;
+        RoleManager1.SensorId = _type == "sensor" ? _id : 0;
 
         string isBack = WebParam.GetStrParamValue("back", "false");
         if (isBack == "true")

@@ -49,7 +49,11 @@ public class View_Graph_RegGraph : System.Web.UI.Page, System.Web.SessionState.I
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // 테마를 쿠키특성들에서 읽어들여 적용   
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+        {
+            Page.Theme = themeCookie.Value;
+        }
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -71,8 +75,12 @@ public class View_Graph_RegGraph : System.Web.UI.Page, System.Web.SessionState.I
         _end = WebParam.GetDateParamValue("end", DateTime.Today);
         _popup = WebParam.GetStrParamValue("popup") == "true";
 
-        // Ownership is checked only on the first request; postbacks reuse the chart set up then
-        // and redraw from the picker values.
+        // Ownership is checked on the first request below and again on each postback, which reuses
+        // the chart set up then and redraws from the picker values.
+        if (IsPostBack && !IsOwnGraph(_graphId, out _))
+        {
+            Response.Redirect("~/RoleError.aspx");
+        }
         if (!IsPostBack)
         {
             string graphName;

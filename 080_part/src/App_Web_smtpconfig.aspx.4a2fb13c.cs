@@ -62,7 +62,9 @@ public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionS
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Theme settings.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -78,7 +80,7 @@ public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionS
 
         Localize1.Text = string.Format("{0} ({1}/{2})",
             (string)GetLocalResourceObject("Localize1Resource1.Text"),
-            deviceName, HttpUtility.HtmlEncode(_sensorName));
+            HttpUtility.HtmlEncode(deviceName), HttpUtility.HtmlEncode(_sensorName));
 
         if (!IsPostBack)
         {

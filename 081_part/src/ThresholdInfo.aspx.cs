@@ -23,7 +23,9 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -38,7 +40,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
 
         Localize1.Text = string.Format("{0} ({1}/{2})",
             GetLocalResourceObject("Localize1Resource1.Text"),
-            deviceDisplayName, _sensorName);
+            HttpUtility.HtmlEncode(deviceDisplayName), HttpUtility.HtmlEncode(_sensorName));
 
         RoleManager1.SensorId = _sensorId;
         if (!IsPostBack)

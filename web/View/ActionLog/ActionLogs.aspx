@@ -1,10 +1,12 @@
 <%@ Page Language="C#" Inherits="View_ActionLog_ActionLogs" %>
 <%@ Register TagPrefix="radG" Namespace="Telerik.WebControls" Assembly="Telerik.WebControls" %>
+<%@ Register TagPrefix="uc" TagName="RoleManager" Src="~/Admin/WsUser/RoleManager.ascx" %>
 <%@ Register TagPrefix="uc" TagName="HelpButton" Src="~/Help/HelpButtonControl.ascx" %>
 <html>
 <head runat="server"><title>Action log</title></head>
 <body>
     <form id="form1" runat="server">
+        <uc:RoleManager ID="RoleManager1" runat="server" NeedRole="Admin|Manager|Viewer" />
         <h3><asp:Label ID="LabelTitle" runat="server" /></h3>
         <uc:HelpButton ID="HelpButtonControl1" runat="server" HelpIndex="ActionLogs" />
         <table>

@@ -1,9 +1,11 @@
 <%@ Page Language="C#" Inherits="View_Problem_Problems" %>
 <%@ Register TagPrefix="radG" Namespace="Telerik.WebControls" Assembly="Telerik.WebControls" %>
+<%@ Register TagPrefix="uc" TagName="RoleManager" Src="~/Admin/WsUser/RoleManager.ascx" %>
 <html>
 <head runat="server"><title>Problems</title></head>
 <body>
     <form id="form1" runat="server">
+        <uc:RoleManager ID="RoleManager1" runat="server" NeedRole="Admin|Manager|Viewer" />
         <h3><asp:Label ID="TitleLabel" runat="server" /></h3>
         <table>
             <tr>
