@@ -100,13 +100,17 @@ namespace Welteno.Tests
         {
             using (Data d = new Data())
             {
-                Browser b = new Browser("admin");
+                // A browser without the theme cookie, and a sensor named with markup, shown as text.
+                Site.Sql("UPDATE Sensor SET sensor_name = @p1 WHERE s_id = @p0", d.Sensor, d.Tag + "-<s>");
+                Browser b = new Browser("admin", null);
                 b.Get("View/Graph/SensorGraph.aspx?id=" + d.Sensor);
-                Assert.Contains(d.Tag + " / " + d.Tag + "-s", b.Html);
+                Assert.Contains(d.Tag + " / " + d.Tag + "-&lt;s&gt;", b.Html);
                 b.Post(new Dictionary<string, string> {
                     { "SelectCounter$CounterTree", Checked(b.Html, "counter|" + d.Ping + "|") },
                     { "BeginDatePicker", Today }, { "EndDatePicker", Today }, { "DrawButton", "Draw" } });
                 Assert.Contains("<svg", b.Html);
+                // The 3 o'clock reading is the day's slot 31: the area runs to it.
+                Assert.Equal(new[] { 32 }, Site.LinePoints(b.Html));
                 Assert.Contains("PING", b.Html);
                 Assert.Contains("value=" + d.Ping + "&amp;", b.Html);
                 Assert.DoesNotContain("value=" + d.Port + "&amp;", b.Html);
@@ -139,6 +143,7 @@ namespace Welteno.Tests
                 Assert.Matches("MinLabel\">10\\.00<", b.Html);
                 Assert.Matches("MaxLabel\">30\\.00<", b.Html);
                 Assert.Matches("AvgLabel\">20\\.00<", b.Html);
+                Assert.Equal(new[] { 32 }, Site.LinePoints(b.Html));
                 Assert.Contains("ScaleLabel\">2.0<", b.Html);
                 Assert.DoesNotContain("ms x 2", b.Html);
                 b.Post(new Dictionary<string, string> { { "AutoScaleCheckBox", "on" } }, "AutoScaleCheckBox");
@@ -275,6 +280,8 @@ namespace Welteno.Tests
                 Assert.Contains(d.Tag + "-g", b.Html);
                 Assert.Matches("<td>10\\.00</td><td>30\\.00</td><td>20\\.00</td>", b.Html);
                 Assert.Matches("<td>5\\.00</td><td>7\\.00</td><td>6\\.00</td>", b.Html);
+                // Each line runs to its last reading's slot: 3 o'clock is slot 31, 2 o'clock slot 20.
+                Assert.Equal(new[] { 32, 21 }, Site.LinePoints(b.Html));
 
                 // A line's scale and colour, in the pop-up.
                 int pingLine = Convert.ToInt32(Site.Sql("SELECT cgi_id FROM CounterGraphInetp WHERE gp_id = @p0 AND ip_id = @p1", graph, d.Ping));

@@ -144,6 +144,8 @@ namespace Welteno.Tests
             string one = Report("InetPro/RttForm.aspx?sensormask=InetPro&id=" + data.InetPro, data.InetPro, counter: "counter\\|" + data.Ping + "\\|");
             Assert.Contains(data.Tag + "-inet / PING", one);
             Assert.DoesNotContain(data.Tag + "-inet / HTTP", one);
+            // The line runs to the 2 o'clock reading, the day's slot 20 of 250.
+            Assert.Equal(new[] { 21 }, Site.LinePoints(one));
         }
 
         [Fact]
@@ -157,6 +159,7 @@ namespace Welteno.Tests
             string port = Report("Common/PortTransForm.aspx?sensormask=Linux", data.Linux);
             Assert.Contains("Octets in", port);
             Assert.Contains("eth1", port);
+            Assert.Equal(new[] { 21, 21 }, Site.LinePoints(port));
 
             string sys = Report("Windows/ResForm.aspx?sensormask=Windows&report=SysRes", data.Windows);
             Assert.Contains("% Processor Time (_Total)", sys);

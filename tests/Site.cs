@@ -68,6 +68,16 @@ namespace Welteno.Tests
             Sql("INSERT INTO WebAdminDevice (wa_id, d_id) SELECT wa_id, @p1 FROM WebAdmin WHERE wa_account = @p0", account, deviceId);
         }
 
+        /// <summary>
+        /// How many points each line or area of the page's charts has, in the order drawn (an area's
+        /// two closing corners left out). A chart spans 250 slots and a line runs to its last reading's.
+        /// </summary>
+        public static int[] LinePoints(string html)
+        {
+            return Regex.Matches(html, "<(polyline|polygon) points=\"([^\"]*)\"").Cast<Match>()
+                .Select(m => m.Groups[2].Value.Trim().Split(' ').Length - (m.Groups[1].Value == "polygon" ? 2 : 0)).ToArray();
+        }
+
         /// <summary>The forms-authentication cookie the logon page gives an account once the licence lets it in.</summary>
         public static Cookie SignInCookie(string account)
         {

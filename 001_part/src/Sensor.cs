@@ -51,8 +51,9 @@ public class Sensor
 
             // Tries a language-specific file first, e.g. configFile "Disk" with language "en-us"
             // gives "Disk.en-us.xml". UserLanguages is null when the request sends no
-            // Accept-Language header, and indexing it then throws.
-            string xmlFileName = string.Format("{0}.{1}.xml", configFile, current.Request.UserLanguages[0]);
+            // Accept-Language header, and then the neutral file is read.
+            string xmlFileName = current.Request.UserLanguages == null ? string.Format("{0}.xml", configFile)
+                : string.Format("{0}.{1}.xml", configFile, current.Request.UserLanguages[0]);
             // A language string that resolves outside the plugin folder falls back to the neutral
             // file.
             if (!IsUnderFolder(filePath, filePath + xmlFileName))
@@ -67,9 +68,9 @@ public class Sensor
                 {
                     try
                     {
-                        // Keyed by file name only, so plugins sharing a config file name share one
-                        // cached document.
-                        XmlDocument xmlDoc = (XmlDocument)current.Cache[xmlFileName];
+                        // Keyed by the file's path, so plugins sharing a config file name keep their
+                        // own documents.
+                        XmlDocument xmlDoc = (XmlDocument)current.Cache[filePath + xmlFileName];
                         if (xmlDoc == null)
                         {
                             xmlDoc = new XmlDocument();
@@ -77,7 +78,7 @@ public class Sensor
                             xmlDoc.Load(fullPath);
 
                             // The dependency evicts the entry when the file changes on disk.
-                            current.Cache.Insert(xmlFileName, xmlDoc, new System.Web.Caching.CacheDependency(fullPath));
+                            current.Cache.Insert(fullPath, xmlDoc, new System.Web.Caching.CacheDependency(fullPath));
                         }
                         // The plugin type must have a (string, XmlDocument) constructor.
                         object instance = Activator.CreateInstance(pluginType, new object[] { pluginName, xmlDoc });
@@ -112,18 +113,17 @@ public class Sensor
     /// </summary>
     public static Sensor Create(int sensorId)
     {
-        // This marks a critical region only; it does not lock the dictionary against other
-        // threads.
-        Thread.BeginCriticalRegion();
+        // The dictionary is shared by all requests, so it is locked while it is read or written.
+        Monitor.Enter(_sensorNameDic);
         string pluginName;
         if (_sensorNameDic.TryGetValue(sensorId, out pluginName))
         {
-            Thread.EndCriticalRegion();
+            Monitor.Exit(_sensorNameDic);
             return Sensor.Create(pluginName);
         }
         else
         {
-            Thread.EndCriticalRegion();
+            Monitor.Exit(_sensorNameDic);
 
             SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
             DataSet ds = Sosp.SensorSelectById(conn, sensorId);
@@ -131,9 +131,9 @@ public class Sensor
             {
                 DataRow row = ds.Tables[0].Rows[0];
                 pluginName = (string)row["ui_plugin_name"];
-                Thread.BeginCriticalRegion();
+                Monitor.Enter(_sensorNameDic);
                 _sensorNameDic[sensorId] = pluginName;
-                Thread.EndCriticalRegion();
+                Monitor.Exit(_sensorNameDic);
                 return Sensor.Create(pluginName);
             }
         }

@@ -1031,7 +1031,7 @@ public class WebParam
     {
         try
         {
-            return (string)HttpContext.Current.Session[sessionName];
+            return (string)HttpContext.Current.Session[sessionName] ?? defaultValue;
         }
         catch
         {

@@ -398,8 +398,7 @@ public class SnmpSensor : Sensor
         double scale = double.Parse(_xmlConfig.GetAttrValue(xmlItemNode, "scale"));
 
         // The item row, catalog row and link row are written in one transaction. On a SqlException
-        // all of them are rolled back and the error is swallowed, so the caller still sees
-        // success.
+        // all of them are rolled back and the error is passed on to the caller.
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
         SqlTransaction tran = null;
         int newItemId = 0;
@@ -435,6 +434,7 @@ public class SnmpSensor : Sensor
         catch( SqlException )
         {
             if( tran != null ) tran.Rollback();
+            throw;
         }
         finally
         {
@@ -496,7 +496,7 @@ public class Win32Service
         string lpszPassword,
         int dwLogonType,
         int dwLogonProvider,
-        out int phToken
+        out IntPtr phToken
         );
 
     [DllImport("Kernel32.dll")]
@@ -542,9 +542,9 @@ public class Win32Service
         int n = 1;
         while( n <= 2 )
         {
+            WindowsImpersonationContext ctx = null;
             try
             {
-                WindowsImpersonationContext ctx = null;
                 // user is null only on the retry, or when the object was built with a null user.
                 if( user == null )
                 {
@@ -567,9 +567,6 @@ public class Win32Service
                     dt.Rows.Add(dr);
                 }
 
-                // Impersonation is undone only on success; when an exception is thrown, the thread
-                // keeps the impersonated identity.
-                if( ctx != null ) ctx.Undo();
                 break;
             }
             catch( ManagementException me )
@@ -592,6 +589,11 @@ public class Win32Service
             {
                 throw ex;
             }
+            finally
+            {
+                // Impersonation is undone whether the attempt succeeded or threw.
+                if( ctx != null ) ctx.Undo();
+            }
         }
         return dt;
     }
@@ -606,9 +608,9 @@ public class Win32Service
         int n = 1;
         while( n <= 2 )
         {
+            WindowsImpersonationContext ctx = null;
             try
             {
-                WindowsImpersonationContext ctx = null;
                 if( user == null )
                 {
                     WindowsIdentity identity = GetAdminIdentity(_user, _password, _domain);
@@ -626,7 +628,6 @@ public class Win32Service
                 // Returns the Win32_Service method's numeric return value, where 0 means the
                 // request was accepted.
                 resultCode = int.Parse(result.ToString());
-                if( ctx != null ) ctx.Undo();
                 break;
             }
             catch( ManagementException me )
@@ -647,6 +648,11 @@ public class Win32Service
             catch( Exception ex )
             {
                 throw ex;
+            }
+            finally
+            {
+                // Impersonation is undone whether the attempt succeeded or threw.
+                if( ctx != null ) ctx.Undo();
             }
         }
         return resultCode;
@@ -703,9 +709,9 @@ public class Win32Service
         int n = 1;
         while( n <= 2 )
         {
+            WindowsImpersonationContext ctx = null;
             try
             {
-                WindowsImpersonationContext ctx = null;
                 if( user == null )
                 {
                     WindowsIdentity identity = GetAdminIdentity(_user, _password, _domain);
@@ -719,7 +725,6 @@ public class Win32Service
 
                 state = serv.GetPropertyValue("State").ToString();
 
-                if( ctx != null ) ctx.Undo();
                 break;
             }
             catch( ManagementException me )
@@ -740,6 +745,11 @@ public class Win32Service
             catch( Exception ex )
             {
                 throw ex;
+            }
+            finally
+            {
+                // Impersonation is undone whether the attempt succeeded or threw.
+                if( ctx != null ) ctx.Undo();
             }
         }
         return state;
@@ -773,17 +783,16 @@ public class Win32Service
 
     protected WindowsIdentity GetAdminIdentity(string user, string password, string domain)
     {
-        int iToken;
+        IntPtr hToken;
         int iEc = 0;
         // Logon type 3 is network logon and provider 0 is the default provider. The resulting
         // token is wrapped but never closed here.
-        bool bLoggedOn = LogonUser(user, domain, password, 3, 0, out iToken);
+        bool bLoggedOn = LogonUser(user, domain, password, 3, 0, out hToken);
         if( !bLoggedOn ) iEc = GetLastError();
         if( iEc != 0 )
         {
             throw new Exception(Resources.Welteno.InvalidPassword);
         }
-        IntPtr hToken = new IntPtr(iToken);
         WindowsIdentity admin = new WindowsIdentity(hToken);
 
         return admin;

@@ -423,6 +423,7 @@ public class WmiSensor : Sensor
             {
                 if (trans != null)
                     trans.Rollback();
+                throw;
             }
         }
     }
@@ -489,6 +490,7 @@ public class WmiSensor : Sensor
                 {
                     if (trans != null)
                         trans.Rollback();
+                    throw;
                 }
             }
         }
@@ -528,6 +530,7 @@ public class WmiSensor : Sensor
             {
                 if (trans != null)
                     trans.Rollback();
+                throw;
             }
         }
     }

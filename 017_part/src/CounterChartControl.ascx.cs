@@ -268,7 +268,7 @@ public class Report_Common_CounterChartControl : System.Web.UI.UserControl
                 // slots.
                 FilterValue[nArrangeX] = 1;
                 // Rows are taken in dataset order, so this holds the slot of the last row read;
-                // slots from this one on are not added to the series.
+                // slots after this one are not added to the series.
                 nLastPoint = nArrangeX;
 
                 if (curValue > maxValue)
@@ -283,7 +283,7 @@ public class Report_Common_CounterChartControl : System.Web.UI.UserControl
             }
             // Empty slots before the last filled one are still added with Y = 0, so gaps in
             // collection show as drops to zero.
-            for (int i = 0; i < nLastPoint; i++)
+            for (int i = 0; i <= nLastPoint; i++)
             {
                 if (FilterValue[i] > 0)
                 {

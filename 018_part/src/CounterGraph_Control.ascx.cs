@@ -335,7 +335,7 @@
 						sum += collectValue;
 					}
 			
-					for (int i = 0; i < lastAxis; i++) {
+					for (int i = 0; i <= lastAxis; i++) {
 						if (emptyFlag[i] > 0) {
 							double pYVal = PointAItem[i].YValue * scale;
 							if (pYVal > 400000000.0d) pYVal = 400000000.0d;

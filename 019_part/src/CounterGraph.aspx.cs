@@ -321,10 +321,10 @@ public partial class View_Graph_CounterGraph : System.Web.UI.Page
                     sum += counterValue;
                 }
 
-                // Only buckets before the last bucket that held a sample are added to the series.
+                // Only buckets up to the last bucket that held a sample are added to the series.
                 // Buckets with no samples stay at 0, and only visited buckets are scaled and
                 // capped.
-                for (int j = 0; j < lastDataPtIndex; j++)
+                for (int j = 0; j <= lastDataPtIndex; j++)
                 {
                     if (visited[j] > 0)
                     {

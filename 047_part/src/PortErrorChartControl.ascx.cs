@@ -308,10 +308,10 @@ public class Report_Common_PortErrorChartControl : System.Web.UI.UserControl
                     dbSum += dbValue;
                 }
 
-                // Only buckets before the last one that received a sample are added, so the line
+                // Only buckets up to the last one that received a sample are added, so the line
                 // stops at the latest data instead of trailing zeros to endDate. Empty buckets
                 // inside that span are still added with a Y value of 0.
-                for (int nLoop = 0; nLoop < nEndIndex; nLoop++)
+                for (int nLoop = 0; nLoop <= nEndIndex; nLoop++)
                 {
                     if (nCounter[nLoop] > 0)
                     {

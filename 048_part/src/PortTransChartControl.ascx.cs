@@ -364,9 +364,9 @@ public class Report_Common_PortTransChartControl : System.Web.UI.UserControl
                     if (c_val < min) min = c_val;
                     average += c_val;
                 }
-                // Only buckets before maxIndex are added, so the bucket holding the last sample
-                // and everything after it are not drawn. Empty buckets before it are drawn at 0.
-                for (int i = 0; i < maxIndex; i++)
+                // Only buckets up to maxIndex are added, so everything after the bucket holding
+                // the last sample is not drawn. Empty buckets before it are drawn at 0.
+                for (int i = 0; i <= maxIndex; i++)
                 {
                     if (hasValue[i] > 0)
                     {

@@ -283,10 +283,10 @@ namespace ASP {
                         averageValue += collect_value;
                     }
 
-                    // Only slots before the last reading's slot are added, so the slot holding the
-                    // last reading and every slot after it are left out of the series. lastPos
+                    // Only slots up to the last reading's slot are added, so every slot after it
+                    // is left out of the series. lastPos
                     // follows row order, so it is the last row's slot, not the highest one.
-                    for (int i = 0; i < lastPos; i++) {
+                    for (int i = 0; i <= lastPos; i++) {
                         if (tag[i] > 0) {
                             double val = items[i].YValue;
                             // Slots that received a reading have their bar capped at 4 * 10^8. The

@@ -605,7 +605,7 @@ public class View_Graph_RegCounterChartControl : System.Web.UI.UserControl
 					sum += xValue;
 				}
 				
-				for (int i = 0; i < lastRangeNo; i ++)
+				for (int i = 0; i <= lastRangeNo; i ++)
 				{
 					if (isEmptyRange[i] > 0)
 					{

@@ -40,9 +40,10 @@ public class View_Graph_SensorGraph : System.Web.UI.Page
 	
 	protected void Page_PreInit(object sender, EventArgs e)
 	{
-		// This throws if the request carries no "Theme" cookie, since the indexer then returns
-		// null.
-		this.Page.Theme = Request.Cookies["Theme"].Value;
+		// Without a "Theme" cookie the page keeps its configured theme.
+		HttpCookie themeCookie = Request.Cookies["Theme"];
+		if (themeCookie != null)
+			this.Page.Theme = themeCookie.Value;
 	}
 	
 	protected void Page_Load(object sender, EventArgs e)
@@ -68,7 +69,7 @@ public class View_Graph_SensorGraph : System.Web.UI.Page
 		{
 			string deviceName, sensorName;
 			GetDeviceSensorName(_sensorId, out deviceName, out sensorName);
-			TitleLabel.Text = string.Format("{0} / {1}", deviceName, sensorName);
+			TitleLabel.Text = string.Format("{0} / {1}", HttpUtility.HtmlEncode(deviceName), HttpUtility.HtmlEncode(sensorName));
 
 			InitFilterUI();
 
