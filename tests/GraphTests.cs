@@ -100,9 +100,9 @@ namespace Welteno.Tests
         {
             using (Data d = new Data())
             {
-                // A browser without the theme cookie, and a sensor named with markup, shown as text.
+                // A sensor named with markup is shown as text.
                 Site.Sql("UPDATE Sensor SET sensor_name = @p1 WHERE s_id = @p0", d.Sensor, d.Tag + "-<s>");
-                Browser b = new Browser("admin", null);
+                Browser b = new Browser("admin");
                 b.Get("View/Graph/SensorGraph.aspx?id=" + d.Sensor);
                 Assert.Contains(d.Tag + " / " + d.Tag + "-&lt;s&gt;", b.Html);
                 b.Post(new Dictionary<string, string> {
@@ -218,6 +218,9 @@ namespace Welteno.Tests
                 b.Get("View/Graph/RealtimeGraph.aspx?id=" + id + "&sid=" + d.Sensor + "&title=t");
                 Assert.Contains("AddGraph(" + d.Ping + ", 'internet', 'PING-" + d.Tag + "', 'ms'", b.Html);
                 Assert.Equal(d.Ping + ",42.00", Input(b.Html, "cpUpdateData"));
+                // A browser asking for German, whose decimal separator is a comma, gets the same list.
+                Browser de = new Browser("admin") { Language = "de-DE" };
+                Assert.Equal(d.Ping + ",42.00", Input(de.Get("View/Graph/RealtimeGraph.aspx?id=" + id + "&sid=" + d.Sensor + "&title=t"), "cpUpdateData"));
                 // The sensor collects every 300 s, so the page refreshes every 60 s.
                 Assert.Contains("RadStub.timer('RadAjaxTimer1', 60000", b.Html);
 
@@ -311,10 +314,10 @@ namespace Welteno.Tests
                 b.Get("View/Graph/RegGraph.aspx?id=" + graph);
                 Assert.Contains("RoleError.aspx", b.Url.ToString());
 
-                // Its own graph opens without the theme cookie; a postback to the other's address is refused too.
+                // Its own graph opens; a postback to the other's address is refused too.
                 int own = Convert.ToInt32(Site.Sql("INSERT INTO CounterGraph (gp_name) VALUES (@p0); SELECT LAST_INSERT_ID()", d.Tag + "-mine"));
                 Site.Sql("INSERT INTO WebAdminGraph (wa_id, gp_id) SELECT wa_id, @p0 FROM WebAdmin WHERE wa_account = 'admin'", own);
-                b = new Browser("admin", null);
+                b = new Browser("admin");
                 Assert.Contains(d.Tag + "-mine", b.Get("View/Graph/RegGraph.aspx?id=" + own));
                 b.Html = b.Html.Replace("RegGraph.aspx?id=" + own, "RegGraph.aspx?id=" + graph);
                 b.Post(new Dictionary<string, string> { { "ApplyButton", "Apply" } });

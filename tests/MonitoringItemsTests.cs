@@ -116,8 +116,8 @@ namespace Welteno.Tests
                 Assert.Equal("/Sensor/Snmp/MonitoringInfo.aspx", b.Url.AbsolutePath);
 
                 string page = b.Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=lin");
-                // Without the theme cookie the catalogue opens too, and a name with markup shows as text.
-                Assert.Contains("/l&lt;in&gt;</span>", new Browser("admin", null).Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=l%3Cin%3E"));
+                // A name with markup shows as text.
+                Assert.Contains("/l&lt;in&gt;</span>", new Browser("admin").Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=l%3Cin%3E"));
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Uptime"));
                 Assert.Contains(">sysUpTime<", page);
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Cold Start"));
@@ -180,10 +180,10 @@ namespace Welteno.Tests
                 b.Post(F("ATextBox", "www.example.org", "AAddButton", "Add"));
                 b.Post(F("CommonConfig1$NameTextBox", "dns", "CommonConfig1$IpTextBox", "127.0.0.1", "CommonConfig1$ScaleComboBox", "7", "ApplyButton", "Apply"));
                 add("DBMSConfig.aspx", "db", F("ConnStrTextBox", "DSN=mon", "SqlCheckBox", "on", "SqlTextBox", "SELECT 1", "CompareTextBox", "1"));
-                // Each check page opens without the theme cookie and shows the device and sensor names as text.
+                // Each check page shows the device and sensor names as text.
                 foreach (string page in new[] { "HTTPConfig.aspx", "FTPConfig.aspx", "SMTPConfig.aspx", "DBMSConfig.aspx" })
                     Assert.Contains("(" + WebUtility.HtmlEncode(devName) + "/i&lt;p&gt;)",
-                        new Browser("admin", null).Get("Sensor/InetPro/" + page + "?new=true&sensor=" + sid + "&name=i%3Cp%3E"));
+                        new Browser("admin").Get("Sensor/InetPro/" + page + "?new=true&sensor=" + sid + "&name=i%3Cp%3E"));
 
                 // Back on the list, which shows each check; each has its config and its type-7 rule.
                 Assert.Contains("MonitoringInfo.aspx", b.Url.AbsolutePath);

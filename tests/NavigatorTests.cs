@@ -27,8 +27,10 @@ namespace Welteno.Tests
         [Fact]
         public void MainFrameShowsTheAccountTheMenuAndTheTree()
         {
-            Browser b = new Browser("admin");
+            // The theme chosen at sign-in is the one the page takes.
+            Browser b = new Browser("admin", "GR");
             b.Get("Default.aspx");
+            Assert.Contains("App_Themes/GR/GR.css", b.Html);
             Assert.Contains("<span id=\"LabelUser\">admin</span>", b.Html);
             Assert.Contains("src=\"/Navigator/DeviceTree.aspx\"", b.Html);
             Assert.Contains("href=\"/Admin/WsUser/UserList.aspx\" target=\"MidPane\"", b.Html);
@@ -82,7 +84,7 @@ namespace Welteno.Tests
 
                 // A manager of all devices, whose tree offers none of these, changes nothing by sending them.
                 Site.Sql("INSERT INTO WebAdmin (wa_account, wa_name, wr_id, wt_id) VALUES ('treemanager', 'Manager', 2, 1)");
-                Browser m = new Browser("treemanager", null);
+                Browser m = new Browser("treemanager");
                 m.Get("Navigator/DeviceTree.aspx");
                 Ajax(m, "device|" + device + "|", "Linux");
                 Ajax(m, "device|" + device + "|", "UpdateMonitorFlagOff|device|" + device);

@@ -37,9 +37,13 @@ namespace Welteno.Tests
                 Assert.Equal("gb2312", Config("email_charset"));
                 Assert.Equal("mailpw", web::TORVINIA.WELTENO.Crypt.CryptPassword.Decrypt(Config("email_passwd")));
                 Assert.Equal("smsacct", Config("sms_account"));
+                // Saved again without retyping the password, which the form never shows, the stored one stays.
+                b.Post(Fields("PoEmail1$MailServer", "smtp2.example.com", "PoEmail1$EncodingList", gb, "PoEmail1$MailPassword", "", "PoEmail1$Apply", "Apply"));
+                Assert.Equal("smtp2.example.com", Config("email_ip"));
+                Assert.Equal("mailpw", web::TORVINIA.WELTENO.Crypt.CryptPassword.Decrypt(Config("email_passwd")));
 
                 b.Get("Option/OptionsEn.aspx");
-                Assert.Contains("value=\"smtp.example.com\"", b.Html);
+                Assert.Contains("value=\"smtp2.example.com\"", b.Html);
                 Assert.Contains("value=\"Alert!\"", b.Html);
                 Assert.Matches("data-v=\"gb2312\" selected=\"selected\"", b.Html);
                 Assert.Contains("value=\"45\"", b.Html);

@@ -235,6 +235,13 @@ namespace Welteno.Tests
             Assert.DoesNotContain("<s_id>" + data.Narrow + "</s_id>", sensors);
             Assert.Contains("weekly digest", b.Html);
 
+            // Saved with no sensor ticked, the schedule still opens for modify.
+            b.Get("Report/ReportSchWizard.aspx?action=modify&id=" + id);
+            b.Post(new Dictionary<string, string> { { "SelectSensorControl1$SensorTree", "||" }, { "ButtonSubmit", "Finish" } });
+            Assert.Equal("<Sensors />", Site.Sql("SELECT rp_value FROM Report WHERE rp_id = @p0", id));
+            Assert.Contains("value=\"weekly digest\"", b.Get("Report/ReportSchWizard.aspx?action=modify&id=" + id));
+            b.Get("Report/ReportSchList.aspx");
+
             Match delete = Regex.Match(b.Html, name + "(?:(?!</tr>).)*?__doPostBack\\((?:'|&#39;)([^'&]+)", RegexOptions.Singleline);
             Assert.True(delete.Success, "no delete link");
             b.Post(new Dictionary<string, string>(), delete.Groups[1].Value);

@@ -108,11 +108,12 @@ namespace Welteno.Tests
     public class Browser
     {
         public readonly CookieContainer Cookies = new CookieContainer();
+        public string Language = "en-US";
         public string Html = "";
         public Uri Url;
 
-        /// <param name="theme">The theme cookie the logon page leaves, or null for a browser without it.</param>
-        public Browser(string account = null, string theme = "BL")
+        /// <param name="theme">The theme cookie the logon page leaves; by default none, as once it has expired.</param>
+        public Browser(string account = null, string theme = null)
         {
             if (theme != null)
                 Cookies.Add(new Cookie("Theme", theme, "/", "127.0.0.1"));
@@ -155,7 +156,7 @@ namespace Welteno.Tests
         {
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(uri);
             req.CookieContainer = Cookies;
-            req.Headers["Accept-Language"] = "en-US";
+            req.Headers["Accept-Language"] = Language;
             req.Timeout = 180000;
             if (body != null)
             {

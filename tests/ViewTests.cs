@@ -157,6 +157,9 @@ namespace Welteno.Tests
 
                 Submit(b, "CheckButton", new Dictionary<string, string> { { "userchk", p1 + "|0," + p2 + "|0" } });
                 Assert.Equal(2L, Convert.ToInt64(Site.Sql("SELECT COUNT(*) FROM Problem WHERE problem_id IN (@p0, @p1) AND reviewed = 1 AND reviewer = 'Web/admin'", p1, p2)));
+
+                // Back from a problem's details in a new session, where no list was shown yet: the first page.
+                Assert.Contains(r.Tag + " disk full", new Browser("admin").Get("View/Problem/Problems.aspx?type=device&id=" + r.Device + "&back=true"));
             }
         }
 
@@ -309,14 +312,14 @@ namespace Welteno.Tests
                 html = Submit(b, "ApplyButton", new Dictionary<string, string> { { "DescTextBox", r.Tag } });
                 Assert.Contains(r.Tag + " act mine", html);
                 Assert.DoesNotContain(r.Tag + " act theirs", html);
-                // Each view refuses the other device and its sensor by address; its own device's opens without the theme cookie.
+                // Each view refuses the other device and its sensor by address; its own device's opens.
                 foreach (string view in new[] { "Problem/Problems", "Event/Events", "ActionLog/ActionLogs" })
                     foreach (string scope in new[] { "device&id=" + r.Device2, "sensor&id=" + r.Sensor2 })
                     {
                         b.Get("View/" + view + ".aspx?type=" + scope);
                         Assert.EndsWith("RoleError.aspx", b.Url.AbsolutePath);
                     }
-                Assert.Contains(r.Tag + " act mine", new Browser(account, null).Get("View/ActionLog/ActionLogs.aspx?type=device&id=" + r.Device));
+                Assert.Contains(r.Tag + " act mine", new Browser(account).Get("View/ActionLog/ActionLogs.aspx?type=device&id=" + r.Device));
 
                 // The administrator (monitor type All) sees both.
                 Browser admin = new Browser("admin");

@@ -54,7 +54,9 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     /// <summary>

@@ -15,7 +15,9 @@ public partial class Admin_Option_ActionTmplForm : System.Web.UI.Page
     protected string _action;
 
     protected void Page_PreInit(object sender, EventArgs e) {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

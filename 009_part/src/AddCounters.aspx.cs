@@ -24,8 +24,10 @@ public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // Theme must be set in PreInit; this expects the Theme cookie to be present.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // Theme must be set in PreInit, when the Theme cookie is present.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

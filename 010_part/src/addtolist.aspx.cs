@@ -30,8 +30,10 @@ public class View_Graph_AddToList : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        // Throws if the Theme cookie is absent, since its Value is read without a check.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // Without the Theme cookie the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -89,8 +91,8 @@ public class View_Graph_AddToList : System.Web.UI.Page
             conn.Open();
             trans = conn.BeginTransaction();
 
-            // listId is filled by this call through out; it stays 0 if the insert throws, and the
-            // counters below are then written against graph id 0.
+            // listId is filled by this call through out; if the insert throws, the error is passed
+            // on after the rollback and no counter is written.
             Sosp.CounterGraphInsert(conn, trans, listName, listDesc, out listId);
             Sosp.WebAdminGraphInsert(conn, trans, WebUser.CurrentUser.ID, listId);
             trans.Commit();
@@ -98,6 +100,7 @@ public class View_Graph_AddToList : System.Web.UI.Page
         catch (SqlException)
         {
             trans.Rollback();
+            throw;
         }
         finally
         {

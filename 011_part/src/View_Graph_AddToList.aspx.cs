@@ -13,8 +13,10 @@ public partial class View_Graph_AddToList_fx : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // Throws if the Theme cookie is missing, since the value is read without a check.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // Without the Theme cookie the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -88,9 +90,10 @@ public partial class View_Graph_AddToList_fx : System.Web.UI.Page
         }
         catch (SqlException ex)
         {
-            // Only a SqlException rolls back; on that path newGraphId stays 0 and the method still
-            // goes on to add the counters to graph 0.
+            // Only a SqlException rolls back; the error is then passed on, so no counter is added
+            // and the selection stays in the session.
             tr.Rollback();
+            throw;
         }
         finally
         {

@@ -27,7 +27,9 @@ public partial class Admin_Option_AlertForm : System.Web.UI.Page
     {
         // ASP.NET only accepts a theme change in PreInit. Setting it later in the page cycle
         // throws.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -46,8 +46,10 @@ public class Admin_WsUser_ChangePwd : System.Web.UI.Page, IRequiresSessionState
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Runs in PreInit because a theme can only be set before initialization; a request without
-        // the Theme cookie throws here.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // the Theme cookie keeps the configured theme.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

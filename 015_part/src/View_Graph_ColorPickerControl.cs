@@ -58,9 +58,9 @@ public class View_Graph_ColorPickerControl : global::System.Web.UI.UserControl
 			string text = ColorTextBox.Text;
 			if (text.Length > 0 && text [0] == '#')
 			{
-				// Parsing "#FF0000" yields 0x00FF0000, so the returned color has alpha 0 even
-				// though the RGB matches; FromName handles plain names instead.
-				return Color.FromArgb(Int32.Parse(text.Substring(1), System.Globalization.NumberStyles.AllowHexSpecifier));
+				// Parsing "#FF0000" yields 0x00FF0000, the RGB without alpha, so the color is made
+				// opaque; FromName handles plain names instead.
+				return Color.FromArgb(255, Color.FromArgb(Int32.Parse(text.Substring(1), System.Globalization.NumberStyles.AllowHexSpecifier)));
 			}
 			else
 			{

@@ -93,8 +93,8 @@ public partial class Sensor_InetPro_CommonConfig : System.Web.UI.UserControl
 
     /// <summary>
     /// Inserts the check and its alert rule in one transaction, so either both rows exist or
-    /// neither does. A SqlException rolls back and is swallowed, so callers get no signal that the
-    /// save failed.
+    /// neither does. A SqlException rolls back and is passed on, so callers learn that the save
+    /// failed.
     /// </summary>
     public void CreateInetpConfig(string xmlConfig)
     {
@@ -123,6 +123,7 @@ public partial class Sensor_InetPro_CommonConfig : System.Web.UI.UserControl
         {
             if (trans != null)
                 trans.Rollback();
+            throw;
         }
         finally
         {
@@ -154,6 +155,7 @@ public partial class Sensor_InetPro_CommonConfig : System.Web.UI.UserControl
         {
             if (trans != null)
                 trans.Rollback();
+            throw;
         }
         finally
         {

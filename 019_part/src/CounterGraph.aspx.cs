@@ -26,7 +26,9 @@ public partial class View_Graph_CounterGraph : System.Web.UI.Page
     {
         // A page theme can only be assigned during PreInit, so it is read from the Theme cookie
         // here.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(Object sender, EventArgs e)

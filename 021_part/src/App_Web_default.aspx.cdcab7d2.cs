@@ -11,8 +11,10 @@ public partial class _Default : System.Web.UI.Page
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // PreInit is the last point where a page theme may be set; this overrides the directive's
-        // BL theme. A missing Theme cookie makes the indexer return null and this throws.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // BL theme. Without a Theme cookie the directive's theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
     
     protected void Page_Load(object sender, EventArgs e)

@@ -19,7 +19,9 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -223,6 +225,7 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
         catch (Exception e)
         {
             trans.Rollback();
+            throw;
         }
         finally
         {
@@ -247,8 +250,9 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
         {
             conn.Open();
 
-            String enPassword =
-                TORVINIA.WELTENO.Crypt.CryptPassword.Encrypt(WmiPwdTextBox1.Text);
+            // A blank password box keeps the stored password.
+            String enPassword = WmiPwdTextBox1.Text.Length > 0 ?
+                TORVINIA.WELTENO.Crypt.CryptPassword.Encrypt(WmiPwdTextBox1.Text) : (string)ViewState["password"];
 
             int imperLevel = Int32.Parse(ImperComboBox.SelectedValue);
             int authLevel  = Int32.Parse(AuthComboBox.SelectedValue);

@@ -21,7 +21,9 @@ public partial class Sensor_InetPro_DnsConfig : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
 

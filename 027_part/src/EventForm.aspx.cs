@@ -17,8 +17,10 @@ public partial class Report_Wmi_EventForm : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // Throws if the Theme cookie is absent, since Value is read without a null check.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // Without the Theme cookie the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
     protected void Page_Load(object sender, EventArgs e)
     {

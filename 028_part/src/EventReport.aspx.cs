@@ -24,7 +24,9 @@ public class Report_Windows_EventReport : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -53,7 +53,9 @@ public class Device_FolderInfo : System.Web.UI.Page, System.Web.SessionState.IRe
     #region Init, Load and PreRender
     protected void Page_PreInit(object sender, System.EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, System.EventArgs e)

@@ -38,13 +38,14 @@ public class Help_Info : System.Web.UI.Page, IRequiresSessionState
         get { return (ASP.global_asax)Context.ApplicationInstance; }
     }
     /// <summary>
-    /// Theme has to be set in PreInit, since ASP.NET rejects a theme change after this stage. The
-    /// "Theme" cookie is read with no null check, so a request without it ends in a
-    /// NullReferenceException.
+    /// Theme has to be set in PreInit, since ASP.NET rejects a theme change after this stage. A
+    /// request without the "Theme" cookie keeps the configured theme.
     /// </summary>
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
     protected void Page_Load(object sender, EventArgs e)
     {

@@ -33,8 +33,10 @@ public class Admin_Option_License : System.Web.UI.Page, System.Web.SessionState.
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // Throws if the request carries no "Theme" cookie, because the indexer then returns null.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // Without a "Theme" cookie the indexer returns null and the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -50,7 +50,9 @@ public class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.SessionS
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // set theme before control created, otherwise theme does not take effects
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected int _sensorId;

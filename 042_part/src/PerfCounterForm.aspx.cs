@@ -34,7 +34,9 @@ public class Report_Common_PerfCounterForm : System.Web.UI.Page, System.Web.Sess
     {
         // Themes can only be assigned during PreInit, so the theme name is read here from the
         // "Theme" cookie before any control is built.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load( object sender, EventArgs e)

@@ -93,7 +93,9 @@ namespace ASP {
         
         protected void Page_PreInit(object sender, System.EventArgs e) {
             #line 21 "..\..\Sensor\InetPro\PINGConfig.aspx"
-            this.Page.Theme = Request.Cookies["Theme"].Value;
+            System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+            if (themeCookie != null)
+                this.Page.Theme = themeCookie.Value;
             
             #line default
             #line hidden

@@ -219,17 +219,18 @@ public class Option_PoEmail : System.Web.UI.UserControl {
     
     /// <summary>
     /// Writes each field into the global configuration and then logs the change. Every field except
-    /// the charset is overwritten, even when it is empty.
+    /// the charset and the password is overwritten, even when it is empty.
     /// </summary>
     protected void Apply_Click(object sender, System.EventArgs e) {
         System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
         TORVINIA.WELTENO.DataStore.Sosp.GlobalConfigData config = new TORVINIA.WELTENO.DataStore.Sosp.GlobalConfigData(conn);
         config["email_ip"] = MailServer.Text;
         config["email_account"] = MailAccount.Text;
-        // The password box is always read and encrypted, so saving with it left blank stores the
-        // encryption of an empty string, replacing whatever password was stored before.
-        string crypto = TORVINIA.WELTENO.Crypt.CryptPassword.Encrypt(MailPassword.Text);
-        config["email_passwd"] = crypto;
+        // The password box is never filled, so saving with it left blank keeps the stored password.
+        if ((MailPassword.Text.Length != 0)) {
+            string crypto = TORVINIA.WELTENO.Crypt.CryptPassword.Encrypt(MailPassword.Text);
+            config["email_passwd"] = crypto;
+        }
         config["email_sendername"] = SenderName.Text;
         config["email_senderaccount"] = SenderEmail.Text;
         string selectedEncoding = EncodingList.SelectedValue;

@@ -78,8 +78,10 @@ public class Sensor_InetPro_PORTConfig : System.Web.UI.Page, IRequiresSessionSta
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Reads the theme cookie before controls are built. A request without a "Theme" cookie
-        // throws here.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // keeps the configured theme.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected bool _new;

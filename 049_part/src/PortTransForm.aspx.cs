@@ -17,8 +17,10 @@ public partial class Report_Common_PortTransForm : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // Requires a Theme cookie; without one this line throws.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // Without a Theme cookie the configured theme stays.
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
 

@@ -19,7 +19,9 @@ public partial class Report_Common_PortTransReport : System.Web.UI.Page
 	protected void Page_PreInit(object sender, EventArgs e)
 	{
 		// The theme can only be set during PreInit.
-		this.Page.Theme = Request.Cookies["Theme"].Value;
+		System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+		if (themeCookie != null)
+			this.Page.Theme = themeCookie.Value;
 	}
 
 	protected void Page_Load(object sender, EventArgs e)

@@ -64,8 +64,10 @@ namespace ASP {
         }
 
         protected void Page_PreInit(object sender, System.EventArgs e) {
-            // Throws if the request has no "Theme" cookie.
-            this.Page.Theme = Request.Cookies["Theme"].Value;
+            // Without a "Theme" cookie the configured theme stays.
+            System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+            if (themeCookie != null)
+                this.Page.Theme = themeCookie.Value;
         }
         
         protected void Page_Load(object sender, System.EventArgs e) {
@@ -243,17 +245,13 @@ namespace ASP {
             }
             else // monthday
             {
-                // Only the Day part carries meaning; the result stays in the current month.
-                // Example: today the 20th, 5 chosen: delta -15 gives the 5th. Choosing 31 in a
-                // 30-day month gives delta +11 from the 20th and rolls into the next month, so Day
-                // reads back as 1.
+                // Only the Day part carries meaning, so the date is taken in January of this year,
+                // which has every day from 1 to 31: choosing 31 reads back as 31 in any month.
                 keyValue = Int32.Parse(BeginComboBox.SelectedValue);
-                delta = keyValue - checkupStart.Day;
-                checkupStart = checkupStart.AddDays(delta);
+                checkupStart = new DateTime(checkupStart.Year, 1, keyValue);
 
                 keyValue = Int32.Parse(EndComboBox.SelectedValue);
-                delta = keyValue - checkupEnd.Day;
-                checkupEnd = checkupEnd.AddDays(delta);
+                checkupEnd = new DateTime(checkupEnd.Year, 1, keyValue);
             }
 
             // DateTime.Today is midnight, so adding the picker's hour and minute yields that clock

@@ -52,8 +52,10 @@ public class Admin_Option_PoUnitForm : System.Web.UI.Page, System.Web.SessionSta
     protected void Page_PreInit(object sender, System.EventArgs e)
     {
         // Runs before themes are applied, which is the latest point a page theme may be set. A
-        // request without a "Theme" cookie throws a NullReferenceException here.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // request without a "Theme" cookie keeps the configured theme.
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, System.EventArgs e)

@@ -45,7 +45,9 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     /// <summary>

@@ -33,9 +33,11 @@ public partial class View_Problem_ProblemDetail: System.Web.UI.Page
     #region Page event handlers
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        // The Theme cookie must exist; the theme has to be set in PreInit, before controls are
-        // built.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // The theme has to be set in PreInit, before controls are built; without the Theme cookie
+        // the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

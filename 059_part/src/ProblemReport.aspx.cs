@@ -20,7 +20,9 @@ public partial class Report_Common_ProblemReport : System.Web.UI.Page
   protected void Page_PreInit(object sender, EventArgs e)
   {
     //apply the selected Theme
-    this.Page.Theme = Request.Cookies["Theme"].Value;
+    HttpCookie themeCookie = Request.Cookies["Theme"];
+    if (themeCookie != null)
+      this.Page.Theme = themeCookie.Value;
   }
 
 	protected void Page_Load(object sender, EventArgs e)

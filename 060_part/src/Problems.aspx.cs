@@ -22,7 +22,9 @@ public partial class View_Problem_Problems : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, System.EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, System.EventArgs e)
@@ -40,7 +42,7 @@ public partial class View_Problem_Problems : System.Web.UI.Page
 
         string isBack = WebParam.GetStrParamValue("back", "false");
         if (isBack == "true")
-            ProblemGrid.CurrentPageIndex = (int) Session["pidx_problem"];
+            ProblemGrid.CurrentPageIndex = WebParam.GetSessionIntValue("pidx_problem", 0);
         else
             ProblemGrid.CurrentPageIndex = WebParam.GetIntParamValue("pidx", 0);
 

@@ -16,7 +16,9 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e) {
 
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
 
     }
 
@@ -100,7 +102,7 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
                 }
 				// Names and units are escaped because they are placed inside single-quoted script
 				// literals; a quote or line break would otherwise end the string early.
-				sb.Append(string.Format("AddGraph({0}, '{1}', '{2}', '{3}', {4}, {5}, {6}, {7});\n", ctrId, ctrType, EscapeJs(ctrName), EscapeJs(ctrUnit), c, unitchange,unitvalue, unitcalc));
+				sb.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, "AddGraph({0}, '{1}', '{2}', '{3}', {4}, {5}, {6}, {7});\n", ctrId, ctrType, EscapeJs(ctrName), EscapeJs(ctrUnit), c, unitchange,unitvalue, unitcalc));
 			}
 			// AjaxComplete runs half a second after the graphs are added, so it first draws the
 			// samples loaded into cpUpdateData.
@@ -256,8 +258,9 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
 					{
 						double dbl = (double)dr2["collect_value"];
 						// Samples of all counters share one flat list, each value tagged with its
-						// counter id so the client can route it to the right graph.
-						sb.Append(string.Format("{0},{1:F},",ctrId,dbl));
+						// counter id so the client can route it to the right graph; the decimal
+						// point is a dot whatever the culture, as commas separate the list.
+						sb.Append(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1:F},",ctrId,dbl));
 					}
 				}
 			}

@@ -16,7 +16,9 @@ public partial class View_Graph_RegGraphList : System.Web.UI.Page
     {
         // Reads the theme before controls are built, because a page theme can only be set during
         // PreInit.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
@@ -111,6 +113,7 @@ public partial class View_Graph_RegGraphList : System.Web.UI.Page
         {
             if (t != null)
                 t.Rollback();
+            throw;
         }
         finally
         {

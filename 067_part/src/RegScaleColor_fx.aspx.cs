@@ -47,8 +47,10 @@ public class View_Graph_RegScaleColor_fx : System.Web.UI.Page, IRequiresSessionS
 
 	protected void Page_PreInit(Object sender, EventArgs e)
 	{
-		// The theme has to be set in PreInit. This line needs the Theme cookie to be present.
-		this.Page.Theme = Request.Cookies["Theme"].Value;
+		// The theme has to be set in PreInit, when the Theme cookie is present.
+		HttpCookie themeCookie = Request.Cookies["Theme"];
+		if (themeCookie != null)
+			this.Page.Theme = themeCookie.Value;
 	}
 
 	protected void Page_Load(object sender, System.EventArgs e)

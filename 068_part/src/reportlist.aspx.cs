@@ -9,7 +9,9 @@ public partial class Report_ReportList : System.Web.UI.Page
     {
         // A page theme can only be assigned in PreInit or earlier, so this cannot move to
         // Page_Load.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
     protected void Page_Load(object sender, EventArgs e)
     {

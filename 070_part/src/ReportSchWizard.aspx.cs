@@ -23,7 +23,9 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -318,7 +320,16 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
         // pull in external entities or files.
         settings.DtdProcessing = DtdProcessing.Prohibit;
         settings.XmlResolver = null;
-        ds.ReadXml(XmlReader.Create(new StringReader(rpValue), settings));
+        // An empty rp_value (no row for the id) or one saved without rows reads as an empty table,
+        // so no sensor is selected.
+        if (rpValue != "")
+        {
+            ds.ReadXml(XmlReader.Create(new StringReader(rpValue), settings));
+        }
+        if (ds.Tables.Count == 0)
+        {
+            ds.Tables.Add();
+        }
 
         // GetCounterTable saves its rows in a table named "Counter" keyed by sensor_id, and
         // GetSensorTable saves rows keyed by s_id. The element name read back from rp_value

@@ -43,7 +43,9 @@ public class Report_InetPro_RttForm : System.Web.UI.Page, IRequiresSessionState
     {
         // The theme has to be set in PreInit, which is the last point where ASP.NET accepts a
         // theme change.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, System.EventArgs e)

@@ -112,7 +112,7 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
         sensorTable.Columns.Add("device_name", typeof(string));
         sensorTable.Columns.Add("device_id", typeof(int));
         sensorTable.Columns.Add("sensor_name", typeof(string));
-        // Keying on s_id makes Rows.Add throw if the same sensor id is checked twice.
+        // Keyed on s_id: a sensor checked in two places (its device under two folders) is added once.
         sensorTable.PrimaryKey = new System.Data.DataColumn[] { sensorTable.Columns["s_id"] };
 
         System.Collections.ArrayList checkedNodes = SensorTree.CheckedNodes;
@@ -124,6 +124,10 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
             if (checkedNode.Value != "")
             {
                 string[] values = checkedNode.Value.Split('|');
+                if (sensorTable.Rows.Find(int.Parse(values[0])) != null)
+                {
+                    continue;
+                }
                 System.Data.DataRow newRow = sensorTable.NewRow();
                 newRow["s_id"] = int.Parse(values[0]);
                 newRow["device_name"] = values[1];

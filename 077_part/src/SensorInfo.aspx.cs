@@ -97,7 +97,9 @@ public class Sensor_SensorInfo : System.Web.UI.Page, IRequiresSessionState
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Set given wsuser theme
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

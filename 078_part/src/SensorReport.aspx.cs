@@ -16,7 +16,9 @@ public partial class Report_SensorReport : System.Web.UI.Page
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Theme can only be set in PreInit, before controls are built.
-        this.Page.Theme = Request.Cookies["Theme"].Value;        
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected int _sensorId;

@@ -11,9 +11,11 @@ public partial class Admin_Option_ServiceControl : System.Web.UI.Page
 {
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // Throws NullReferenceException when the request carries no "Theme" cookie, so the page
-        // cannot render without it. Setting Theme is only allowed in PreInit or earlier.
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        // Without a "Theme" cookie the page keeps its configured theme. Setting Theme is only
+        // allowed in PreInit or earlier.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -20,7 +20,9 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
     protected void Page_PreInit(object sender, EventArgs e)
     {
         //Theme設定：取得cookies裡的Theme來決定使用的Theme
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

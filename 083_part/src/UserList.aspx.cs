@@ -41,8 +41,10 @@ public class Admin_WsUser_UserList : System.Web.UI.Page, System.Web.SessionState
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Theme can only be set in PreInit; if the "Theme" cookie is absent, Cookies[] returns
-        // null and .Value throws before the page renders.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // null and the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -23,8 +23,10 @@ public partial class Option_OptionsEn : System.Web.UI.Page
 
 	protected void Page_PreInit (object sender, EventArgs e)
 	{
-		// Theme can only be set in PreInit; a request without a "Theme" cookie throws here.
-		Page.Theme = Request.Cookies ["Theme"].Value;
+		// Theme can only be set in PreInit; a request without a "Theme" cookie keeps the configured theme.
+		HttpCookie themeCookie = Request.Cookies["Theme"];
+		if (themeCookie != null)
+			Page.Theme = themeCookie.Value;
 	}
 
 

@@ -8,7 +8,9 @@ using System.Web.UI.WebControls;
 public partial class Help_HelpView : System.Web.UI.Page
 {
     protected void Page_PreInit(object sender, System.EventArgs e) {
-        this.Page.Theme = Request.Cookies["Theme"].Value;  
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, System.EventArgs e) {

@@ -14,7 +14,9 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
 
     protected void Page_PreInit(object sender, System.EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
 

@@ -17,9 +17,11 @@ public partial class View_Graph_RegAddCounter_fx : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        // This throws NullReferenceException when the Theme cookie is absent. Themes can only be
-        // set before PreInit ends.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // Without the Theme cookie the configured theme stays. Themes can only be set before
+        // PreInit ends.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

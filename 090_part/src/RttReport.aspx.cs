@@ -20,7 +20,9 @@ public partial class Report_InetPro_RttReport : System.Web.UI.Page
 
     protected void Page_PreInit(Object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(Object sender, EventArgs e)

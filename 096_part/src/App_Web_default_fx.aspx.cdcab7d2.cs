@@ -43,8 +43,10 @@ public class Default_fx : System.Web.UI.Page, System.Web.SessionState.IRequiresS
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // Theme can only be assigned during PreInit; setting it later throws. A request without a
-        // "Theme" cookie makes the indexer return null, so .Value throws here.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // "Theme" cookie makes the indexer return null, and the configured theme stays.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
     protected void Page_Load(object sender, EventArgs e)
     {

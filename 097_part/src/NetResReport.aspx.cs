@@ -21,8 +21,10 @@ public partial class Report_Windows_NetResReport : System.Web.UI.Page
     protected void Page_PreInit(object sender, EventArgs e)
     {
         // The theme comes from the "Theme" cookie and must be set in PreInit, the last point a
-        // page theme can be changed; a request without that cookie fails here.
-        Page.Theme = Request.Cookies["Theme"].Value;
+        // page theme can be changed; a request without that cookie keeps the configured theme.
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -43,7 +43,9 @@ public class Report_Snmp_LoadAvForm : System.Web.UI.Page, System.Web.SessionStat
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -17,7 +17,9 @@ public class Report_Snmp_LoadAvReport : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)

@@ -36,7 +36,7 @@
                     <tr><td>Authority</td><td><asp:TextBox ID="WmiAuthorityTextBox" runat="server" /></td></tr>
                     <tr><td>User</td><td><asp:TextBox ID="WmiUserTextBox" runat="server" /></td></tr>
                     <tr><td>Password</td><td><asp:TextBox ID="WmiPwdTextBox1" runat="server" TextMode="Password" />
-                        <asp:Label ID="PwdLabel" runat="server" Text="(saved as entered; the test uses the stored password when this is empty)" /></td></tr>
+                        <asp:Label ID="PwdLabel" runat="server" Text="(left empty, the stored password is kept)" /></td></tr>
                     <tr><td>Authentication level</td><td>
                         <asp:DropDownList ID="AuthComboBox" runat="server">
                             <asp:ListItem Value="0" Text="Default" />

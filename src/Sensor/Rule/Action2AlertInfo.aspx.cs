@@ -27,7 +27,9 @@ public class Sensor_Rule_Action2AlertInfo : System.Web.UI.Page
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        this.Page.Theme = Request.Cookies["Theme"].Value;
+        System.Web.HttpCookie themeCookie = Request.Cookies["Theme"];
+        if (themeCookie != null)
+            this.Page.Theme = themeCookie.Value;
     }
 
     protected void Page_Load(object sender, EventArgs e)
