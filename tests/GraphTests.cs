@@ -207,6 +207,8 @@ namespace Welteno.Tests
         {
             using (Data d = new Data())
             {
+                // The live graph reads back 12.5 hours: the day's fixed values would fall in it at some hours.
+                Site.Sql("DELETE FROM InternetProtocolValue WHERE ip_id = @p0", d.Ping);
                 d.Value(d.Ping, DateTime.Now.AddMinutes(-10), 42);
                 Browser b = new Browser("admin");
                 b.Get("View/Graph/SensorGraph.aspx?id=" + d.Sensor);
