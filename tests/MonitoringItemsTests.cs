@@ -115,9 +115,9 @@ namespace Welteno.Tests
                 b.Get("Sensor/Wmi/" + cancel + "?id=" + sw + "&name=sw");
                 Assert.Equal("/Sensor/Snmp/MonitoringInfo.aspx", b.Url.AbsolutePath);
 
-                string page = b.Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=lin");
                 // A name with markup shows as text.
-                Assert.Contains("/l&lt;in&gt;</span>", new Browser("admin").Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=l%3Cin%3E"));
+                Assert.Contains("/l&lt;in&gt;</span>", b.Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=l%3Cin%3E"));
+                string page = b.Get("Sensor/Snmp/MonitoringInfo.aspx?id=" + sid + "&name=lin");
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Uptime"));
                 Assert.Contains(">sysUpTime<", page);
                 page = b.Post(F(), "CatalogTreeView", "c:" + Node(page, "Cold Start"));
@@ -181,9 +181,10 @@ namespace Welteno.Tests
                 b.Post(F("CommonConfig1$NameTextBox", "dns", "CommonConfig1$IpTextBox", "127.0.0.1", "CommonConfig1$ScaleComboBox", "7", "ApplyButton", "Apply"));
                 add("DBMSConfig.aspx", "db", F("ConnStrTextBox", "DSN=mon", "SqlCheckBox", "on", "SqlTextBox", "SELECT 1", "CompareTextBox", "1"));
                 // Each check page shows the device and sensor names as text.
+                Browser other = new Browser("admin");
                 foreach (string page in new[] { "HTTPConfig.aspx", "FTPConfig.aspx", "SMTPConfig.aspx", "DBMSConfig.aspx" })
                     Assert.Contains("(" + WebUtility.HtmlEncode(devName) + "/i&lt;p&gt;)",
-                        new Browser("admin").Get("Sensor/InetPro/" + page + "?new=true&sensor=" + sid + "&name=i%3Cp%3E"));
+                        other.Get("Sensor/InetPro/" + page + "?new=true&sensor=" + sid + "&name=i%3Cp%3E"));
 
                 // Back on the list, which shows each check; each has its config and its type-7 rule.
                 Assert.Contains("MonitoringInfo.aspx", b.Url.AbsolutePath);

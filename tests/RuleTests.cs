@@ -87,9 +87,9 @@ namespace Welteno.Tests
         /// <summary>
         /// Opens a page of the sensor, named with markup: the page shows the name as text.
         /// </summary>
-        static void ShowsNameAsText(string page)
+        void ShowsNameAsText(string page)
         {
-            Assert.Contains("/s&lt;b&gt;)", new Browser("admin").Get("Sensor/Rule/" + page + "&sname=s%3Cb%3E"));
+            Assert.Contains("/s&lt;b&gt;)", _b.Get("Sensor/Rule/" + page + "&sname=s%3Cb%3E"));
         }
 
         [Fact]

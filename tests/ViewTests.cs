@@ -296,8 +296,7 @@ namespace Welteno.Tests
                 r.Action(r.Sensor, r.Device, r.Tag + " act mine");
                 r.Action(r.Sensor2, r.Device2, r.Tag + " act theirs");
 
-                string account = r.OwnAccount();
-                Browser b = new Browser(account);
+                Browser b = new Browser(r.OwnAccount());
                 b.Get("View/Problem/Problems.aspx");
                 string html = Submit(b, "ApplyButton", new Dictionary<string, string> { { "DescTextBox", r.Tag } });
                 Assert.Contains(r.Tag + " mine", html);
@@ -319,7 +318,7 @@ namespace Welteno.Tests
                         b.Get("View/" + view + ".aspx?type=" + scope);
                         Assert.EndsWith("RoleError.aspx", b.Url.AbsolutePath);
                     }
-                Assert.Contains(r.Tag + " act mine", new Browser(account).Get("View/ActionLog/ActionLogs.aspx?type=device&id=" + r.Device));
+                Assert.Contains(r.Tag + " act mine", b.Get("View/ActionLog/ActionLogs.aspx?type=device&id=" + r.Device));
 
                 // The administrator (monitor type All) sees both.
                 Browser admin = new Browser("admin");
