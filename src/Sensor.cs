@@ -58,8 +58,7 @@ public class Sensor
             // file.
             if (!IsUnderFolder(filePath, filePath + xmlFileName))
                 xmlFileName = string.Format("{0}.xml", configFile);
-            string typeName = pluginFullType;
-            Type pluginType = Type.GetType(typeName);
+            Type pluginType = Type.GetType(pluginFullType);
             if (pluginType != null)
             {
                 // Two passes: when the language-specific file is missing, the catch switches to
@@ -81,8 +80,7 @@ public class Sensor
                             current.Cache.Insert(fullPath, xmlDoc, new System.Web.Caching.CacheDependency(fullPath));
                         }
                         // The plugin type must have a (string, XmlDocument) constructor.
-                        object instance = Activator.CreateInstance(pluginType, new object[] { pluginName, xmlDoc });
-                        return (Sensor)instance;
+                        return (Sensor)Activator.CreateInstance(pluginType, new object[] { pluginName, xmlDoc });
                     }
                     catch (System.IO.FileNotFoundException)
                     {
