@@ -776,9 +776,7 @@ public class Win32Service
         // above.
         if( server.ToLower() == "localhost" ) server = ".";
         string url = string.Format(@"\\{0}\root\cimv2", server);
-        ManagementScope scope = new ManagementScope(url, options);
-
-        return scope;
+        return new ManagementScope(url, options);
     }
 
     protected WindowsIdentity GetAdminIdentity(string user, string password, string domain)
@@ -793,9 +791,7 @@ public class Win32Service
         {
             throw new Exception(Resources.Welteno.InvalidPassword);
         }
-        WindowsIdentity admin = new WindowsIdentity(hToken);
-
-        return admin;
+        return new WindowsIdentity(hToken);
     }
 
     protected ManagementScope GetManagementScope(string server, string namespacePath,
@@ -809,8 +805,7 @@ public class Win32Service
         options.Impersonation = (ImpersonationLevel)imperLevel;
 
         ManagementPath path = new ManagementPath(string.Format(@"\\{0}\{1}", server, namespacePath));
-        ManagementScope scope = new ManagementScope(path, options);
-        return scope;
+        return new ManagementScope(path, options);
     }
 }
 
