@@ -46,8 +46,8 @@ public class SnmpSensor : Sensor
             string groupType = "0";
             string groupImg = "";
 
-            // Without a "Traps" group in the XML config, the folder falls back to type "0" and no
-            // image.
+            // Without a "Traps" group in the XML config, the folder falls back to type "0" and the
+            // trap nodes get no image.
             XmlNode xmlGroup = _xmlConfig.FindFirstChildNode("group", "name", "Traps");
             if( xmlGroup != null )
             {
