@@ -373,7 +373,7 @@ public class WmiSensor : Sensor
         string className = _xmlConfig.GetAttrValue(xmlItemNode, "class");
         string keyName = _xmlConfig.GetAttrValue(xmlItemNode, "key");
         string keyValue = instance;
-        string offset = _xmlConfig.GetAttrValue(xmlItemNode, "property");
+        string property = _xmlConfig.GetAttrValue(xmlItemNode, "property");
         string unit = _xmlConfig.GetAttrValue(xmlItemNode, "unit");
         // double.Parse uses the current culture, so a scale written with a dot may fail on servers
         // with comma decimals.
@@ -392,7 +392,7 @@ public class WmiSensor : Sensor
                 
                 int wmiHighPerfId;
                 Sosp.WmiHighPerfInsert(conn, trans, sensorId, itemName, itemVariable, className, keyName, keyValue, 
-                    offset, unit, scale, sDataType, out wmiHighPerfId);
+                    property, unit, scale, sDataType, out wmiHighPerfId);
                 
                 if (wmiHighPerfId > 0)
                 {
@@ -446,7 +446,7 @@ public class WmiSensor : Sensor
         int dataType = int.Parse(_xmlConfig.GetAttrValue(xmlItemNode, "datatype"));
         string unit = _xmlConfig.GetAttrValue(xmlItemNode, "unit");
         double scale = double.Parse(_xmlConfig.GetAttrValue(xmlItemNode, "scale"));
-        string offset = _xmlConfig.GetAttrValue(xmlItemNode, "property");
+        string property = _xmlConfig.GetAttrValue(xmlItemNode, "property");
         string npSpace = _xmlConfig.GetAttrValue(xmlItemNode, "namespace");
         // The alias is the instance name without its .exe suffix, while the property path is built
         // from the full instance name.
@@ -464,7 +464,7 @@ public class WmiSensor : Sensor
                     trans = conn.BeginTransaction();
                     
                     int wmiPropId;
-                    Sosp.WmiPropertyInsert(conn, trans, sensorId, itemName, itemVariable, dataType, unit, scale, propPath, offset, npSpace, wmiAlias, out wmiPropId);
+                    Sosp.WmiPropertyInsert(conn, trans, sensorId, itemName, itemVariable, dataType, unit, scale, propPath, property, npSpace, wmiAlias, out wmiPropId);
                     
                     if (wmiPropId > 0)
                     {
