@@ -88,19 +88,19 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
         _new = (_actionId == 0);
 
         // Control index
-        _VarLabelArray = new System.Web.UI.WebControls.Label[5];
+        _VarLabelArray = new System.Web.UI.WebControls.Label[_ControlCount];
         _VarLabelArray[0] = VarLabel1;
         _VarLabelArray[1] = VarLabel2;
         _VarLabelArray[2] = VarLabel3;
         _VarLabelArray[3] = VarLabel4;
         _VarLabelArray[4] = VarLabel5;
-        _VarTextboxArray = new System.Web.UI.WebControls.TextBox[5];
+        _VarTextboxArray = new System.Web.UI.WebControls.TextBox[_ControlCount];
         _VarTextboxArray[0] = VarTextbox1;
         _VarTextboxArray[1] = VarTextbox2;
         _VarTextboxArray[2] = VarTextbox3;
         _VarTextboxArray[3] = VarTextbox4;
         _VarTextboxArray[4] = VarTextbox5;
-        _VarPanelArray = new System.Web.UI.WebControls.Panel[5];
+        _VarPanelArray = new System.Web.UI.WebControls.Panel[_ControlCount];
         _VarPanelArray[0] = VarPanel1;
         _VarPanelArray[1] = VarPanel2;
         _VarPanelArray[2] = VarPanel3;
@@ -140,11 +140,11 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
             System.Data.DataRow dataRow = dataSet.Tables[0].Rows[0];
 
             Sensor sensor = new Sensor();
-            string sensorDisplayName = sensor.GetDeviceDisplayName(_sensorId);
+            string deviceDisplayName = sensor.GetDeviceDisplayName(_sensorId);
 
             // 告警設定: Source (Name) - Sensor (Display)(Name)
             Localize1.Text = string.Format("{0} ({1} - {2}/{3})",
-                (string)GetLocalResourceObject("Localize1Resource1.Text"), System.Web.HttpUtility.HtmlEncode((string)dataRow["rule_name"]), System.Web.HttpUtility.HtmlEncode(sensorDisplayName), System.Web.HttpUtility.HtmlEncode(_sensorName));
+                (string)GetLocalResourceObject("Localize1Resource1.Text"), System.Web.HttpUtility.HtmlEncode((string)dataRow["rule_name"]), System.Web.HttpUtility.HtmlEncode(deviceDisplayName), System.Web.HttpUtility.HtmlEncode(_sensorName));
         }
     }
 
@@ -215,7 +215,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
                 _ruleId,
                 actionName,
                 DescTextBox.Text,
-                3,
+                (int)TORVINIA.WELTENO.DataStore.Sosp.ActionType.Predefined,
                 0,
                 "",
                 script,
@@ -249,7 +249,7 @@ public class Sensor_Rule_ActionPredefinedInfo : System.Web.UI.Page, System.Web.S
                 _actionId,
                 actionName,
                 DescTextBox.Text,
-                3,
+                (int)TORVINIA.WELTENO.DataStore.Sosp.ActionType.Predefined,
                 0,
                 "",
                 System.Data.SqlTypes.SqlString.Null,
