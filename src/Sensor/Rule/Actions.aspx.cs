@@ -151,9 +151,9 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
     /// <param name="delActionTypes">ActionTypes to be deleted</param>
     private void DeleteMenuItems(RadMenu menu, Sosp.ActionType[] delActionTypes)
     {
-        foreach (Sosp.RuleType ruleType in delActionTypes)
+        foreach (Sosp.ActionType actionType in delActionTypes)
         {
-            int val = (int)ruleType;
+            int val = (int)actionType;
             RadMenuItem item = menu.FindItemByValue(val.ToString());
             if (item != null)
             {
@@ -187,8 +187,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
-        DataSet ds = Sosp.ActionSelectByRule(conn, _ruleId);
-        ActionGrid.DataSource = ds;
+        ActionGrid.DataSource = Sosp.ActionSelectByRule(conn, _ruleId);
     }
 
     protected void ActionGrid_ItemCommand(object source, GridCommandEventArgs e)
@@ -293,8 +292,7 @@ public class Sensor_Rule_Actions : System.Web.UI.Page
     protected void Action2Grid_NeedDataSource(object source, GridNeedDataSourceEventArgs e)
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
-        DataSet ds = Sosp.Action2SelectByRule(conn, _ruleId);
-        Action2Grid.DataSource = ds;
+        Action2Grid.DataSource = Sosp.Action2SelectByRule(conn, _ruleId);
     }
 
     /// <summary>
