@@ -96,7 +96,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
         {
             conn.Open();
             Sosp.RuleInsert(conn, null,
-                _sensorId, NameTextBox.Text, 5, "", "", ApplyCheckBox.Checked ? 1 : 0,
+                _sensorId, NameTextBox.Text, (int)Sosp.RuleType.NetError, "", "", ApplyCheckBox.Checked ? 1 : 0,
                 SqlString.Null, SqlInt32.Null);
             conn.Close();
             Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
@@ -110,7 +110,7 @@ public partial class Sensor_Rule_NetErrorInfo : System.Web.UI.Page
         {
             conn.Open();
             Sosp.RuleUpdate(conn, null,
-                _ruleId, NameTextBox.Text, 5, "", "", ApplyCheckBox.Checked ? 1 : 0, 0);
+                _ruleId, NameTextBox.Text, (int)Sosp.RuleType.NetError, "", "", ApplyCheckBox.Checked ? 1 : 0, 0);
             conn.Close();
             Sosp.StaNotifyInsert(conn, Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         }
