@@ -456,7 +456,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
         try {
             NodeInfo nodeInfo = new NodeInfo(EventComboBox.SelectedValue);
             conn.Open();
-            TORVINIA.WELTENO.DataStore.Sosp.RuleInsert(conn, null, _sensorId, NameTextBox.Text, 6, MakeRuleConfig(conn), "", ApplyCheckBox.Checked ? 1 : 0, "event", nodeInfo.Id);
+            TORVINIA.WELTENO.DataStore.Sosp.RuleInsert(conn, null, _sensorId, NameTextBox.Text, (int)TORVINIA.WELTENO.DataStore.Sosp.RuleType.NTEvent, MakeRuleConfig(conn), "", ApplyCheckBox.Checked ? 1 : 0, "event", nodeInfo.Id);
             conn.Close();
             TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         } finally {
@@ -469,7 +469,7 @@ public class Sensor_Rule_NTEventInfo : global::System.Web.UI.Page, global::Syste
         try {
             NodeInfo nodeInfo = new NodeInfo(EventComboBox.SelectedValue);
             conn.Open();
-            TORVINIA.WELTENO.DataStore.Sosp.RuleUpdate(conn, null, _ruleId, NameTextBox.Text, 6, MakeRuleConfig(conn), "", ApplyCheckBox.Checked ? 1 : 0, nodeInfo.Id);
+            TORVINIA.WELTENO.DataStore.Sosp.RuleUpdate(conn, null, _ruleId, NameTextBox.Text, (int)TORVINIA.WELTENO.DataStore.Sosp.RuleType.NTEvent, MakeRuleConfig(conn), "", ApplyCheckBox.Checked ? 1 : 0, nodeInfo.Id);
             conn.Close();
             TORVINIA.WELTENO.DataStore.Sosp.StaNotifyInsert(conn, TORVINIA.WELTENO.DataStore.Sosp.NotifyCode.SensorRuleModify, _sensorId, WebUser.CurrentUser.Account);
         } finally {
