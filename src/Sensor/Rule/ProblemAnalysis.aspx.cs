@@ -155,9 +155,8 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
         SqlConnection conn =
             new SqlConnection(GlobalConfig.ConnString);
 
-        DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.
+        RuleGrid.DataSource = TORVINIA.WELTENO.DataStore.Sosp.
                 RuleSelectBySensor(conn, _sensorId);
-        RuleGrid.DataSource = ds;
     }
 
     protected string GetRuleTypeText(int ruleType)
@@ -235,10 +234,10 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
             {
                 GridDataItem item = e.Item as GridDataItem;
 
-                int actionId = int.Parse(item["ar_id"].Text);
+                int ruleId = int.Parse(item["ar_id"].Text);
 
                 Response.Redirect(string.Format("Actions.aspx?sid={0}&sname={1}&rid={2}",
-                                                    _sensorId, _sensorName, actionId), true);
+                                                    _sensorId, _sensorName, ruleId), true);
             }
         }
         else if (e.CommandName == "EditRule" && e.Item is GridDataItem)
@@ -273,7 +272,7 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
     {
         GridDataItem item = e.Item as GridDataItem;
 
-        int actionId = int.Parse(item["ar_id"].Text);
+        int ruleId = int.Parse(item["ar_id"].Text);
 
         SqlConnection conn =
                        new SqlConnection(GlobalConfig.ConnString);
@@ -282,7 +281,7 @@ public class Sensor_Rule_ProblemAnalysis : System.Web.UI.Page, System.Web.Sessio
         {
             conn.Open();
 
-            DataStore.Sosp.RuleDeleteById(conn, null, actionId);
+            DataStore.Sosp.RuleDeleteById(conn, null, ruleId);
 
             conn.Close();
 
