@@ -149,7 +149,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
             Sosp.RuleInsert(conn, null,
                 _sensorId,
                 NameTextBox.Text,
-                4,
+                (int)Sosp.RuleType.Threshold,
                 MakeRuleConfig(conn),
                 "",
                 ApplyCheckBox.Checked ? 1 : 0,
@@ -176,7 +176,7 @@ public partial class Sensor_Rule_ThresholdInfo : System.Web.UI.Page
             Sosp.RuleUpdate(conn, null,
                 _ruleId,
                 NameTextBox.Text,
-                4,
+                (int)Sosp.RuleType.Threshold,
                 MakeRuleConfig(conn),
                 "",
                 ApplyCheckBox.Checked ? 1 : 0, counterId);
