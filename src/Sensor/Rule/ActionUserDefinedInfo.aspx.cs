@@ -65,12 +65,12 @@ public partial class Sensor_Rule_ActionUserDefinedInfo : System.Web.UI.Page, Sys
         {
             System.Data.DataRow dr = ds.Tables[0].Rows[0];
 
-            string ip = new Sensor().GetDeviceDisplayName(_sensorId);
+            string deviceDisplayName = new Sensor().GetDeviceDisplayName(_sensorId);
 
             Localize1.Text = string.Format("{0} ({1} - {2}/{3})",
                 (string)GetLocalResourceObject("Localize1Resource1.Text"),
                 (string)dr["rule_name"],
-                ip,
+                deviceDisplayName,
                 _sensorName);
         }
     }
