@@ -249,8 +249,7 @@ public class Sensor_SensorInfo : System.Web.UI.Page, IRequiresSessionState
             SnmpTimeoutTextBox.Text = nSeconds.ToString();
             SnmpRetryTextBox.Text = Sosp.IsNull(drSensor["snmp_retry"], 1).ToString();
             SnmpPortTextBox.Text = Sosp.IsNull(drSensor["snmp_port"], 161).ToString();
-            String strVersion = Sosp.IsNull(drSensor["snmp_version"], 1).ToString();
-            SnmpVerComboBox.SelectedValue = strVersion;
+            SnmpVerComboBox.SelectedValue = Sosp.IsNull(drSensor["snmp_version"], 1).ToString();
 
             // SNMP option disable
             SnmpOptionPanel.Enabled = !DeviceSnmpCheckBox.Checked;
