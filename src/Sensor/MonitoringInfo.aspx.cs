@@ -49,7 +49,7 @@ public class Sensor_MonitoringInfo : global::System.Web.UI.Page, global::System.
             if (sensorName == "") {
                 sensorName = sensor.Name;
             }
-            string url = string.Format("{0}?id={1}&name={2}", sensor.GetEditMonitoringItemPage(), sensorId.ToString(), sensorName.ToString());
+            string url = string.Format("{0}?id={1}&name={2}", sensor.GetEditMonitoringItemPage(), sensorId.ToString(), sensorName);
             // Passing true ends the response here, so nothing after the redirect runs. When the id
             // is zero or less, the page renders normally.
             Response.Redirect(url, true);
