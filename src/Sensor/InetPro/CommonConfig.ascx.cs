@@ -115,7 +115,7 @@ public partial class Sensor_InetPro_CommonConfig : System.Web.UI.UserControl
             // The rule's data table is the new check's id as text, e.g. id 42 gives "42", which
             // ties the rule to this check.
             string dataTable = inetpId.ToString();
-            Sosp.RuleInsert(conn, trans, _sensorId, ruleName, 7, dataTable, "", 1, "internet", inetpId);
+            Sosp.RuleInsert(conn, trans, _sensorId, ruleName, (int)Sosp.RuleType.InetError, dataTable, "", 1, "internet", inetpId);
             
             trans.Commit();
         }
