@@ -35,10 +35,10 @@ public partial class Sensor_InetPro_DBMSConfig : System.Web.UI.Page
         _inetpId = WebParam.GetIntParamValue("id");
 
         Sensor snsr = new Sensor();
-        string fullSensorId = snsr.GetDeviceDisplayName(_sensorId);
+        string deviceName = snsr.GetDeviceDisplayName(_sensorId);
         Localize1.Text = string.Format("{0} ({1}/{2})",
             (string)GetLocalResourceObject("Localize1Resource1.Text"),
-            HttpUtility.HtmlEncode(fullSensorId),
+            HttpUtility.HtmlEncode(deviceName),
             HttpUtility.HtmlEncode(_sensorName));
 
         if (!IsPostBack)
