@@ -34,9 +34,9 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
         _sensorName = WebParam.GetStrParamValue("name","");
         _inetpId = WebParam.GetIntParamValue("id");
         Sensor objSensor = new Sensor(); 
-        string afrmdtyp = objSensor.GetDeviceDisplayName(_sensorId);
+        string deviceName = objSensor.GetDeviceDisplayName(_sensorId);
 
-        Localize1.Text = string.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(afrmdtyp), HttpUtility.HtmlEncode(_sensorName));
+        Localize1.Text = string.Format("{0} ({1}/{2})", GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(deviceName), HttpUtility.HtmlEncode(_sensorName));
         if(!IsPostBack)
         {
             if (_new)
@@ -63,8 +63,7 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
         else
             UpdateConfig();
         SqlConnection cnn = new SqlConnection(GlobalConfig.ConnString);
-        int alrtyp = (int)Sosp.NotifyCode.SensorModify;
-        Sosp.StaNotifyInsert(cnn, (Sosp.NotifyCode)alrtyp, _sensorId, WebUser.CurrentUser.Account);
+        Sosp.StaNotifyInsert(cnn, Sosp.NotifyCode.SensorModify, _sensorId, WebUser.CurrentUser.Account);
         Response.Redirect("MonitoringInfo.aspx?id=" + _sensorId + "&name=" + Server.UrlEncode(_sensorName),true);
     }
 
@@ -82,11 +81,11 @@ public partial class Sensor_InetPro_FTPConfig : System.Web.UI.Page
         if (dst.Tables[0].Rows.Count > 0)
         {
             DataRow drow = dst.Tables[0].Rows[0];
-            string sresolut = (string)drow["ip_config"];
+            string ipConfig = (string)drow["ip_config"];
             try
             {
                 XmlDocument xmldoc = new XmlDocument();
-                xmldoc.LoadXml(sresolut);
+                xmldoc.LoadXml(ipConfig);
                 SensorXmlConfig config = new SensorXmlConfig(xmldoc);
                 XmlNode logonnode = config.FindFirstChildNode("logon");
                 if(logonnode != null)
