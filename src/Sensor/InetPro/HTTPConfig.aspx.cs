@@ -97,8 +97,8 @@ public partial class Sensor_InetPro_HTTPConfig : System.Web.UI.Page, System.Web.
 		_inetpId    = WebParam.GetIntParamValue("id");
 		
 		Sensor sensor = new Sensor();
-		string sensorDisplayName = sensor.GetDeviceDisplayName(_sensorId);
-		Localize1.Text = string.Format("{0} ({1}/{2})", (string)GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(sensorDisplayName), HttpUtility.HtmlEncode(_sensorName));
+		string deviceDisplayName = sensor.GetDeviceDisplayName(_sensorId);
+		Localize1.Text = string.Format("{0} ({1}/{2})", (string)GetLocalResourceObject("Localize1Resource1.Text"), HttpUtility.HtmlEncode(deviceDisplayName), HttpUtility.HtmlEncode(_sensorName));
 		
 		if(!IsPostBack)
 		{
