@@ -151,12 +151,12 @@ public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionS
 
                 SensorXmlConfig xc = new SensorXmlConfig(xd);
 
-                XmlNode eleUser = xc.FindFirstChildNode("send");
-                if (eleUser != null)
+                XmlNode eleSend = xc.FindFirstChildNode("send");
+                if (eleSend != null)
                 {
-                    SmtpCheckBox.Checked = (xc.GetAttrValue(eleUser, "use") == "yes");
-                    SenderTextBox.Text = xc.GetAttrValue(eleUser, "mailfrom");
-                    ReceiverTextBox.Text = xc.GetAttrValue(eleUser, "rcptto");
+                    SmtpCheckBox.Checked = (xc.GetAttrValue(eleSend, "use") == "yes");
+                    SenderTextBox.Text = xc.GetAttrValue(eleSend, "mailfrom");
+                    ReceiverTextBox.Text = xc.GetAttrValue(eleSend, "rcptto");
                 }
             }
             catch (XmlException)
@@ -192,10 +192,10 @@ public class Sensor_InetPro_SMTPConfig : System.Web.UI.Page, System.Web.SessionS
 
             SensorXmlConfig xc = new SensorXmlConfig(xd);
 
-            XmlNode eleUser = xc.FindFirstChildNode("send");
-            xc.SetAttrValue(eleUser, "use", SmtpCheckBox.Checked ? "yes" : "no");
-            xc.SetAttrValue(eleUser, "mailfrom", SenderTextBox.Text);
-            xc.SetAttrValue(eleUser, "rcptto", ReceiverTextBox.Text);
+            XmlNode eleSend = xc.FindFirstChildNode("send");
+            xc.SetAttrValue(eleSend, "use", SmtpCheckBox.Checked ? "yes" : "no");
+            xc.SetAttrValue(eleSend, "mailfrom", SenderTextBox.Text);
+            xc.SetAttrValue(eleSend, "rcptto", ReceiverTextBox.Text);
 
             configString = xd.OuterXml;
         }
