@@ -40,8 +40,8 @@ public partial class Sensor_Wmi_AddCounters : System.Web.UI.Page
             Sensor sensor = Sensor.Create(_sensorId);
             SensorImage.ImageUrl = "~/Images/Sensor/" + sensor.Image;
 
-            string d = sensor.GetDeviceDisplayName(_sensorId);
-            SensorLabel.Text = string.Format("{0}/{1}", HttpUtility.HtmlEncode(d), HttpUtility.HtmlEncode(_sensorName));
+            string deviceName = sensor.GetDeviceDisplayName(_sensorId);
+            SensorLabel.Text = string.Format("{0}/{1}", HttpUtility.HtmlEncode(deviceName), HttpUtility.HtmlEncode(_sensorName));
         }
     }
 
