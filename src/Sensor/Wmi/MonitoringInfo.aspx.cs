@@ -277,18 +277,18 @@ public class Sensor_Wmi_MonitoringInfo : System.Web.UI.Page, System.Web.SessionS
         if (dataset.Tables[0].Rows.Count > 0)
         {
             DataRow srcRow = dataset.Tables[0].Rows[0];
-            string prop = (string)srcRow["evt_name"];
+            string eventName = (string)srcRow["evt_name"];
 
             DataRow dstRow = dt.NewRow();
             dstRow["Name"] = (string)this.GetLocalResourceObject("PropEvent");
-            dstRow["Value"] = prop;
+            dstRow["Value"] = eventName;
             dt.Rows.Add(dstRow);
 
             dstRow = dt.NewRow();
             dstRow["Name"] = (string)this.GetLocalResourceObject("PropDesc");
             // Event descriptions are looked up by event name through the same method used for
             // counters.
-            dstRow["Value"] = sensor.GetCounterDesc(prop);
+            dstRow["Value"] = sensor.GetCounterDesc(eventName);
             dt.Rows.Add(dstRow);
         }
     }
