@@ -150,7 +150,7 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 			Sensor sensor = Sensor.Create(_sensorId);
 
 			// node type and id
-			NodeInfo ni = new NodeInfo((string)curr.Value);
+			NodeInfo ni = new NodeInfo(curr.Value);
 
 			switch (ni.Defined)
 			{
@@ -175,10 +175,10 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 		DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.SnmpGetSelectById(conn, id);
 		if (ds.Tables[0].Rows.Count > 0)
 		{
-			DataRow d = ds.Tables[0].Rows[0];
+			DataRow srcRow = ds.Tables[0].Rows[0];
 
 			// counter
-			string counter = (string)d["snmp_name"];
+			string counter = (string)srcRow["snmp_name"];
 
 			// base
 			DataRow dr = dt.NewRow();
@@ -189,7 +189,7 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 			// varbind
 			dr = dt.NewRow();
 			dr["Name"] = (string)this.GetLocalResourceObject("PropVar");
-			dr["Value"] = (string)d["snmp_var"];
+			dr["Value"] = (string)srcRow["snmp_var"];
 			dt.Rows.Add(dr);
 
 			// desc
@@ -201,20 +201,20 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 			// snmp get
 			dr = dt.NewRow();
 			dr["Name"] = (string)this.GetLocalResourceObject("PropOID");
-			string oid = (string)d["snmp_oidtext"];
+			string oid = (string)srcRow["snmp_oidtext"];
 			dr["Value"] = oid.Replace(".", ". ");
 			dt.Rows.Add(dr);
 
 			// unit
 			dr = dt.NewRow();
 			dr["Name"] = (string)this.GetLocalResourceObject("PropUnit");
-			dr["Value"] = (string)d["snmp_unit"];
+			dr["Value"] = (string)srcRow["snmp_unit"];
 			dt.Rows.Add(dr);
 
 			// scale
 			dr = dt.NewRow();
 			dr["Name"] = (string)this.GetLocalResourceObject("PropScale");
-			dr["Value"] = string.Format("{0:0.0######}", (double)d["snmp_scale"]);
+			dr["Value"] = string.Format("{0:0.0######}", (double)srcRow["snmp_scale"]);
 			dt.Rows.Add(dr);
 		}
 	}
@@ -226,10 +226,10 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 		DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.SnmpTrapFilterSelectById(conn, id);
 		if (ds.Tables[0].Rows.Count > 0)
 		{
-			DataRow d = ds.Tables[0].Rows[0];
+			DataRow srcRow = ds.Tables[0].Rows[0];
 
 			// counter
-			string counter = (string)d["tf_name"];
+			string counter = (string)srcRow["tf_name"];
 
 			// base
 			DataRow dr = dt.NewRow();
@@ -246,7 +246,7 @@ public partial class Sensor_Snmp_MonitoringInfo : System.Web.UI.Page, System.Web
 			// trap
 			dr = dt.NewRow();
 			dr["Name"] = (string)this.GetLocalResourceObject("PropTrapOID");
-			dr["Value"] = (string)d["tf_notify_id"];
+			dr["Value"] = (string)srcRow["tf_notify_id"];
 			dt.Rows.Add(dr);
 		}
 	}
