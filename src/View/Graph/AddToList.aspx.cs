@@ -126,12 +126,12 @@ public class View_Graph_AddToList : System.Web.UI.Page
 
         foreach (DataRow row in dtCounter.Rows)
         {
-            int counted_id = (int)row["counter_id"];
-            String counted_type = (String)row["counter_type"];
+            int counter_id = (int)row["counter_id"];
+            String counter_type = (String)row["counter_type"];
             // The stored colour is an ARGB int; it is converted to Win32 COLORREF order because
             // that is the form passed on as colorid.
-            Color counted_color = Color.FromArgb((int)row["counter_color"]);
-            int colorid = ColorTranslator.ToWin32(counted_color);
+            Color counter_color = Color.FromArgb((int)row["counter_color"]);
+            int colorid = ColorTranslator.ToWin32(counter_color);
 
             DataSet dsCounter = new DataSet();
             // One connection per counter, closed in finally even when an insert throws.
@@ -143,40 +143,40 @@ public class View_Graph_AddToList : System.Web.UI.Page
 
                 // Only these four types are recognised; a row with any other type is skipped
                 // silently.
-                switch (counted_type)
+                switch (counter_type)
                 {
                     case "highperf":
-                        dsCounter = Sosp.WmiHighPerfSelectById(conn, counted_id);
+                        dsCounter = Sosp.WmiHighPerfSelectById(conn, counter_id);
                         // A counter no longer found by id is skipped, so the graph gets no entry
                         // for it.
                         if (dsCounter.Tables[0].Rows.Count > 0)
                         {
                             DataRow rowCounter = dsCounter.Tables[0].Rows[0];
-                            Sosp.CounterGraphPerfInsert(conn, graphId, counted_id, (double)rowCounter["perf_scale"], colorid);
+                            Sosp.CounterGraphPerfInsert(conn, graphId, counter_id, (double)rowCounter["perf_scale"], colorid);
                         }
                         break;
                     case "property":
-                        dsCounter = Sosp.WmiPropertySelectById(conn, counted_id);
+                        dsCounter = Sosp.WmiPropertySelectById(conn, counter_id);
                         if (dsCounter.Tables[0].Rows.Count > 0)
                         {
                             DataRow rowCounter = dsCounter.Tables[0].Rows[0];
-                            Sosp.CounterGraphPropInsert(conn, graphId, counted_id, (double)rowCounter["prop_scale"], colorid);
+                            Sosp.CounterGraphPropInsert(conn, graphId, counter_id, (double)rowCounter["prop_scale"], colorid);
                         }
                         break;
                     case "snmpget":
-                        dsCounter = Sosp.SnmpGetSelectById(conn, counted_id);
+                        dsCounter = Sosp.SnmpGetSelectById(conn, counter_id);
                         if (dsCounter.Tables[0].Rows.Count > 0)
                         {
                             DataRow rowCounter = dsCounter.Tables[0].Rows[0];
-                            Sosp.CounterGraphSnmpInsert(conn, graphId, counted_id, (double)rowCounter["snmp_scale"], colorid);
+                            Sosp.CounterGraphSnmpInsert(conn, graphId, counter_id, (double)rowCounter["snmp_scale"], colorid);
                         }
                         break;
                     case "internet":
-                        dsCounter = Sosp.InternetProtocolSelectById(conn, counted_id);
+                        dsCounter = Sosp.InternetProtocolSelectById(conn, counter_id);
                         if (dsCounter.Tables[0].Rows.Count > 0)
                         {
                             DataRow rowCounter = dsCounter.Tables[0].Rows[0];
-                            Sosp.CounterGraphInetpInsert(conn, graphId, counted_id, (double)rowCounter["ip_scale"], colorid);
+                            Sosp.CounterGraphInetpInsert(conn, graphId, counter_id, (double)rowCounter["ip_scale"], colorid);
                         }
                         break;
                 }
