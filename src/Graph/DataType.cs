@@ -1,6 +1,6 @@
 /// <summary>
 /// Value types of WMI properties and SNMP gets (prop_value_type, snmp_value_type) that the graphs
-/// can chart; the counter-graph control tests the same values as the literals 1, 3 and 4.
+/// can chart.
 /// </summary>
 public enum DataType
 {

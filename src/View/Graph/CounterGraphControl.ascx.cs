@@ -181,9 +181,9 @@
                     if (ds.Tables[0].Rows.Count > 0) {
                         DataRow dr = ds.Tables[0].Rows[0];
                         int valueType = (int)dr["prop_value_type"];
-                        if ((valueType != 1) && 
-                            (valueType != 3) && 
-                            (valueType != 4)) {
+                        if ((valueType != (int)DataType.Integer) && 
+                            (valueType != (int)DataType.Float) && 
+                            (valueType != (int)DataType.Double)) {
                             continue;
                         }
                         DataRow drNew = dtCounter.NewRow();
@@ -208,7 +208,7 @@
                     ds = Sosp.SnmpGetSelectById(conn, counterInfo.counterId);
                     if (ds.Tables[0].Rows.Count > 0) {
                         DataRow dr = ds.Tables[0].Rows[0];
-                        if ((int)dr["snmp_value_type"] == 1) {
+                        if ((int)dr["snmp_value_type"] == (int)DataType.Integer) {
                             DataRow drNew = dtCounter.NewRow();
                             drNew["id"] = dr["sg_id"];
                             drNew["s_id"] = dr["s_id"];
@@ -236,9 +236,9 @@
                         drNew["id"] = dr["ip_id"];
                         drNew["s_id"] = dr["s_id"];
                         drNew["type"] = "internet";
-                        String perfInstance = (String)dr["ip_instance"];
-                        if (perfInstance != "") {
-                            drNew["name"] = String.Format("{0} ({1})", (String)dr["ip_name"], perfInstance);
+                        String ipInstance = (String)dr["ip_instance"];
+                        if (ipInstance != "") {
+                            drNew["name"] = String.Format("{0} ({1})", (String)dr["ip_name"], ipInstance);
                         } else {
                             drNew["name"] = dr["ip_name"];
                         }
@@ -260,7 +260,7 @@
             double _beginDateVal = _beginDate.ToOADate();
 			double _endDateVal = _endDate.ToOADate();
 			double rangeDistance = (_endDateVal - _beginDateVal) / 250;
-			int[] emptyFlag = new int[250];
+			int[] dataFlag = new int[250];
 
             // clear the existing series
             Chart.Series.Clear();
@@ -312,7 +312,7 @@
 						PointAItem[i] = new ChartSeriesItem();
 						PointAItem[i].XValue = _beginDateVal + rangeDistance * i;
 						PointAItem[i].YValue = 0.0d;
-						emptyFlag[i] = 0;
+						dataFlag[i] = 0;
 					}
 
                     int lastAxis = 0;
@@ -323,7 +323,7 @@
 						int axis = (int)((collectTimeVal - _beginDateVal) / rangeDistance);
 						if (PointAItem[axis].YValue < collectValue)
 							PointAItem[axis].YValue = collectValue;
-						emptyFlag[axis] = 1;
+						dataFlag[axis] = 1;
                         lastAxis = axis;
 
 						if (collectValue > max)
@@ -336,7 +336,7 @@
 					}
 			
 					for (int i = 0; i <= lastAxis; i++) {
-						if (emptyFlag[i] > 0) {
+						if (dataFlag[i] > 0) {
 							double pYVal = PointAItem[i].YValue * scale;
 							if (pYVal > 400000000.0d) pYVal = 400000000.0d;
 							PointAItem[i].YValue = pYVal;
