@@ -38,11 +38,11 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
 	private DataTable GetCounterTable()
 	{
         SqlConnection connection = new SqlConnection(GlobalConfig.ConnString);
-		string smltext = Sosp.WebTempSelectValueById(connection,WebParam.GetGuidParamValue("id"));
-		if(smltext != "")
+		string xmlText = Sosp.WebTempSelectValueById(connection,WebParam.GetGuidParamValue("id"));
+		if(xmlText != "")
 		{
 			DataSet ds = new DataSet();
-			ds.ReadXml(new StringReader(smltext));
+			ds.ReadXml(new StringReader(xmlText));
 			if(ds.Tables.Count > 0)
 			{
 				return ds.Tables[0];
@@ -121,9 +121,9 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
         DateTime e = DateTime.Now;
         // The first load reaches back _graphDataSize collection intervals, so each graph starts
         // with about 150 samples; with the default 300 s interval that is 45000 s, 12.5 hours.
-        string smltext = GetUpdateData(b.AddSeconds(-monInterval*_graphDataSize),e);
+        string updateData = GetUpdateData(b.AddSeconds(-monInterval*_graphDataSize),e);
 		
-		cpUpdateData.Text = smltext;
+		cpUpdateData.Text = updateData;
 		cpLastTime.Text = string.Format("{0:yyyy/MM/dd} {0:HH:mm:ss}",e);
 		
 		// The refresh interval grows with the square root of the collection interval and is
@@ -175,7 +175,7 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
 	// get counter instance
 	private string GetCounterInstance(string ctrType, int ctrId)
 	{
-		string smltext = "";
+		string instance = "";
 	    DataSet ds = null;
         SqlConnection connection = new SqlConnection(GlobalConfig.ConnString);
         // Only these three types have an instance; "internet" counters and unknown types get an
@@ -187,7 +187,7 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     DataRow dr = ds.Tables[0].Rows[0];
-                    smltext = (string)dr["perf_instance"];
+                    instance = (string)dr["perf_instance"];
                 }
                 break;
             case "property":
@@ -195,7 +195,7 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     DataRow dr = ds.Tables[0].Rows[0];
-                    smltext = (string)dr["wmi_instance"];
+                    instance = (string)dr["wmi_instance"];
                 }
                 break;
             case "snmpget":
@@ -203,11 +203,11 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     DataRow dr = ds.Tables[0].Rows[0];
-                    smltext = (string)dr["snmp_instance"];
+                    instance = (string)dr["snmp_instance"];
                 }
                 break;
         }
-		return smltext;
+		return instance;
 	}
 
     protected void RadAjaxTimer1_Tick(object sender, TickEventArgs e)
@@ -217,9 +217,9 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
         // back-to-back ranges; cpLastTime keeps only whole seconds.
         DateTime b = DateTime.Parse(cpLastTime.Text);
         DateTime e1 = DateTime.Now;
-		string smltext = GetUpdateData(b,e1);
+		string updateData = GetUpdateData(b,e1);
 		cpLastTime.Text = string.Format("{0:yyyy/MM/dd} {0:HH:mm:ss}",e1);
-		cpUpdateData.Text = smltext;
+		cpUpdateData.Text = updateData;
     }
 	
 	// get update data series
@@ -306,13 +306,13 @@ public partial class View_Graph_RealtimeGraph : System.Web.UI.Page
 
     protected string GetDeviceName(int sensorId)
     {
-        string smltext = "";
+        string deviceName = "";
         SqlConnection connection = new SqlConnection(GlobalConfig.ConnString);
         DataSet ds = Sosp.DeviceSelectBySensor(connection, sensorId);
         if (ds.Tables[0].Rows.Count > 0)
         {
-            smltext = (string)ds.Tables [0].Rows[0]["device_name"];
+            deviceName = (string)ds.Tables [0].Rows[0]["device_name"];
         }
-		return smltext;
+		return deviceName;
     }
 }
