@@ -245,15 +245,15 @@ public class View_Graph_RegCounterChartControl : System.Web.UI.UserControl
 			Literal ltlComputerName = ((GridEditableItem)item)["device_name"].Controls[1] as Literal;
 			if (ltlComputerName != null)
 			{
-				string[] strSensorName = ltlComputerName.Text.Split('|');
+				string[] strDeviceName = ltlComputerName.Text.Split('|');
 				if (this._readOnly)
 				{
-					ltlComputerName.Text = strSensorName[1];
+					ltlComputerName.Text = strDeviceName[1];
 				}
 				else
 				{
 					ltlComputerName.Text = string.Format("<a href='javascript:TreeNodeHighlight(\"device\",{0})'>{1}</a>", 
-						strSensorName[0], strSensorName[1]);
+						strDeviceName[0], strDeviceName[1]);
 				}
 			}
 			
@@ -520,7 +520,7 @@ public class View_Graph_RegCounterChartControl : System.Web.UI.UserControl
 		double endOADate = _endDate.ToOADate();
 		
 		double oneRangeWidth = (endOADate - beginOADate)/250;
-		int[] isEmptyRange = new int[250];
+		int[] isDataRange = new int[250];
 		this.Chart.Series.Clear();
 		this.Chart.XAxis.ValueFormat = vFmt;
 		this.Chart.XAxis.AddRange(_beginDate.ToOADate(), _endDate.ToOADate(), rangeStep);
@@ -577,37 +577,37 @@ public class View_Graph_RegCounterChartControl : System.Web.UI.UserControl
 					values[i] = new ChartSeriesItem();
 					values[i].XValue = beginOADate + (oneRangeWidth * i);
 					values[i].YValue = 0.0;
-					isEmptyRange[i] = 0;
+					isDataRange[i] = 0;
 				}
 				
 				int lastRangeNo = 0;
 				foreach (DataRow rowCs in ds.Tables[0].Rows)
 				{
 					//collect value modified by scale
-					double xValue = (double)rowCs["collect_value"];
+					double collectValue = (double)rowCs["collect_value"];
 					
 					double collectOADate = ((DateTime)rowCs["collect_time"]).ToOADate();
 					
 					int rangeNo = (int)((collectOADate - beginOADate) / oneRangeWidth);
 					
-					if (values[rangeNo].YValue < xValue) //compare value in in the same range, record max
-						values[rangeNo].YValue = xValue;
+					if (values[rangeNo].YValue < collectValue) //compare value in in the same range, record max
+						values[rangeNo].YValue = collectValue;
 						
-					isEmptyRange[rangeNo] = 1;
+					isDataRange[rangeNo] = 1;
 					lastRangeNo = rangeNo;
 					
-					if (xValue > max) //record max
-						max = xValue;
+					if (collectValue > max) //record max
+						max = collectValue;
 						
-					if (xValue < min) //record min
-						min = xValue;
+					if (collectValue < min) //record min
+						min = collectValue;
 					
-					sum += xValue;
+					sum += collectValue;
 				}
 				
 				for (int i = 0; i <= lastRangeNo; i ++)
 				{
-					if (isEmptyRange[i] > 0)
+					if (isDataRange[i] > 0)
 					{
 						//restore collect_value from scale
 						double yValue = values[i].YValue * scale;
