@@ -29,11 +29,9 @@ public partial class View_Graph_RegGraphList : System.Web.UI.Page
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
-        DataSet ds = Sosp.CounterGraphSelectByWebAdmin(
+        GraphGrid.DataSource = Sosp.CounterGraphSelectByWebAdmin(
             conn,
             WebUser.CurrentUser.ID);
-
-        GraphGrid.DataSource = ds;
     }
 
     protected void GraphGrid_UpdateCommand(object source, GridCommandEventArgs e)
