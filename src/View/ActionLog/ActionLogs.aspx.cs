@@ -400,10 +400,9 @@ public class View_ActionLog_ActionLogs : System.Web.UI.Page, System.Web.SessionS
         {
             int id = (int)dr["d_id"];
             int nodeType = (int)dr["item_type"];
-            if (nodeType == 1)//树节点内容为设备，把这个设备的信息添加到retSet中
+            if (nodeType == (int)Sosp.DeviceType.Device)//树节点内容为设备，把这个设备的信息添加到retSet中
             {
-                DataSet ds3 = Sosp.DeviceSelectById(conn, id);
-                retSet.Merge(ds3);
+                retSet.Merge(Sosp.DeviceSelectById(conn, id));
             }
             else
             {//树节点为文件夹，则添加这个文件夹下的子设备
