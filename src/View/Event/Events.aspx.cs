@@ -102,8 +102,8 @@ public partial class View_Event_Events : System.Web.UI.Page
         // Extra Filter for Log, Type, Description
         string logValue = LogComboBox.SelectedValue;
         string typeString = TypeComboBox.SelectedValue;
-        int deviceFilter = int.Parse(DeviceComboBox.SelectedValue);
-        int sensorFilter = int.Parse(SensorComboBox.SelectedValue);
+        int deviceId = int.Parse(DeviceComboBox.SelectedValue);
+        int sensorId = int.Parse(SensorComboBox.SelectedValue);
         string desc = DescTextBox.Text;
 
         string logFilter;
@@ -118,17 +118,17 @@ public partial class View_Event_Events : System.Web.UI.Page
         else
             eventTypeFilter = String.Format("event_type={0}", typeString);
 
-        string deviceFilter2;
-        if (deviceFilter != 0)
-            deviceFilter2 = String.Format("d_id={0}", deviceFilter);
+        string deviceFilter;
+        if (deviceId != 0)
+            deviceFilter = String.Format("d_id={0}", deviceId);
         else
-            deviceFilter2 = "";
+            deviceFilter = "";
 
-        string sensorFilter2;
-        if (sensorFilter != 0)
-            sensorFilter2 = String.Format("s_id={0}", sensorFilter);
+        string sensorFilter;
+        if (sensorId != 0)
+            sensorFilter = String.Format("s_id={0}", sensorId);
         else
-            sensorFilter2 = "";
+            sensorFilter = "";
 
         string descriptionFilter;
         if (desc == "")
@@ -136,42 +136,42 @@ public partial class View_Event_Events : System.Web.UI.Page
         else
             descriptionFilter = String.Format("event_desc LIKE '%{0}%'", EscapeLikeValue(desc));
 
-        string sortedFilter = "";
+        string filter = "";
         if (logFilter.Length > 0)
-            sortedFilter += logFilter;
+            filter += logFilter;
         if (eventTypeFilter.Length > 0)
         {
-            if (sortedFilter.Length > 0)
-                sortedFilter += " and " ;
-            sortedFilter += eventTypeFilter;
+            if (filter.Length > 0)
+                filter += " and " ;
+            filter += eventTypeFilter;
         }
 
-        if (deviceFilter2.Length > 0)
+        if (deviceFilter.Length > 0)
         {
-            if (sortedFilter.Length > 0)
-                sortedFilter += " and " ;
-            sortedFilter += deviceFilter2;
+            if (filter.Length > 0)
+                filter += " and " ;
+            filter += deviceFilter;
         }
 
-        if (sensorFilter2.Length > 0)
+        if (sensorFilter.Length > 0)
         {
-            if (sortedFilter.Length > 0)
-                sortedFilter += " and " ;
-            sortedFilter += sensorFilter2;
+            if (filter.Length > 0)
+                filter += " and " ;
+            filter += sensorFilter;
         }
 
         if (descriptionFilter.Length > 0)
         {
-            if (sortedFilter.Length > 0)
-                sortedFilter += " and ";
-            sortedFilter += descriptionFilter;
+            if (filter.Length > 0)
+                filter += " and ";
+            filter += descriptionFilter;
         }
 
         DataTable dt = ds.Tables["WmiEventValue"];
 
-        if (sortedFilter.Length > 0)
+        if (filter.Length > 0)
         {
-            DataView dw = new DataView(dt, sortedFilter, "", DataViewRowState.CurrentRows);
+            DataView dw = new DataView(dt, filter, "", DataViewRowState.CurrentRows);
             EventGrid.DataSource = dw;
         }
         else
@@ -234,9 +234,9 @@ public partial class View_Event_Events : System.Web.UI.Page
                 {   // All devices under this folder
                     foreach (System.Data.DataRow dr in ds.Tables[0].Rows)
                     {
-                        RadComboBoxItem x = new RadComboBoxItem((string)dr["device_name"]);
-                        x.Value = dr["d_id"].ToString();
-                        DeviceComboBox.Items.Add(x);
+                        RadComboBoxItem item = new RadComboBoxItem((string)dr["device_name"]);
+                        item.Value = dr["d_id"].ToString();
+                        DeviceComboBox.Items.Add(item);
                     }
                 }
                 break;
@@ -276,9 +276,9 @@ public partial class View_Event_Events : System.Web.UI.Page
 
                 foreach (System.Data.DataRow dr in ds.Tables[0].Rows)
                 {
-                    RadComboBoxItem x = new RadComboBoxItem((string)dr["device_name"]);
-                    x.Value = dr["d_id"].ToString();
-                    DeviceComboBox.Items.Add(x);
+                    RadComboBoxItem item = new RadComboBoxItem((string)dr["device_name"]);
+                    item.Value = dr["d_id"].ToString();
+                    DeviceComboBox.Items.Add(item);
                 }
 
                 break;
@@ -373,9 +373,9 @@ public partial class View_Event_Events : System.Web.UI.Page
             System.Data.DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.SensorSelectByDevice(sc, deviceId);
             foreach (System.Data.DataRow dr in ds.Tables[0].Rows)
             {
-                RadComboBoxItem x = new RadComboBoxItem((string)dr["sensor_name"]);
-                x.Value = dr["s_id"].ToString();
-                SensorComboBox.Items.Add(x);
+                RadComboBoxItem item = new RadComboBoxItem((string)dr["sensor_name"]);
+                item.Value = dr["s_id"].ToString();
+                SensorComboBox.Items.Add(item);
             }
         }
 
@@ -493,7 +493,7 @@ public partial class View_Event_Events : System.Web.UI.Page
             int childId = (int)dr["d_id"];
             int itemType = (int)dr["item_type"];
 
-            if (itemType == 1)
+            if (itemType == (int)TORVINIA.WELTENO.DataStore.Sosp.DeviceType.Device)
             {   // Device
                 result.Merge(TORVINIA.WELTENO.DataStore.Sosp.DeviceSelectById(sc, childId));
             }
