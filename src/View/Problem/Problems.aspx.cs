@@ -91,63 +91,63 @@ public partial class View_Problem_Problems : System.Web.UI.Page
         int sensorId = int.Parse(SensorComboBox.SelectedValue);
         string desc = DescTextBox.Text;
 
-        string cls1 = null;
-        string cls2 = null;
-        string cls3 = null;
-        string cls4 = null;
+        string reviewedFilter = null;
+        string deviceFilter = null;
+        string sensorFilter = null;
+        string descFilter = null;
         if (reviewed == "reviewed")
-            cls1 = "reviewed=1";
+            reviewedFilter = "reviewed=1";
         else if (reviewed == "notreviewed")
-            cls1 = "reviewed=0";
+            reviewedFilter = "reviewed=0";
         else
-            cls1 = "";
+            reviewedFilter = "";
 
         if (deviceId != 0)
-            cls2 = String.Format("d_id={0}", deviceId);
+            deviceFilter = String.Format("d_id={0}", deviceId);
         else
-            cls2 = "";
+            deviceFilter = "";
 
         if (sensorId != 0)
-            cls3 = String.Format("s_id={0}", sensorId);
+            sensorFilter = String.Format("s_id={0}", sensorId);
         else
-            cls3 = "";
+            sensorFilter = "";
 
         if (desc == "")
-            cls4 = "";
+            descFilter = "";
         else
-            cls4 = String.Format("problem_desc LIKE '%{0}%'", EscapeLikeValue(desc));
+            descFilter = String.Format("problem_desc LIKE '%{0}%'", EscapeLikeValue(desc));
 
         String filter = "";
-        if (cls1.Length > 0)
+        if (reviewedFilter.Length > 0)
         {
-            filter += cls1;
+            filter += reviewedFilter;
         }
 
-        if (cls2.Length > 0)
+        if (deviceFilter.Length > 0)
         {
             if (filter.Length > 0)
             {
                 filter += " and ";
             }
-            filter += cls2;
+            filter += deviceFilter;
         }
 
-        if (cls3.Length > 0)
+        if (sensorFilter.Length > 0)
         {
             if (filter.Length > 0)
             {
                 filter += " and ";
             }
-            filter += cls3;
+            filter += sensorFilter;
         }
 
-        if (cls4.Length > 0)
+        if (descFilter.Length > 0)
         {
             if (filter.Length > 0)
             {
                 filter += " and ";
             }
-            filter += cls4;
+            filter += descFilter;
         }
 
         DataTable dt = data.Tables["Problem"];
@@ -443,7 +443,7 @@ public partial class View_Problem_Problems : System.Web.UI.Page
             int itemType = (int) row["item_type"];
 
             // 表示的是device
-            if (itemType == 1)
+            if (itemType == (int)Sosp.DeviceType.Device)
             {
                 ds.Merge(
                     Sosp.DeviceSelectById(conn, d_id));
