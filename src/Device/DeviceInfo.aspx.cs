@@ -97,13 +97,13 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
         AuthComboBox.SelectedValue = cfg["device_auth"];
         ImperComboBox.SelectedValue = cfg["device_imper"];
 
-        SnmpReadCmtTextBox.Text = "public";
-        SnmpWriteCmtTextBox.Text = "private";
+        SnmpReadCmtTextBox.Text = Sosp.SnmpReadCommunity;
+        SnmpWriteCmtTextBox.Text = Sosp.SnmpWriteCommunity;
 
         int timeout = int.Parse(cfg["device_timeout"]) / 1000;
         SnmpTimeoutTextBox.Text = timeout.ToString();
         SnmpRetryTextBox.Text = cfg["device_retrial"];
-        SnmpPortTextBox.Text = "161";
+        SnmpPortTextBox.Text = Sosp.SnmpPort.ToString();
         SnmpVerComboBox.SelectedIndex = 0;
 
         ViewState["password"] = "";
@@ -178,7 +178,7 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
                 StaFilter.GROUP_ALLDEVICE,
                 StaFilter.NULL,
                 _parentId,
-                NameTextBox.Text, 1 ,
+                NameTextBox.Text, (int)Sosp.DeviceType.Device,
                 out hwId);
 
             String enPassword = "";
@@ -309,16 +309,16 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
         out string server,
         out string account,
         out string password,
-        out int join,
-        out int permission )
+        out int imperLevel,
+        out int authLevel )
     {
         authority = WmiAuthorityTextBox.Text;
         server    = HostTextBox.Text;
         account   = WmiUserTextBox.Text;
         password  = "";
 
-        join      = int.Parse( ImperComboBox.SelectedValue );
-        permission= int.Parse( AuthComboBox.SelectedValue ); 
+        imperLevel= int.Parse( ImperComboBox.SelectedValue );
+        authLevel = int.Parse( AuthComboBox.SelectedValue ); 
 
         if( _new )
         {
@@ -345,20 +345,20 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
     protected void WmiTest_Click(object sender, EventArgs e)
     {
         string authority, server, account, password;
-        int join, permission;
+        int imperLevel, authLevel;
 
         GetWmiInfo( out authority,
                     out server,
                     out account,
                     out password,
-                    out join,
-                    out permission );
+                    out imperLevel,
+                    out authLevel );
 
         Win32Service api = new Win32Service("", "", "", "");
         try
         {
             api.ConnectTest( authority, server, account,
-                             password, join, permission );
+                             password, imperLevel, authLevel );
 
             LabelWMIStatus.Text = (String)GetLocalResourceObject("ConnectSuccess");
         }
@@ -387,14 +387,14 @@ public partial class Device_DeviceInfo : System.Web.UI.Page
 
     protected void SnmpTest_Click(object sender, EventArgs e)
     {
-        String host, read;
+        String host, readCommunity;
         int timeout, retry, version, port;
-        GetSnmpInfo(out host, out read, out timeout, out retry, out version, out port);
+        GetSnmpInfo(out host, out readCommunity, out retry, out timeout, out version, out port);
         SnmpIO snmp = SnmpIO.Create();
         snmp.Address        = host;
-        snmp.ReadCommunity  = read;
-        snmp.Retry          = timeout;
-        snmp.Timeout        = retry;
+        snmp.ReadCommunity  = readCommunity;
+        snmp.Retry          = retry;
+        snmp.Timeout        = timeout;
         snmp.Version        = version;
         snmp.Port           = (short)port;
 
