@@ -74,7 +74,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
             TreeView.Nodes.Add(newNode);
 
             // フォルダの場合は、自動でノードを展開する
-            if (device_type == 2)
+            if (device_type == (int)Sosp.DeviceType.Folder)
             {
                 LoadTreeViewForAll(dt, device_id, newNode);
                 newNode.Expanded = true;
@@ -87,11 +87,10 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
         System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
         System.Data.DataSet ds = Sosp.DeviceMapSelectAll(conn);
         System.Data.DataTable dtbl = ds.Tables[0];
-        System.Data.DataTable dt = dtbl;
         System.Data.DataColumn[] keys = new System.Data.DataColumn[2];
         keys[0] = dtbl.Columns["parent_id"];
         keys[1] = dtbl.Columns["d_id"];
-        dt.PrimaryKey = keys;
+        dtbl.PrimaryKey = keys;
         return dtbl;
     }
 
@@ -109,11 +108,11 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
             newNode.ImageUrl = GetImage(device_type);
             parentNode.Nodes.Add(newNode);
 
-            if (device_type == 2)
+            if (device_type == (int)Sosp.DeviceType.Folder)
             {
                 LoadTreeViewForAll(dt, device_id, newNode);
             }
-            else if (device_type == 1)
+            else if (device_type == (int)Sosp.DeviceType.Device)
             {
                 AddSensorNodes(newNode, device_id);
             }
@@ -140,7 +139,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
 
     private string GetImage(int deviceType)
     {
-        if (deviceType == 2)
+        if (deviceType == (int)Sosp.DeviceType.Folder)
         {
             return "folder.gif";
         }
@@ -152,7 +151,7 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
 
     private string GetNodeValue(int deviceType, int deviceId, string defined)
     {
-        return NodeInfo.GetNodeInfoString((deviceType == 2) ? "folder" : "device", deviceId, defined);
+        return NodeInfo.GetNodeInfoString((deviceType == (int)Sosp.DeviceType.Folder) ? "folder" : "device", deviceId, defined);
     }
 
     private string GetNodeValue(int deviceType, int deviceId)
@@ -192,9 +191,9 @@ public class Navigator_DeviceTree : System.Web.UI.Page, IRequiresSessionState
             {
                 int device_id = (int)row["d_id"];
                 string device_name = (string)row["device_name"];
-                string value = GetNodeValue(1, device_id);
+                string value = GetNodeValue((int)Sosp.DeviceType.Device, device_id);
                 Telerik.WebControls.RadTreeNode newNode = new Telerik.WebControls.RadTreeNode(device_name, value);
-                newNode.ImageUrl = GetImage(1);
+                newNode.ImageUrl = GetImage((int)Sosp.DeviceType.Device);
                 parentNode.Nodes.Add(newNode);
                 AddSensorNodes(newNode, device_id);
             }
