@@ -302,9 +302,9 @@ public class Report_Common_PortErrorChartControl : System.Web.UI.UserControl
                     nCounter[n] = 1;    // 中身があるよ
                     nEndIndex = n;
                     if (dbValue > dbMax)
-                        dbMax = (double)dbValue;
+                        dbMax = dbValue;
                     if (dbValue < dbMin)
-                        dbMin = (double)dbValue;
+                        dbMin = dbValue;
                     dbSum += dbValue;
                 }
 
@@ -354,7 +354,6 @@ public class Report_Common_PortErrorChartControl : System.Web.UI.UserControl
     protected DataSet UnitChangeSelectByUnitName(string strUnit)
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
-        DataSet ds = Sosp.UnitChangeSelectByUnitName(conn, strUnit);
-        return ds;
+        return Sosp.UnitChangeSelectByUnitName(conn, strUnit);
     }
 }
