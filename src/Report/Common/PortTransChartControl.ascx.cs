@@ -215,13 +215,13 @@ public class Report_Common_PortTransChartControl : System.Web.UI.UserControl
 
     private void GenerateCommonChart(Telerik.WebControls.RadChart Chart, DataTable counter, DateTime beginDate, DateTime endDate)
     {
-        var b = beginDate.ToOADate();
-        var e = endDate.ToOADate();
+        var xBegin = beginDate.ToOADate();
+        var xEnd = endDate.ToOADate();
 
         // Width of one of the 250 equal buckets, in OA days, that the requested range is split
         // into. Every series in the chart shares this width, so their points line up on the X
         // axis.
-        var s = (e - b) / 250;
+        var xInterval = (xEnd - xBegin) / 250;
 
         // Shared across all series but reset to 0 at the start of each series with data, so it
         // only ever holds the current series' flags.
@@ -308,7 +308,7 @@ public class Report_Common_PortTransChartControl : System.Web.UI.UserControl
                 for (int i = 0; i < 250; i++)
                 {
                     items[i] = new Telerik.WebControls.ChartSeriesItem();
-                    items[i].XValue = b + s * i;
+                    items[i].XValue = xBegin + xInterval * i;
                     items[i].YValue = 0;
                     hasValue[i] = 0;
                 }
@@ -344,10 +344,10 @@ public class Report_Common_PortTransChartControl : System.Web.UI.UserControl
 
                     var cTime = ((DateTime)value["collect_time"]).ToOADate();
                     // Bucket index is the whole number of bucket widths since the begin date.
-                    // Example: a daily range is 1.0 OA day, so s = 0.004, and a sample 0.5 day in
+                    // Example: a daily range is 1.0 OA day, so xInterval = 0.004, and a sample 0.5 day in
                     // lands in bucket 125. A sample at or after the end date gives 250 or more and
                     // falls outside the array.
-                    int indexValue = (int)((cTime - b) / s);
+                    int indexValue = (int)((cTime - xBegin) / xInterval);
 
                     // Several samples can fall in one bucket; the bucket keeps the largest.
                     // Because the bucket starts at 0, values that are all negative leave it at 0.
@@ -397,7 +397,7 @@ public class Report_Common_PortTransChartControl : System.Web.UI.UserControl
                 for (int i = 0; i < 250; i++)
                 {
                     items[i] = new Telerik.WebControls.ChartSeriesItem();
-                    items[i].XValue = b + s * i;
+                    items[i].XValue = xBegin + xInterval * i;
                     items[i].YValue = 0;
                     series.Items.Add(items[i]);
                 }
@@ -413,7 +413,6 @@ public class Report_Common_PortTransChartControl : System.Web.UI.UserControl
     protected DataSet UnitChangeSelectByUnitName(String strUnit)
     {
         SqlConnection connection = new SqlConnection(GlobalConfig.ConnString);
-        DataSet ds = Sosp.UnitChangeSelectByUnitName(connection, strUnit);
-        return ds;
+        return Sosp.UnitChangeSelectByUnitName(connection, strUnit);
     }
 }
