@@ -76,12 +76,12 @@ public partial class Report_Common_PortTransForm : System.Web.UI.Page
     protected void OkButton_Click(object sender, EventArgs e)
     {
         System.Data.DataTable dtSensor = SelectSensorControl1.GetSensorTable();
-        System.Guid g1 = System.Guid.NewGuid();
+        System.Guid guid = System.Guid.NewGuid();
 
 
         // The stored XML is keyed by this GUID, which the report page receives as sensorlist, so
         // the insert must finish before the redirect.
-        InsertIntoWebTemp(g1, dtSensor);
+        InsertIntoWebTemp(guid, dtSensor);
 
         int reportType;
 
@@ -102,7 +102,7 @@ public partial class Report_Common_PortTransForm : System.Web.UI.Page
         string strQuery = "PortTransReport.aspx?sensorlist={0}&reporttype={1}&begin={2}&sensormask={3}";
         // The begin date is written as a current-culture short date, so the report page must parse
         // it with the same culture.
-        string url = string.Format(strQuery, new object[] { g1.ToString(), reportType, BeginDate.SelectedDate.ToShortDateString(), _sensorMask });
+        string url = string.Format(strQuery, new object[] { guid.ToString(), reportType, BeginDate.SelectedDate.ToShortDateString(), _sensorMask });
         Response.Redirect(url);
     }
 
