@@ -35,9 +35,7 @@ public partial class Report_ReportList : System.Web.UI.Page
         ds.ReadXml(reportlist);
         // Only the first table inferred from the XML is shown, so nested elements that form
         // further tables are ignored.
-        DataTable dt = ds.Tables[0];
-
-        RadGridInetPro.DataSource = dt;
+        RadGridInetPro.DataSource = ds.Tables[0];
         RadGridInetPro.DataBind();
     }
     protected void LoadWindowsReports()
@@ -46,9 +44,8 @@ public partial class Report_ReportList : System.Web.UI.Page
         string reportlist = currentContext.Request.MapPath((string)GetLocalResourceObject("WindowsReport"));
         DataSet ds = new DataSet();
         ds.ReadXml(reportlist);
-        DataTable dt = ds.Tables[0];
 
-        RadGridWindows.DataSource = dt;
+        RadGridWindows.DataSource = ds.Tables[0];
         RadGridWindows.DataBind();
     }
 
@@ -58,9 +55,8 @@ public partial class Report_ReportList : System.Web.UI.Page
         string reportlist = currentContext.Request.MapPath((string)GetLocalResourceObject("LinuxReport"));
         DataSet ds = new DataSet();
         ds.ReadXml(reportlist);
-        DataTable dt = ds.Tables[0];
 
-        RadGridLinux.DataSource = dt;
+        RadGridLinux.DataSource = ds.Tables[0];
         RadGridLinux.DataBind();
     }
 
@@ -70,9 +66,8 @@ public partial class Report_ReportList : System.Web.UI.Page
         string reportlist = currentContext.Request.MapPath((string)GetLocalResourceObject("ManagedSwitchReport"));
         DataSet ds = new DataSet();
         ds.ReadXml(reportlist);
-        DataTable dt = ds.Tables[0];
 
-        RadGridManagedSwitch.DataSource = dt;
+        RadGridManagedSwitch.DataSource = ds.Tables[0];
         RadGridManagedSwitch.DataBind();
     }
 
