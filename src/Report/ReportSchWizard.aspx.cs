@@ -67,7 +67,7 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
                 Page3Init(rpValue, rpType, rpDoc, rpUrl);
                 Page4Init(rpAlertIds);
 
-                // enable all torvinia
+                // enable all tabs
                 RadTabStrip1.Torvinia[0].Enabled = true;
                 RadTabStrip1.Torvinia[1].Enabled = true;
                 RadTabStrip1.Torvinia[2].Enabled = true;
@@ -416,7 +416,7 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
             int typeId = (int)row["at_id"];
 
             // recv list
-            if (typeId == 1)
+            if (typeId == (int)Sosp.AlertTemplate.Email)
             {
                 RadComboBoxItem item = new RadComboBoxItem((string)row["alert_name"], id.ToString());
                 RecvComboBox.Items.Add(item);
@@ -483,7 +483,7 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
             string alert = "";
             // Recipients are saved as ids with a trailing ';' after each, for example "3;8;".
             // Page4Init(rpAlertIds) reads them back in that form.
-            foreach (RadTreeNode node in (CollectionBase)RecvList.Nodes)
+            foreach (RadTreeNode node in RecvList.Nodes)
             {
                 alert += node.Value;
                 alert += ";";
@@ -554,7 +554,7 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
             string rpDesc = TextBoxDesc.Text;
             string rpUrl = RadComboBoxReport.SelectedItem.Value;
             string alert = "";
-            foreach (RadTreeNode node in (CollectionBase)RecvList.Nodes)
+            foreach (RadTreeNode node in RecvList.Nodes)
             {
                 alert += node.Value;
                 alert += ";";
@@ -595,9 +595,7 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
         DataSet ds = new DataSet("Sensors");
         ds.Tables.Add(dtSensor);
 
-        string tablexml = ds.GetXml();
-        
-        return tablexml;
+        return ds.GetXml();
     }
     /// <summary>
     /// The result holds one row per counter of every selected machine, collected from the WMI
@@ -619,9 +617,7 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
         DataSet ds = new DataSet("Counters");
         ds.Tables.Add(dtCounter);
 
-        string tablexml = ds.GetXml();
-        
-        return tablexml;
+        return ds.GetXml();
     }
     protected DataTable MakeCounterTable()
     {
