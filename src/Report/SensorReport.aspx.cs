@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using Telerik.WebControls;
 using TORVINIA.WELTENO;
-using DataStore = TORVINIA.WELTENO.DataStore;
+using TORVINIA.WELTENO.DataStore;
 
 public partial class Report_SensorReport : System.Web.UI.Page
 {
@@ -60,8 +60,7 @@ public partial class Report_SensorReport : System.Web.UI.Page
         // move the schema and data from the template into the dataset
         reportDataSet.ReadXml(xmlPath);
         // Only the first table read from the XML is shown in the grid.
-        DataTable dt = reportDataSet.Tables[0];
-        this.RadGridReport.DataSource = dt;
+        this.RadGridReport.DataSource = reportDataSet.Tables[0];
         this.RadGridReport.DataBind();
         this.RadGridReport.Visible = true;
     }
@@ -71,8 +70,7 @@ public partial class Report_SensorReport : System.Web.UI.Page
         
         // Appends with "&", so the url passed in must already hold a query string; the sensor id
         // is added to each report link.
-        string newUrl = string.Format("{0}&id={1}", url, _sensorId);
-        return newUrl;
+        return string.Format("{0}&id={1}", url, _sensorId);
     }
 
     //getting for a title banner
@@ -81,7 +79,7 @@ public partial class Report_SensorReport : System.Web.UI.Page
         string deviceName = "";
 
         SqlConnection _cn = new SqlConnection(GlobalConfig.ConnString);
-        DataSet ds = DataStore.Sosp.DeviceSelectBySensor(_cn, sensorId);
+        DataSet ds = Sosp.DeviceSelectBySensor(_cn, sensorId);
         // With no matching device the title shows an empty device name.
         if (ds.Tables[0].Rows.Count > 0)
         {
