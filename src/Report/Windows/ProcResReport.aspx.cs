@@ -96,8 +96,7 @@ public class Report_Windows_ProcResReport : System.Web.UI.Page
             myData.ReadXml(new System.IO.StringReader(strSensorXML));
             if (myData.Tables.Count > 0)
             {
-                DataTable dt = myData.Tables[0];
-                return dt;
+                return myData.Tables[0];
             }
         }
         return null;
