@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
-using SM = TORVINIA.WELTENO.DataStore;
+using TORVINIA.WELTENO.DataStore;
 
 public partial class Report_InetPro_RttReport : System.Web.UI.Page
 {
@@ -91,7 +91,7 @@ public partial class Report_InetPro_RttReport : System.Web.UI.Page
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
-        string s = SM.Sosp.WebTempSelectValueById(conn, WebParam.GetGuidParamValue("counterlist"));
+        string s = Sosp.WebTempSelectValueById(conn, WebParam.GetGuidParamValue("counterlist"));
 
         if (s != "")
         {
@@ -110,7 +110,7 @@ public partial class Report_InetPro_RttReport : System.Web.UI.Page
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
-        DataSet dsDevice = SM.Sosp.DeviceSelectBySensor(conn, sensorId);
+        DataSet dsDevice = Sosp.DeviceSelectBySensor(conn, sensorId);
 
         // A device name is returned only when exactly one row matches; zero or several rows give
         // an empty string.
@@ -130,7 +130,7 @@ public partial class Report_InetPro_RttReport : System.Web.UI.Page
 
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
-        DataSet dsSensor = SM.Sosp.SensorSelectById(conn, sensorId);
+        DataSet dsSensor = Sosp.SensorSelectById(conn, sensorId);
 
         if (dsSensor.Tables[0].Rows.Count == 1)
         {
