@@ -10,7 +10,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Xml;
 using TORVINIA.WELTENO;
-using DataStore = TORVINIA.WELTENO.DataStore;
+using TORVINIA.WELTENO.DataStore;
 
 public partial class Report_Windows_NetResReport : System.Web.UI.Page
 {
@@ -82,16 +82,16 @@ public partial class Report_Windows_NetResReport : System.Web.UI.Page
     private DataTable GetSensorTable()
     {
         SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
-        string strXmlortemp = DataStore.Sosp.WebTempSelectValueById(conn,
+        string sensorXml = Sosp.WebTempSelectValueById(conn,
             WebParam.GetGuidParamValue("sensorlist"));
-        if (strXmlortemp != "")
+        if (sensorXml != "")
         {
             DataSet Ds = new DataSet();
             XmlReaderSettings settings = new XmlReaderSettings();
             // DTDs and external resolution are turned off while the stored selection is parsed.
             settings.DtdProcessing = DtdProcessing.Prohibit;
             settings.XmlResolver = null;
-            using (XmlReader reader = XmlReader.Create(new System.IO.StringReader(strXmlortemp), settings))
+            using (XmlReader reader = XmlReader.Create(new System.IO.StringReader(sensorXml), settings))
             {
                 Ds.ReadXml(reader);
             }
