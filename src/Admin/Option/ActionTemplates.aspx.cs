@@ -67,7 +67,7 @@ public partial class Admin_Option_ActionTemplates : System.Web.UI.Page
 
 	protected void RadGrid1_DeleteCommand(object source, GridCommandEventArgs e)
 	{
-		string id = ((GridEditableItem)(e.Item as GridDataItem))["at_id"].Text;
+		string id = (e.Item as GridDataItem)["at_id"].Text;
 
 		SqlConnection conn = new SqlConnection(GlobalConfig.ConnString);
 
@@ -89,11 +89,11 @@ public partial class Admin_Option_ActionTemplates : System.Web.UI.Page
 		if (e.Item is GridDataItem)
 		{
 			GridDataItem item = e.Item as GridDataItem;
-			string id = ((GridEditableItem)(e.Item as GridDataItem))["at_id"].Text;
+			string id = (e.Item as GridDataItem)["at_id"].Text;
 
 			if (id == "1" || id == "2" || id == "3")
 			{
-				ImageButton btDelete = ((GridEditableItem)item)["DeleteColumn"].Controls[0] as ImageButton;
+				ImageButton btDelete = item["DeleteColumn"].Controls[0] as ImageButton;
 				btDelete.Visible = false;
 			}
 
