@@ -167,10 +167,10 @@ public partial class Admin_Option_AlertForm : System.Web.UI.Page
             //다른 Alert의 계정 목록을 추가한다.
             int alert_id = int.Parse(RecvComboBox.SelectedValue);
             SqlConnection sconn = new SqlConnection(GlobalConfig.ConnString);
-            DataSet dsAlertTemplate = Sosp.AlertSelectById(sconn, alert_id);
-            if (dsAlertTemplate.Tables[0].Rows.Count == 1)
+            DataSet dsAlert = Sosp.AlertSelectById(sconn, alert_id);
+            if (dsAlert.Tables[0].Rows.Count == 1)
             {
-                DataRow dr = dsAlertTemplate.Tables[0].Rows[0];
+                DataRow dr = dsAlert.Tables[0].Rows[0];
 
                 AlertParam ap = new AlertParam((string)dr["alert_param"]);
                 foreach (XmlNode xn in ap.GetToAccounts())
