@@ -50,10 +50,10 @@ public class Option_PoSchedule : System.Web.UI.UserControl
         {
             this.AddButton.Enabled = !value;
 
-            Telerik.WebControls.GridColumn gcl = CheckupGrid.MasterTableView.Columns.FindByUniqueName("ModifyColumn");
-            Telerik.WebControls.GridColumn gcal = CheckupGrid.MasterTableView.Columns.FindByUniqueName("DeleteColumn");
-            gcl.Visible = !value;
-            gcal.Visible = !value;
+            Telerik.WebControls.GridColumn modifyColumn = CheckupGrid.MasterTableView.Columns.FindByUniqueName("ModifyColumn");
+            Telerik.WebControls.GridColumn deleteColumn = CheckupGrid.MasterTableView.Columns.FindByUniqueName("DeleteColumn");
+            modifyColumn.Visible = !value;
+            deleteColumn.Visible = !value;
 
             this.Apply.Enabled = !value;
         }
