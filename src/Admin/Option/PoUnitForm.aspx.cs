@@ -102,8 +102,7 @@ public class Admin_Option_PoUnitForm : System.Web.UI.Page, System.Web.SessionSta
     /// </summary>
     private void LoadChangeUnit()
     {
-        string connString = GlobalConfig.ConnString;
-        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connString);
+        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
 
         System.Data.DataSet ds = TORVINIA.WELTENO.DataStore.Sosp.UnitChangeSelectById(conn, _ucId);
         // Controls are filled only when exactly one row matches; zero or several rows leave the
@@ -126,8 +125,7 @@ public class Admin_Option_PoUnitForm : System.Web.UI.Page, System.Web.SessionSta
     /// </summary>
     private void CreateChangeUnit()
     {
-        string connString = GlobalConfig.ConnString;
-        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connString);
+        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
         try
         {
             string unitName = this.UnitComboBox.SelectedValue;
@@ -161,8 +159,7 @@ public class Admin_Option_PoUnitForm : System.Web.UI.Page, System.Web.SessionSta
     /// </summary>
     private void UpdateChangeUnit()
     {
-        string connString = GlobalConfig.ConnString;
-        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(connString);
+        System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(GlobalConfig.ConnString);
         try {
             
             string unitName = this.UnitComboBox.SelectedValue;
