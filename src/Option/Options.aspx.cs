@@ -42,7 +42,7 @@ public partial class Option_Options : System.Web.UI.Page
     {
         if (WebUser.CurrentUser.Role != WebUser.AdminInfo.AdminRole.Admin)
         {
-            // Only WebMaster may apply changes on any tab.
+            // Only Admin may apply changes on any tab.
             this.PoEmail1.ApplyDisabled = this.PoSms1.ApplyDisabled = this.PoArchive1.ApplyDisabled = this.PoSchedule1.ApplyDisabled = true;
         }
     }
