@@ -45,7 +45,7 @@ public partial class Admin_WsUser_RoleManager : System.Web.UI.UserControl
         {
             if (adm.AdminType == WebUser.AdminInfo.MonitorType.Own)
             {
-                // A care provider counts as not owning until a lookup confirms it, so with neither
+                // An Own-type user counts as not owning until a lookup confirms it, so with neither
                 // id above zero the ownership check fails.
                 _deviceIsOwned = false;
                 // DeviceId wins over SensorId, and only one lookup runs.
