@@ -33,9 +33,9 @@ public partial class _Default : System.Web.UI.Page
         {
            
 
-            WebUser.AdminInfo User = WebUser.CurrentUser;
+            WebUser.AdminInfo user = WebUser.CurrentUser;
            
-            LabelUser.Text = User.Account;
+            LabelUser.Text = user.Account;
         }
     }
 }
