@@ -40,7 +40,6 @@ public class Common_SelectCounterControl : System.Web.UI.UserControl
 
     protected void Page_Load(object sender, EventArgs e)
     {
-        bool isPostBack = this.IsPostBack;
     }
 
     public Unit Width { get { return CounterTree.Width; } set { CounterTree.Width = value; } }
