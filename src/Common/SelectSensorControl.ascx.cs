@@ -236,8 +236,8 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
 
     private void AddChildNodes(System.Data.DataTable dt, Telerik.WebControls.RadTreeNode parentNode, int parentId)
     {
-        // Rows with parent_id equal to the given id are children; item_type DESC puts devices (1)
-        // before folders when folders use a lower type, then sorts by display name.
+        // Rows with parent_id equal to the given id are children; item_type DESC puts folders (2)
+        // before devices (1), then sorts by display name.
         System.Data.DataRow[] rows = dt.Select(string.Format("parent_id={0}", parentId), "item_type DESC,display_name");
 
         foreach (System.Data.DataRow dr in rows)
@@ -309,9 +309,9 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
                     // so a device name containing '|' would shift the device id into the wrong
                     // slot.
                     string value = id.ToString() + "|" + deviceNode.Text + "|" + deviceId.ToString();
-                    Sensor canvasControl = Sensor.Create(pluginName);
+                    Sensor sensor = Sensor.Create(pluginName);
                     Telerik.WebControls.RadTreeNode node = new Telerik.WebControls.RadTreeNode(name, value);
-                    node.ImageUrl = canvasControl.GetImage(true);
+                    node.ImageUrl = sensor.GetImage(true);
                     deviceNode.Nodes.Add(node);
 
                     if (id == this._sensorId)
