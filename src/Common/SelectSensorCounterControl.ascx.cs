@@ -72,8 +72,8 @@ public class Common_SelectSensorCounterControl : System.Web.UI.UserControl
     public void Refresh()
     {
         WebUser.AdminInfo curUser = WebUser.CurrentUser;
-        // Only administrators get the full folder tree; every other user sees just their assigned
-        // devices.
+        // Only users of MonitorType.All get the full folder tree; every other user sees just their
+        // assigned devices.
         if (curUser.AdminType == WebUser.AdminInfo.MonitorType.All)
             LoadTreeViewForAll();
         else
