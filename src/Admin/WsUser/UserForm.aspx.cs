@@ -382,12 +382,12 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
             // Duplicates are skipped by value, so a device checked under two groups is added once.
             if (node.Value != "")
             {
-                RadTreeNode node2 = ListBoxDevice.Nodes.FindNodeByValue(node.Value);
-                if (node2 == null)
+                RadTreeNode listedNode = ListBoxDevice.Nodes.FindNodeByValue(node.Value);
+                if (listedNode == null)
                 {
-                    RadTreeNode node3 = new RadTreeNode(node.Text, node.Value);
-                    node3.ImageUrl = "device.gif";
-                    ListBoxDevice.Nodes.Add(node3);
+                    RadTreeNode newNode = new RadTreeNode(node.Text, node.Value);
+                    newNode.ImageUrl = "device.gif";
+                    ListBoxDevice.Nodes.Add(newNode);
                 }
             }
 
