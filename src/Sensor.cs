@@ -344,7 +344,7 @@ public class Sensor
             int devRetrial = int.Parse(gcd["device_retrial"]);
             Sosp.SensorInsert(sonmconn, updTran, deviceId, this.Name, this.Name, this.DisplayName, this.Description,
                 namespaces, 1, monInterval, monDayType, monWeekday, monTimeType, monTime, monExtConfig,
-                monSecurityName, monRdCommunity, 1, devTimeout, devRetrial, 161, 1, out monitorId);
+                monSecurityName, monRdCommunity, 1, devTimeout, devRetrial, Sosp.SnmpPort, 1, out monitorId);
             updTran.Commit();
         }
         catch (SqlException)

@@ -31,7 +31,7 @@ public partial class Option_Options : System.Web.UI.Page
             {
                 // Index 1 is the messaging tab, disabled outside Korean culture.
                 int tabIndex = 1;
-                RadTabStrip1.Torvinia[tabIndex].Enabled = false;
+                RadTabStrip1.Tabs[tabIndex].Enabled = false;
             }
             InitUiByRole();
         }

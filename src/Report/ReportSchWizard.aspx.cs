@@ -68,10 +68,10 @@ public partial class Report_ReportSchWizard : System.Web.UI.Page
                 Page4Init(rpAlertIds);
 
                 // enable all tabs
-                RadTabStrip1.Torvinia[0].Enabled = true;
-                RadTabStrip1.Torvinia[1].Enabled = true;
-                RadTabStrip1.Torvinia[2].Enabled = true;
-                RadTabStrip1.Torvinia[3].Enabled = true;
+                RadTabStrip1.Tabs[0].Enabled = true;
+                RadTabStrip1.Tabs[1].Enabled = true;
+                RadTabStrip1.Tabs[2].Enabled = true;
+                RadTabStrip1.Tabs[3].Enabled = true;
 
                 // disable all next buttons
                 ButtonNext1.Enabled = false;

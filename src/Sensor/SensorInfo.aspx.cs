@@ -255,7 +255,7 @@ public class Sensor_SensorInfo : System.Web.UI.Page, IRequiresSessionState
             SnmpOptionPanel.Enabled = !DeviceSnmpCheckBox.Checked;
 
             // Hide Advanced Setting page 
-            RadTabStrip1.Torvinia[2].Visible = false;
+            RadTabStrip1.Tabs[2].Visible = false;
 
             // Save data in case of update
             ViewState["ui_plugin_name"] = (string)drSensor["ui_plugin_name"];

@@ -1,6 +1,6 @@
 // Stand-in for Telerik RadControls (not served): layout and input controls. RadSplitter, RadPane
 // and RadSplitBar render a table (a pane with ContentUrl holds an iframe named after the pane's
-// ID); RadTabStrip with Tab children (collection `Torvinia`) switches the shown PageView of a
+// ID); RadTabStrip with Tab children (collection `Tabs`) switches the shown PageView of a
 // RadMultiPage by postback; RadDatePicker and RadTimePicker render date/time inputs and keep the
 // posted value.
 using System;
@@ -175,14 +175,14 @@ namespace Telerik.WebControls
     public class RadTabStrip : WebControl, IPostBackEventHandler
     {
         public RadTabStrip() : base(HtmlTextWriterTag.Div) { }
-        public TabCollection Torvinia { get { return new TabCollection(Controls); } }
+        public TabCollection Tabs { get { return new TabCollection(Controls); } }
         public int SelectedIndex { get { return (int)(ViewState["SelectedIndex"] ?? 0); } set { ViewState["SelectedIndex"] = value; } }
 
         public Tab SelectedTab
         {
             get
             {
-                TabCollection tabs = Torvinia;
+                TabCollection tabs = Tabs;
                 return SelectedIndex >= 0 && SelectedIndex < tabs.Count ? tabs[SelectedIndex] : null;
             }
         }
@@ -200,7 +200,7 @@ namespace Telerik.WebControls
         public void RaisePostBackEvent(string eventArgument)
         {
             int index;
-            if (int.TryParse(eventArgument, out index) && index >= 0 && index < Torvinia.Count)
+            if (int.TryParse(eventArgument, out index) && index >= 0 && index < Tabs.Count)
             {
                 SelectedIndex = index;
             }
@@ -232,7 +232,7 @@ namespace Telerik.WebControls
 
         protected override void RenderContents(HtmlTextWriter writer)
         {
-            TabCollection tabs = Torvinia;
+            TabCollection tabs = Tabs;
             for (int i = 0; i < tabs.Count; i++)
             {
                 Tab tab = tabs[i];

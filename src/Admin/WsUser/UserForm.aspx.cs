@@ -136,7 +136,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
         {
             RadComboBoxUserType.SelectedIndex = 0;
             RadComboBoxUserType.Enabled = false;
-            RadTabStrip1.Torvinia[1].Enabled = false;
+            RadTabStrip1.Tabs[1].Enabled = false;
         }
         else
         {
@@ -144,9 +144,9 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
             // The tab follows the current user type, so it stays disabled while type index 0 is
             // selected even for a non-administrator role.
             if (RadComboBoxUserType.SelectedIndex == 0)
-                RadTabStrip1.Torvinia[1].Enabled = false;
+                RadTabStrip1.Tabs[1].Enabled = false;
             else
-                RadTabStrip1.Torvinia[1].Enabled = true;
+                RadTabStrip1.Tabs[1].Enabled = true;
         }
     }
 
@@ -179,13 +179,13 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
 
     protected void RadComboBoxUserType_SelectedIndexChanged(object o, RadComboBoxSelectedIndexChangedEventArgs e)
     {
-        if (RadComboBoxUserType.SelectedIndex == 1)//"限定顯示"則開啟RadTabStrip1.Torvinia[1]：選擇物件
+        if (RadComboBoxUserType.SelectedIndex == 1)//"限定顯示"則開啟RadTabStrip1.Tabs[1]：選擇物件
         {
-            RadTabStrip1.Torvinia[1].Enabled = true;
+            RadTabStrip1.Tabs[1].Enabled = true;
         }       
         else
         {
-            RadTabStrip1.Torvinia[1].Enabled = false;
+            RadTabStrip1.Tabs[1].Enabled = false;
         }
     }
 
