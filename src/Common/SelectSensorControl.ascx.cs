@@ -246,7 +246,7 @@ public class Common_SelectSensorControl : System.Web.UI.UserControl
             int type = (int)dr["item_type"];
             string name = (string)dr["display_name"];
 
-            if (type == 1) //Device
+            if (type == (int)TORVINIA.WELTENO.DataStore.Sosp.DeviceType.Device) //Device
             {
                 Telerik.WebControls.RadTreeNode node = new Telerik.WebControls.RadTreeNode(name);
                 node.ImageUrl = "device.gif";

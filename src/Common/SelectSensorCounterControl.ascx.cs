@@ -137,7 +137,7 @@ public class Common_SelectSensorCounterControl : System.Web.UI.UserControl
             SensorCounterTree.Nodes.Add(node);
             // Children are loaded only when a top-level row is a folder; any other top-level row
             // becomes an empty root node.
-            if (deviceMapType == 2)
+            if (deviceMapType == (int)Sosp.DeviceType.Folder)
             {
                 LoadTreeViewForAll(dt, deviceMapId, node);
                 node.Expanded = true;
@@ -173,9 +173,9 @@ public class Common_SelectSensorCounterControl : System.Web.UI.UserControl
 
             // Folders recurse to build their children, devices get their sensors, and any other
             // item_type is added as a leaf with nothing under it.
-            if (deviceMapType == 2)
+            if (deviceMapType == (int)Sosp.DeviceType.Folder)
                 LoadTreeViewForAll(dt, deviceMapId, node);
-            else if (deviceMapType == 1)
+            else if (deviceMapType == (int)Sosp.DeviceType.Device)
                 AddSensorNodes(node, deviceMapId);
         }
     }

@@ -252,7 +252,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
             node.ImageUrl = GetImage(deviceType);
             parentNode.Nodes.Add(node);
             // Only groups recurse, so a device row never gets child nodes.
-            if (deviceType == 2) //device group
+            if (deviceType == (int)Sosp.DeviceType.Folder) //device group
             {
                 LoadTreeViewForAll(dt, deviceId, node);
             }
@@ -264,7 +264,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
         string image = null;
         switch (deviceType)
         {
-            case 2: //DEVICE_CATEGORY
+            case (int)Sosp.DeviceType.Folder: //DEVICE_CATEGORY
                 image = "folder.gif";    
                 break;
             default:
@@ -278,7 +278,7 @@ public partial class Admin_WsUser_UserForm : System.Web.UI.Page
     {
         switch (deviceType)
         {
-            case 2: //DEVICE_CATEGORY
+            case (int)Sosp.DeviceType.Folder: //DEVICE_CATEGORY
                 return String.Empty;
             default:
                 return deviceId.ToString();
